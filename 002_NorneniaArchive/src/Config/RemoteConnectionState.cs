@@ -1,0 +1,8 @@
+namespace Nornenia.Archive.Config
+{
+  public enum RemoteConnectionState
+  {
+    Failed,
+    Sucessful,
+  }
+}

@@ -1,0 +1,6 @@
+using Microsoft.Win32;
+using Nornenia.Match.Licence;
+
+namespace Nornenia.Archive.UI.Archive
+{
+}
