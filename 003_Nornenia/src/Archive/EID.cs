@@ -292,12 +292,12 @@ namespace Nornenia.Archive
 				if (items.Length == 1)
 				{
 					if (eid.Length < 14)
-						throw new NorneniaArgumentException(ResourceErrorCode.MALFORMED_EID, new LangString(ResourceErrorCode.STRING_ERR_INVALID_EID, eid));
+						throw new NorneniaArgumentException(ResourceErrorCode.MALFORMED_EID, LangString.CreateOwnRes(ResourceErrorCode.STRING_ERR_INVALID_EID, eid));
 
 					return eid.Substring(14);
 				}
 				else
-					throw new NorneniaArgumentException(ResourceErrorCode.MALFORMED_EID, new LangString(ResourceErrorCode.STRING_ERR_INVALID_EID, eid));
+					throw new NorneniaArgumentException(ResourceErrorCode.MALFORMED_EID, LangString.CreateOwnRes(ResourceErrorCode.STRING_ERR_INVALID_EID, eid));
 			}
 			else
 				return items[3];
@@ -544,7 +544,7 @@ namespace Nornenia.Archive
 				if (items.Length == 1)
 				{
 					if (eid.Length < 14)
-						throw new NorneniaArgumentException(ResourceErrorCode.MALFORMED_EID, new LangString(ResourceErrorCode.STRING_ERR_INVALID_EID, eid));
+						throw new NorneniaArgumentException(ResourceErrorCode.MALFORMED_EID, LangString.CreateOwnRes(ResourceErrorCode.STRING_ERR_INVALID_EID, eid));
 					
 					location = Convert.ToInt32(eid.Substring(0, 8), 16);
 					archive = Convert.ToInt16(eid.Substring(8, 3), 16);
@@ -552,7 +552,7 @@ namespace Nornenia.Archive
 					docId = eid.Substring(14);
 				}
 				else
-					throw new NorneniaArgumentException(ResourceErrorCode.MALFORMED_EID, new LangString(ResourceErrorCode.STRING_ERR_INVALID_EID, eid));
+					throw new NorneniaArgumentException(ResourceErrorCode.MALFORMED_EID, LangString.CreateOwnRes(ResourceErrorCode.STRING_ERR_INVALID_EID, eid));
 			}
 			else
 			{
@@ -565,11 +565,11 @@ namespace Nornenia.Archive
 				}
 				catch (FormatException ff)
 				{
-					throw new NorneniaArgumentException(ResourceErrorCode.MALFORMED_EID, new LangString(ResourceErrorCode.STRING_ERR_INVALID_EID, eid), ff);
+					throw new NorneniaArgumentException(ff, ResourceErrorCode.MALFORMED_EID, LangString.CreateOwnRes(ResourceErrorCode.STRING_ERR_INVALID_EID, eid));
 				}
 				catch (OverflowException of)
 				{
-					throw new NorneniaArgumentException(ResourceErrorCode.MALFORMED_EID, new LangString(ResourceErrorCode.STRING_ERR_INVALID_EID, eid), of);
+					throw new NorneniaArgumentException(of, ResourceErrorCode.MALFORMED_EID, LangString.CreateOwnRes(ResourceErrorCode.STRING_ERR_INVALID_EID, eid));
 				}
 			}
 

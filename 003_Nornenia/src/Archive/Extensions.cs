@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Web;
-using Nornenia.Common;
 
 namespace Nornenia.Archive
 {
