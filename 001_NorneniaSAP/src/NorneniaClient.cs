@@ -69,7 +69,7 @@ namespace Nornenia.SAP
                     NorneniaArchiveAccess archive = norneniaClient.Connect();
                     // The user is resolved before either field is set, so a failed lookup leaves
                     // both fields null and the next access tries again.
-                    PAUser user = archive.GetUserByName(norneniaUserName);
+                    PAUser user = archive.FindUserByName(norneniaUserName);
 
                     norneniaUser = user;
                     norneniaArchive = archive;

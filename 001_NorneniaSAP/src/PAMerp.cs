@@ -307,7 +307,7 @@ namespace Nornenia.SAP
                 rep = rep.ToUpper();
 
                 NorneniaConfigSection.Repository repos = sapConfig.Repositories.GetRepository(rep);
-                if (!userProperties.ContainsKey(rep))
+                if (!userProperties.ContainsKey(repos.Name))
                 {
                     var paa = Connect();
 
@@ -318,7 +318,7 @@ namespace Nornenia.SAP
                         var propDesc = new PropertyDesc(desc.Name, desc.Type);
                         prop.Add(propDesc);
                     }
-                    userProperties.Add(rep, prop);
+                    userProperties.Add(repos.Name, prop);
                 }
 
                 return repos;
@@ -572,6 +572,14 @@ namespace Nornenia.SAP
             PropertyDescList properties = userProperties[rep.Name];
             foreach (NameValueType nameValue in filter)
             {
+                PropertyDesc prop = properties.FindBySapName(nameValue.Name);
+                if (prop == null)
+                {
+                    if (KnownSapNames.IsWellKnownSAP(nameValue.Name))
+                        continue;
+                    prop = properties.GetBySapName(nameValue.Name);
+                }
+
                 if (condBuilder == null)
                 {
                     condBuilder = new StringBuilder();
@@ -581,19 +589,13 @@ namespace Nornenia.SAP
                     condBuilder.Append(" AND ");
                 }
 
-                PropertyDesc prop = properties.FindBySapName(nameValue.Name);
-                if (prop == null)
-                {
-                    if (KnownSapNames.IsWellKnownSAP(nameValue.Name))
-                        break;
-                    prop = properties.GetBySapName(nameValue.Name);
-                }
-
                 //	convert values for NORNENIA
                 object oValue = prop.ConvertValueForNornenia(nameValue.Value, SapTypes.GetType(nameValue.Type));
                 condBuilder.AppendFormat("{0} = {1}", prop.NorneniaName, dbCommand.AddParameterInValue("C" + prop.NorneniaName, oValue));
             }
 
+            if (condBuilder == null)
+                throw new ArgumentException("The filter names no property of the repository.", "filter");
             return condBuilder.ToString();
         }
 
@@ -711,7 +713,7 @@ namespace Nornenia.SAP
                 }
                 catch (Exception e)
                 {
-                    throw errHandler.BuildAndLogError("StartGet", e);
+                    throw errHandler.BuildAndLogError("EndGet", e);
                 }
             }
         }
@@ -720,7 +722,7 @@ namespace Nornenia.SAP
 
         private string AddSqlLimitSqlBegin(NorneniaDBCommand dbComm, int rowCount)
         {
-            if (dbComm.TypeOfDb == DatabaseType.MsSql)
+            if (dbComm.TypeOfDb == DatabaseType.SQLSERVER)
                 return "SET ROWCOUNT " + rowCount.ToString() + ";";
 
             return String.Empty;
@@ -728,7 +730,7 @@ namespace Nornenia.SAP
 
         private string AddSqlLimitSqlEnd(NorneniaDBCommand dbComm, int rowCount)
         {
-            if (dbComm.TypeOfDb == DatabaseType.MsSql)
+            if (dbComm.TypeOfDb == DatabaseType.SQLSERVER)
                 return "; SET ROWCOUNT " + rowCount.ToString() + ";";
 
             return String.Empty;
@@ -736,7 +738,7 @@ namespace Nornenia.SAP
 
         private string AddSqlLimitOra(NorneniaDBCommand dbComm, int rowCount, bool addAND)
         {
-            if (dbComm.TypeOfDb == DatabaseType.MsSql)
+            if (dbComm.TypeOfDb == DatabaseType.SQLSERVER)
                 return string.Empty;
 
             string ret = string.Format(" ROWNUM <= {0}{1} ", dbComm.AddParameterIn("LIMIT_ROWS", System.Data.DbType.Int32, rowCount), addAND ? " AND " : "");
@@ -1203,9 +1205,9 @@ namespace Nornenia.SAP
                                         ColumnInfo ci = tableInfo.Find((x) => string.Equals(x.Name, col.name, StringComparison.InvariantCultureIgnoreCase));
                                         if (ci != null)
                                         {
-                                            if (ci.LenType == LenType.Emty)
+                                            if (ci.LenType == LenType.none)
                                                 cmdIns.AddValue(col.name, col.dbType, col.GetData(values));
-                                            else if (ci.LenType == LenType.DecimalRange)
+                                            else if (ci.LenType == LenType.precAndScale)
                                                 cmdIns.AddValue(col.name, col.dbType, col.GetData(values), (byte)ci.Len2, (byte)ci.Len1);
                                             else
                                                 cmdIns.AddValue(col.name, col.dbType, col.GetData(values), (byte)0, (byte)ci.Len1);
