@@ -1,6 +1,5 @@
 using Nornenia.Archive;
 using Nornenia.Config;
-using Nornenia.Util;
 using System;
 using System.ComponentModel;
 using System.Configuration;
