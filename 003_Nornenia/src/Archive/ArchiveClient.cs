@@ -69,11 +69,11 @@ namespace Nornenia.Archive {
 			string url = null;
 			bool secure = true;
 			if(section != null) {
-				if(section.IpcChannel != null && section.IpcChannel.ElementInformation.Source != null) {
+				if(section.IpcChannel != null && section.IpcChannel.ElementInformation.IsPresent) {
 					url = string.Format("ipc://{0}/" + "NorneniaArchiveAccess", section.IpcChannel.PortName);
 					secure = true;
 				}
-				else if(section.TcpChannel != null && section.TcpChannel.ElementInformation.Source != null) {
+				else if(section.TcpChannel != null && section.TcpChannel.ElementInformation.IsPresent) {
 					url = string.Format("tcp://{0}:{1}/" + "NorneniaArchiveAccess", section.TcpChannel.ServerName, section.TcpChannel.Port);
 					secure = section.TcpChannel.Secure;
 				}
