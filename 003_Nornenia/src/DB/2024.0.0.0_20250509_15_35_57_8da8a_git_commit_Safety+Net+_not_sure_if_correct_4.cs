@@ -452,9 +452,9 @@ namespace Nornenia.DB
 				if (limitRows >= 0 && IsOracle)
 				{
 					if (strConditions == null)
-						strConditions += " WHERE ROWNUM < " + limitRows;
+						strConditions += " WHERE ROWNUM <= " + limitRows;
 					else
-						strConditions += " AND ROWNUM < " + limitRows;
+						strConditions += " AND ROWNUM <= " + limitRows;
 				}
 
 				cmd.CommandText = strSelect + strConditions;
@@ -495,8 +495,8 @@ namespace Nornenia.DB
 
 				if (limitRows >= 0 && IsOracle)
 				{
-					if (strConditions == null) strConditions += " WHERE ROWNUM < " + limitRows;
-					else strConditions += " AND ROWNUM < " + limitRows;
+					if (strConditions == null) strConditions += " WHERE ROWNUM <= " + limitRows;
+					else strConditions += " AND ROWNUM <= " + limitRows;
 				}
 
 				cmd.CommandText = strSelect + strConditions;

@@ -102,7 +102,7 @@ namespace Nornenia.DB
                 // A caller-supplied indexName is used verbatim, with no schema prefix and no
                 // length cut.
                 if (string.IsNullOrEmpty(indexName))
-                    indexName = (IsOracle ? schemaName + "." : "") + GetNameForIndex(tableName, indexColumns);   // MSSQL Doesn't need schema name to be added to index name
+                    indexName = (IsOracle && schemaNameExist ? schemaName + "." : "") + GetNameForIndex(tableName, indexColumns);   // MSSQL Doesn't need schema name to be added to index name
 
                 // indexColumns is inserted as given, so it must be a valid comma-separated column
                 // list for the target database.
@@ -233,10 +233,8 @@ namespace Nornenia.DB
                     List<ColumnInfo> currentColumnInfos = ReadTableColums(tr, fullTableName);
                     foreach (ColumnInfo ci in columnInfos)
                     {
-                        // Names are compared case-sensitively here, while the primary key match
-                        // below ignores case. A column whose name differs from an existing one
-                        // only in case is treated as missing and added.
-                        if (currentColumnInfos.Find(delegate (ColumnInfo dbColInfo) { return ci.Name == dbColInfo.Name; }) == null)
+                        // Names are compared ignoring case, as the dictionary holds them in upper case.
+                        if (currentColumnInfos.Find(delegate (ColumnInfo dbColInfo) { return string.Equals(ci.Name, dbColInfo.Name, StringComparison.InvariantCultureIgnoreCase); }) == null)
                         {
                             createdNewTable = true; // even if we add just one column.
                             if (String.Equals(primaryKeyColumn, ci.Name, StringComparison.InvariantCultureIgnoreCase))
@@ -364,7 +362,7 @@ namespace Nornenia.DB
                 using (NorneniaDBCommand cmd = CreateCommand(tr))
                 {
                     cmd.CommandText = string.Format(
-@"ALTER TABLE {0} ADD {1};"
+@"ALTER TABLE {0} ADD {1}"
 , fullTableName, columnInfo.ToSqlDefinition(this, defaultValueDefinition));
                     cmd.ExecuteNonQuery();
                 }
@@ -448,7 +446,7 @@ ALTER TABLE {0} DROP COLUMN {1};
                         // On Oracle the column name goes through QuoteName. On SQL Server it is
                         // used as given, after the CheckDbOjectName test above.
                         sql = string.Format(
-@"ALTER TABLE {0} DROP COLUMN {1};
+@"ALTER TABLE {0} DROP COLUMN {1}
 ", fullTableName, dropDefaultValueCmd.QuoteName(columnName));
                     }
 

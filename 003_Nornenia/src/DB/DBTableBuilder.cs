@@ -74,6 +74,8 @@ namespace Nornenia.DB
 			return this;
 		}
 
+		public DBTable DBTable => table;
+
 		/// <summary>
 		/// Returns the builder's own table, so later builder calls still change it.
 		/// </summary>

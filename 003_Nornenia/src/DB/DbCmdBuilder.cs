@@ -35,7 +35,7 @@ namespace Nornenia.DB
 					}
 				}
 			}
-			private partial class DummyDataReader : MarshalByRefObject, IDataReader
+			private partial class NorneniaDataReader : MarshalByRefObject, IDataReader
 			{
 				#region not used
 				public int RecordsAffected { get { return 0; } }
@@ -203,9 +203,9 @@ namespace Nornenia.DB
             if (startRow == 0 && endRow == -1)
                 cmd.CommandText = string.Format("SELECT {0} FROM {1} {2} {3}", columns, tableName, WhereString.ToString(), (string.IsNullOrEmpty(orderBy) ? "" : "ORDER BY " + orderBy));
             else if (con.IsMSSQL)
-                cmd.CommandText = string.Format("SELECT {0} ,ROW_NUMBER() OVER ({1}) AS RowNbr FROM {2} {3}", columns, orderBy, tableName, WhereString.ToString(), cmd.AddParameterIn("start", System.Data.DbType.Int32, startRow), cmd.AddParameterIn("end", System.Data.DbType.Int32, endRow));
+                cmd.CommandText = string.Format("SELECT * FROM (SELECT {0} ,ROW_NUMBER() OVER (ORDER BY {1}) AS RowNbr FROM {2} {3}) t WHERE RowNbr >= {4} AND RowNbr <= {5}", columns, orderBy, tableName, WhereString.ToString(), cmd.AddParameterIn("start", System.Data.DbType.Int32, startRow), cmd.AddParameterIn("end", System.Data.DbType.Int32, endRow));
             else
-                cmd.CommandText = string.Format("SELECT * FROM (SELECT {0} ,ROW_NUMBER() OVER ({3}) AS RowNbr FROM {1} {2}) Where RowNbr >= {5} and RowNbr <= {4}", columns, tableName, WhereString.ToString(), orderBy, cmd.AddParameterIn("end", System.Data.DbType.Int32, endRow), cmd.AddParameterIn("start", System.Data.DbType.Int32, startRow));
+                cmd.CommandText = string.Format("SELECT * FROM (SELECT {0} ,ROW_NUMBER() OVER (ORDER BY {3}) AS RowNbr FROM {1} {2}) t Where RowNbr >= {5} and RowNbr <= {4}", columns, tableName, WhereString.ToString(), orderBy, cmd.AddParameterIn("end", System.Data.DbType.Int32, endRow), cmd.AddParameterIn("start", System.Data.DbType.Int32, startRow));
 
             return cmd;
         }

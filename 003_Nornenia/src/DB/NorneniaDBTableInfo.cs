@@ -5,11 +5,9 @@ using System.Text;
 using System.Reflection;
 using System.Data;
 using log4net;
-using Nornenia.DB.DBAccess;
+using static Nornenia.DB.DBAccess;
 using Nornenia.Utils;
-using com.brameto.dbschema;
 using Nornenia.DB.Tools;
-using com.brameto.Tools;
 
 namespace Nornenia.DB
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Nornenia.DB.DBAccess;
+using static Nornenia.DB.DBAccess;
 using log4net;
 using System.Data;
 

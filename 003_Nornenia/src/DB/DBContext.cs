@@ -1,0 +1,55 @@
+using System;
+using System.Data;
+
+namespace Nornenia.DB
+{
+	public partial class DBAccess
+	{
+		/// <summary>The twin of DBContextLogger over a plain NorneniaDBConnection: an own context commits, and on
+		/// Dispose releases its transaction and connection; an external one only lends them.</summary>
+		public class DBContext : IDisposable
+		{
+			private NorneniaDBConnection connection;
+			private IDbTransaction transaction;
+			private readonly bool openOwnConnection;
+
+			private DBContext(NorneniaDBConnection connection, IDbTransaction transaction, bool openOwnConnection)
+			{
+				this.connection = connection;
+				this.transaction = transaction;
+				this.openOwnConnection = openOwnConnection;
+			}
+
+			public NorneniaDBConnection Connection => connection;
+			public IDbTransaction Transaction => transaction;
+			public bool OwnConnection => openOwnConnection;
+
+			public static DBContext CreateExternalDBContext(NorneniaDBConnection connection, IDbTransaction transaction)
+			{
+				return new DBContext(connection, transaction, false);
+			}
+
+			public static DBContext CreateOwnDBContext(NorneniaDBConnection connection, bool openTransaction)
+			{
+				return new DBContext(connection, openTransaction ? connection.BeginTransaction() : null, true);
+			}
+
+			public void Commit()
+			{
+				if (openOwnConnection) transaction?.Commit();
+				else transaction = null;
+			}
+
+			public void Dispose()
+			{
+				if (openOwnConnection)
+				{
+					transaction?.Dispose();
+					connection?.Dispose();
+				}
+				transaction = null;
+				connection = null;
+			}
+		}
+	}
+}
