@@ -355,8 +355,8 @@ namespace Nornenia.Audit.Rules
         }
 
         /// <summary>
-        /// ignore = true drains the queue once. ignore = false is the long-running worker loop,
-        /// which ends only on a null entry.
+        /// ignore = true drains the queue once, up to a stop signal. ignore = false is the
+        /// long-running worker loop, which ends only on a null entry.
         /// </summary>
         private void flushLogQueue(bool ignore)
         {
@@ -373,8 +373,9 @@ namespace Nornenia.Audit.Rules
                     // Worker mode takes exactly BatchSize entries and only once that many are
                     // queued. With BatchSize 50 and 30 queued, nothing is taken and the worker
                     // waits; the timer flushes those 30. Flush mode takes whatever is queued.
+                    // A queued stop signal is taken at once, with the entries before it.
                     if (this.logQueue.Count > 0 &&
-                        (this.logQueue.Count >= nNumberOfRelease))
+                        (this.logQueue.Count >= nNumberOfRelease || (!ignore && this.logQueue.Contains(null))))
                     {
                         if (ignore)
                         {
@@ -389,7 +390,8 @@ namespace Nornenia.Audit.Rules
                         {
                             AuditLogEntry logEntry;
 
-                            if (this.logQueue.Count <= 0)
+                            // Flush mode leaves a stop signal to the workers.
+                            if (this.logQueue.Count <= 0 || (ignore && this.logQueue.Peek() == null))
                             {
                                 break;
                             }
@@ -398,10 +400,11 @@ namespace Nornenia.Audit.Rules
 
                             // A null entry is the stop signal that Cleanup enqueues once per
                             // worker. The worker still saves the entries it collected before it,
-                            // then leaves the outer loop.
+                            // then leaves the outer loop; the next signal is left to another worker.
                             if (logEntry == null)
                             {
                                 bRecordEnd = true;
+                                break;
                             }
                             else
                             {
@@ -444,6 +447,9 @@ namespace Nornenia.Audit.Rules
             if (bRecordEnd)
             {
                 LogHelper.MyDebugThread(logger, () => "All logs completed. Bye!");
+
+                // Wakes a worker still waiting, since two close Sets may release only one.
+                this.flushEvent.Set();
             }
         }
 
