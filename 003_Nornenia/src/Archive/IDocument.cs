@@ -46,6 +46,10 @@ namespace Nornenia.Archive
 		IList<IExtension> Extensions { get; }
 
 		bool Changed { get; }
+
+		int Order { get; set; }
+
+		int ColdformFile { get; set; }
 	}
 
 	/// <summary>
@@ -54,6 +58,8 @@ namespace Nornenia.Archive
 	public interface IExtension
 	{
 		string ExtId { get; }
+
+		int ExtVer { get; }
 
 		ExtensionType ExType { get; set; }
 

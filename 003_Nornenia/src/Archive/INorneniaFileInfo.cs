@@ -22,5 +22,9 @@ namespace Nornenia.Archive
 		void SetClientFile(Stream file, string name, long size, Md5Value md5);
 
 		void ChangeClientFileName(string name);
+
+		void ChangeClientFile(Stream file, long size, Md5Value md5);
+
+		void SetServerFile(object serverId);
 	}
 }
