@@ -1,14 +1,12 @@
 namespace Nornenia.Common
 {
-	/// <summary>
-	/// Error codes of the DB layer; each one is also the name of its resource.
-	/// </summary>
+	/// <summary>Resource names of the DB table model's messages (read through LangString.CreateOwnRes).</summary>
 	public static class Res
 	{
-		public const string NoOwnersName = nameof(NoOwnersName);
-		public const string NoTablesName = nameof(NoTablesName);
-		public const string Exception000_ErrorMsg = nameof(Exception000_ErrorMsg);
-		public const string Exception004_Argument = nameof(Exception004_Argument);
-		public const string Exception004_ColumnNotFoundInTable = nameof(Exception004_ColumnNotFoundInTable);
+		public const string NoOwnersName = "NoOwnersName";
+		public const string NoTablesName = "NoTablesName";
+		public const string Exception000_ErrorMsg = "Exception000_ErrorMsg";
+		public const string Exception004_ColumnNotFoundInTable = "Exception004_ColumnNotFoundInTable";
+		public const string Exception004_Argument = "Exception004_Argument";
 	}
 }

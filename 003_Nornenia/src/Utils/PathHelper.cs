@@ -5,16 +5,12 @@ namespace Nornenia.Utils
 {
 	public static class PathHelper
 	{
-		/// <summary>
-		/// Makes a file name from fileName: directories are dropped, characters that a file name
-		/// can't hold become '_', and the result is cut to maxLength characters.
-		/// </summary>
-		public static string CreateFileName(string fileName, int maxLength)
+		/// <summary>The file name part of a path, characters a file name can't hold replaced by '_', cut to maxLength.</summary>
+		public static string CreateFileName(string path, int maxLength)
 		{
-			var invalid = Path.GetInvalidFileNameChars().Concat(new[] { '/', '\\', ':' }).ToArray();
-			var name = fileName.Substring(fileName.LastIndexOfAny(new[] { '/', '\\' }) + 1);
-			name = new string(name.Select(c => invalid.Contains(c) ? '_' : c).ToArray());
-			return name.Length > maxLength ? name.Substring(0, maxLength) : name;
+			string name = path.Substring(path.LastIndexOfAny(new[] { '/', '\\' }) + 1);
+			name = new string(name.Select(c => Path.GetInvalidFileNameChars().Contains(c) ? '_' : c).ToArray());
+			return name.Length <= maxLength ? name : name.Substring(0, maxLength);
 		}
 	}
 }
