@@ -15,7 +15,13 @@ using MySqlConnector;
 
 namespace Oracle.ManagedDataAccess.Client
 {
-    public enum OracleDbType { Varchar2, NVarchar2, Blob, Array }
+    /// <summary>The numbers are MySqlConnector's, so the ProviderType of a schema table read from MariaDB is an OracleDbType.</summary>
+    public enum OracleDbType
+    {
+        Varchar2 = MySqlDbType.VarChar, Char = MySqlDbType.String, Clob = MySqlDbType.LongText, Blob = MySqlDbType.LongBlob,
+        Raw = MySqlDbType.VarBinary, Decimal = MySqlDbType.NewDecimal, Int32 = MySqlDbType.Int32, Int64 = MySqlDbType.Int64,
+        Double = MySqlDbType.Double, Date = MySqlDbType.DateTime, TimeStamp = MySqlDbType.Timestamp, NVarchar2 = -2, Array = -3
+    }
 
     public sealed class OracleConnection : DbConnection
     {
@@ -170,6 +176,7 @@ namespace Oracle.ManagedDataAccess.Client
     public sealed class OracleParameter : DbParameter
     {
         private DbType dbType = DbType.String;
+        private OracleDbType oracleDbType = OracleDbType.NVarchar2;
         internal bool DbTypeSet;
 
         public OracleParameter() { }
@@ -182,10 +189,30 @@ namespace Oracle.ManagedDataAccess.Client
             {
                 dbType = value;
                 DbTypeSet = true;
-                OracleDbType = value == DbType.Binary ? OracleDbType.Blob : value == DbType.String ? OracleDbType.NVarchar2 : OracleDbType.Varchar2;
+                oracleDbType = value == DbType.Binary ? OracleDbType.Blob : value == DbType.String ? OracleDbType.NVarchar2 : OracleDbType.Varchar2;
             }
         }
-        public OracleDbType OracleDbType { get; set; }
+
+        public OracleDbType OracleDbType
+        {
+            get => oracleDbType;
+            set
+            {
+                oracleDbType = value;
+                switch (value)
+                {
+                    case OracleDbType.Varchar2: case OracleDbType.Clob: dbType = DbType.AnsiString; break;
+                    case OracleDbType.NVarchar2: dbType = DbType.String; break;
+                    case OracleDbType.Char: dbType = DbType.AnsiStringFixedLength; break;
+                    case OracleDbType.Blob: case OracleDbType.Raw: dbType = DbType.Binary; break;
+                    case OracleDbType.Decimal: dbType = DbType.Decimal; break;
+                    case OracleDbType.Int32: dbType = DbType.Int32; break;
+                    case OracleDbType.Int64: dbType = DbType.Int64; break;
+                    case OracleDbType.Double: dbType = DbType.Double; break;
+                    case OracleDbType.Date: case OracleDbType.TimeStamp: dbType = DbType.DateTime; break;
+                }
+            }
+        }
         /// <summary>The collection type name of an array parameter.</summary>
         public string UdtTypeName { get; set; }
         public override ParameterDirection Direction { get; set; } = ParameterDirection.Input;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
 using Nornenia.DB;
 using Xunit;
 using static Nornenia.DB.DBAccess;
@@ -132,6 +133,21 @@ namespace Nornenia.Tests
                 using (var r = cmd.ExecuteReader())
                     while (r.Read()) ids.Add(ConvertValue(r, 0, 0));
                 Assert.Equal(new[] { 6, 5 }, ids);
+            }
+        }
+
+        [Fact]
+        public void DBTypeFromProvider_ReadsTheSchemaTablesProviderType()
+        {
+            using (var db = MariaDb.Connect(schema))
+            {
+                db.EnsureTable(null, schema + ".TYPED", Columns(), null, false);
+                using (var cmd = db.CreateCommand(null, "SELECT ID, Name, Created FROM " + schema + ".TYPED WHERE 1=2"))
+                using (var r = cmd.ExecuteReader(CommandBehavior.SchemaOnly))
+                {
+                    var types = r.GetSchemaTable().Rows.Cast<DataRow>().Select(row => cmd.DBTypeFromProvider(Convert.ToInt32(row["ProviderType"]))).ToArray();
+                    Assert.Equal(new[] { DbType.Decimal, DbType.AnsiString, DbType.DateTime }, types);
+                }
             }
         }
 
