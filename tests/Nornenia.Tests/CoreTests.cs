@@ -1,4 +1,9 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using Nornenia.Archive;
 using Nornenia.Archive.API;
+using Nornenia.Config;
 using Xunit;
 
 namespace Nornenia.Tests
@@ -13,6 +18,99 @@ namespace Nornenia.Tests
             Assert.NotEqual(a, new PAUser(1, "b", 7));
             Assert.True(new PAUser(2, "a", 7).CompareTo(new PAUser(1, "b", 7)) < 0);
             Assert.False(new PAUser(0, "x", 0).IsValid);
+        }
+
+        const string DocId = "20240101120000ABCDEF";
+
+        [Fact]
+        public void EID_ParsesFormatsAndCompares()
+        {
+            var eid = new EID(26, 43, 7, DocId);
+            string text = eid.ToString();
+            Assert.Equal(eid, EID.TryParse(text));
+            Assert.Equal(eid, new EID(text));
+            Assert.Equal(eid, EID.TryParse("0000001A02B007" + DocId));
+            Assert.Equal(DocId, EID.DocIdFromEID(text));
+            Assert.True(eid.CompareTo(new EID(26, 43, 8, DocId)) < 0);
+            Assert.True(new EID(26, 44, 0, DocId).CompareTo(eid) > 0);
+            Assert.NotEqual(eid, new EID(26, 43, 7, DocId + "1"));
+        }
+
+        [Fact]
+        public void EID_RejectsMalformedIds()
+        {
+            Assert.Null(EID.TryParse("0000001A,02B,007,SHORT"));
+            Assert.Null(EID.TryParse("0000001A,XYZ,007," + DocId));
+            Assert.Null(EID.TryParse("0000001A02B"));
+            Assert.Throws<NorneniaArgumentException>(() => new EID(1, 4096, 0, DocId));
+            Assert.Throws<NorneniaArgumentException>(() => new EID(1, 1, 1000, DocId));
+            var ex = Assert.Throws<NorneniaArgumentException>(() => new EID("0000001A,02B"));
+            Assert.Equal(ResourceErrorCode.MALFORMED_EID, ex.ParamName);
+            var inner = Assert.Throws<NorneniaArgumentException>(() => new EID("0000001A,XYZ,007," + DocId));
+            Assert.IsType<FormatException>(inner.InnerException);
+
+            // Exceptions travel to remoting clients serialized: the message survives the trip.
+            var formatter = new BinaryFormatter();
+            using (var stream = new MemoryStream())
+            {
+                formatter.Serialize(stream, ex);
+                stream.Position = 0;
+                var back = (NorneniaArgumentException)formatter.Deserialize(stream);
+                Assert.Equal(ex.Message, back.Message);
+                Assert.Equal(ex.ParamName, back.ParamName);
+            }
+        }
+
+        static string WriteArchiveConfig(string dir, int port)
+        {
+            string file = Path.Combine(dir, "archive.config");
+            File.WriteAllText(file, $@"<?xml version=""1.0"" encoding=""utf-8""?>
+<configuration>
+  <configSections>
+    <section name=""ArchiveSvSection"" type=""Nornenia.Archive.ArchiveSvSection, Nornenia"" />
+  </configSections>
+  <ArchiveSvSection>
+    <TcpChannel ServerName=""127.0.0.1"" Port=""{port}"" Secure=""false"" AllowedUser=""alice, bob"" />
+  </ArchiveSvSection>
+</configuration>");
+            return file;
+        }
+
+        static string NewDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "core-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        [Fact]
+        public void ConfigLoader_LoadsSectionFromConfigFile()
+        {
+            string file = WriteArchiveConfig(NewDir(), 4711);
+            var section = new NorneniaConfigLoader<ArchiveSvSection>().Load(file);
+            Assert.True(section.TcpChannel.ElementInformation.IsPresent);
+            Assert.False(section.IpcChannel.ElementInformation.IsPresent);
+            Assert.Equal("127.0.0.1", section.TcpChannel.ServerName);
+            Assert.Equal(4711, section.TcpChannel.Port);
+            Assert.False(section.TcpChannel.Secure);
+            Assert.Equal(new[] { "alice", "bob" }, section.TcpChannel.AllowedUser);
+            Assert.Empty(section.TcpChannel.AllowedServer);
+            Assert.NotNull(section.GetConfigHash());
+        }
+
+        [Fact]
+        public void ConfigLoader_FollowsJsonPointerAndReturnsNullForMissingFile()
+        {
+            string dir = NewDir();
+            WriteArchiveConfig(dir, 4712);
+            string json = Path.Combine(dir, "appsettings.json");
+            File.WriteAllText(json, @"{ ""NorneniaConfig"": { ""Path"": ""archive.config"" } }");
+
+            var section = new NorneniaConfigLoader<ArchiveSvSection>("NorneniaConfig/Path").Load(json);
+            Assert.Equal(4712, section.TcpChannel.Port);
+
+            Assert.Null(new NorneniaConfigLoader<ArchiveSvSection>().Load(Path.Combine(dir, "missing.config")));
+            Assert.Throws<ArgumentException>(() => NorneniaConfigLoader<ArchiveSvSection>.LoadFromFile(Path.Combine(dir, "missing.config")));
         }
     }
 }
