@@ -72,6 +72,8 @@ namespace Nornenia.Tests
                 Assert.False(db.TableExists(table, null));
                 Assert.True(db.EnsureTable(null, table, Columns(), "ID", true));
                 Assert.True(db.TableExists(table, null));
+                Assert.True(db.TableExists(schema + ".", "units", null));
+                Assert.True(db.TableExists(table, "the units", null));
                 Assert.Equal(new[] { "ID" }, db.TablePrimaryKeyColumnsEx(null, schema, "UNITS"));
 
                 var more = Columns();

@@ -34,6 +34,12 @@ namespace Nornenia.DB
 				return new DBContext(connection, openTransaction ? connection.BeginTransaction() : null, true);
 			}
 
+			/// <summary>A logger context where a plain one is expected: an external context on its connection and transaction.</summary>
+			public static implicit operator DBContext(DBContextLogger context)
+			{
+				return context == null ? null : CreateExternalDBContext(context.Connection, context.Transaction);
+			}
+
 			public void Commit()
 			{
 				if (openOwnConnection) transaction?.Commit();
