@@ -1,8 +1,4 @@
 using System;
-using Nornenia.Archive.Config;
-using System.Windows.Forms;
-using Nornenia.Archive.Plugins;
-using Nornenia.Match.Licence;
 
 namespace Nornenia.Archive.HybridStore
 {
