@@ -642,7 +642,7 @@ namespace Nornenia.Archive
 		{
 			return string.Format(
 				"SearchParam(Not: {0}, Name: {1}, Query operator: {2}, Value: {3})",
-				this.Not == false ? "not" : String.Empty,
+				this.Not ? "not" : String.Empty,
 				this.Name,
 				QueryOperator(this.SearchOp),
 				this.Value != null ? this.Value.ToString() : "null");
