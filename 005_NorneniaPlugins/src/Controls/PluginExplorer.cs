@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Windows.Forms;
-using Nornenia.DB.DBAccess;
+using static Nornenia.DB.DBAccess;
 
 namespace Nornenia.Plugins.Controls
 {
