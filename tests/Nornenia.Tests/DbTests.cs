@@ -56,6 +56,9 @@ namespace Nornenia.Tests
                     Assert.False(r.Read());
                 }
                 Assert.Equal("one", db.ExecuteScalar(null, "SELECT Name FROM " + table, "ID", 1));
+                using (var cmd = db.CreateSelect(null, 1, "ID", table))
+                using (var r = cmd.ExecuteReader())
+                    Assert.True(r.Read() && !r.Read());
 
                 Assert.Equal(1, db.ExecuteDelete(null, schema, "DOCS", "ID", 2));
                 Assert.Equal(1, db.ExecuteTypedDelete(null, table, "Name", DbType.AnsiString, "one"));
