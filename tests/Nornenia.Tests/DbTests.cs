@@ -178,6 +178,7 @@ namespace Nornenia.Tests
             {
                 var ex = Assert.Throws<NorneniaDBException>(() => cmd.ExecuteScalar());
                 Assert.True(ex.IsObjectNotFoundException());
+                Assert.Contains("ORA-00942", ex.Message);
                 Assert.Null(cmd.ExecuteScalarIgnoreNoObject());
                 Assert.False(Assert.Throws<NorneniaDBException>(() => db.ExecuteNonQuery(null, "CREATE TABLE " + schema + ".X (")).IsObjectNotFoundException());
             }

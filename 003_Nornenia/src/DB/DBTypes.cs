@@ -50,13 +50,18 @@ namespace Nornenia.DB
 
 	/// <summary>A statement that the database refused, with the command's text.</summary>
 	[Serializable]
-	public class NorneniaDBException : Exception
+	public class NorneniaDBException : NorneniaException
 	{
 		public NorneniaDBException(DBAccess.NorneniaDBCommand command, Exception innerException, string commandText, string info, DatabaseType typeOfDb)
-			: base(innerException.Message + " [" + commandText + "]", innerException)
+			: base(info, innerException.Message + " [" + commandText + "]", innerException)
 		{
 			CommandText = commandText;
 			TypeOfDb = typeOfDb;
+		}
+
+		protected NorneniaDBException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+			: base(info, context)
+		{
 		}
 
 		public string CommandText { get; }
@@ -77,6 +82,11 @@ namespace Nornenia.DB
 	{
 		public NorneniaDBResourceBusyOracleException(DBAccess.NorneniaDBCommand command, Exception innerException, string commandText, string info, DatabaseType typeOfDb)
 			: base(command, innerException, commandText, info, typeOfDb)
+		{
+		}
+
+		protected NorneniaDBResourceBusyOracleException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+			: base(info, context)
 		{
 		}
 	}
