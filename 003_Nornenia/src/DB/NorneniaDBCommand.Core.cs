@@ -157,7 +157,8 @@ namespace Nornenia.DB
 				return connection.BuildParamName(name);
 			}
 
-			public string AddParameter(string name, DbType type, ParameterDirection direction, object value, byte precision, byte scale)
+			/// <summary>Scale first, as the layer's own call with a column's (Len2, Len1) passes them.</summary>
+			public string AddParameter(string name, DbType type, ParameterDirection direction, object value, byte scale, byte precision)
 			{
 				IDbDataParameter p = NewParameter(name, type, direction, value);
 				p.Precision = precision;

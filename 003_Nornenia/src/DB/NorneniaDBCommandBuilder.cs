@@ -87,10 +87,10 @@ namespace Nornenia.DB
 					placeholders.Add(AddParameter(name, type, value, size));
 				}
 
-				public void AddValue(string name, DbType type, object value, byte precision, byte scale)
+				public void AddValue(string name, DbType type, object value, byte scale, byte precision)
 				{
 					names.Add(name);
-					placeholders.Add(cmd.AddParameter(name, type, ParameterDirection.Input, value, precision, scale));
+					placeholders.Add(cmd.AddParameter(name, type, ParameterDirection.Input, value, scale, precision));
 				}
 
 				/// <summary>Fixes the statement; later rows only set new values.</summary>
