@@ -85,6 +85,12 @@ namespace Nornenia.Tests
                 Assert.False(db.EnsureTable(null, table, more, "ID", true));
                 Assert.Contains(db.ReadTableColums(null, table), c => c.Name == "SIZE" && c.DataType == DbType.Decimal && c.Len1 == 19);
 
+                var extra = new ColumnInfo("Extra", DbType.AnsiString, "VARCHAR2", LenType.len, 10) { DefaultValue = "'x'" };
+                Assert.True(db.EnsureTableColum(null, table, extra));
+                Assert.False(db.EnsureTableColum(null, table, extra));
+                db.RemoveTableColumn(null, table, "Extra");
+                Assert.False(db.CheckTableColumn(null, table, "EXTRA"));
+
                 db.AddTableIndex(null, table, "Name");
                 Assert.True(db.IndexExists(schema, "UNITS", "idx_UNITS_Name", null));
 
