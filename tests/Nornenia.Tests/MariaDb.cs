@@ -60,7 +60,7 @@ namespace Nornenia.Tests
             Directory.CreateDirectory(dir);
             Run("mariadb-install-db", $"--no-defaults --datadir={data} --auth-root-authentication-method=normal --skip-test-db", dir);
             string server = $"mariadbd --no-defaults --datadir={data} --socket={sock} --skip-networking --user={Environment.UserName} " +
-                $"--sql-mode=ORACLE --lower-case-table-names=1 --log-error={dir}/error.log --pid-file={dir}/mariadbd.pid";
+                $"--sql-mode=ORACLE --lower-case-table-names=1 --tmpdir={dir} --log-error={dir}/error.log --pid-file={dir}/mariadbd.pid";
             // The watcher outlives nothing: it stops the server and removes the folder once the test process has ended.
             string watcher = $"{server} & m=$!; while kill -0 {Process.GetCurrentProcess().Id} 2>/dev/null && kill -0 $m 2>/dev/null; do sleep 1; done; " +
                 $"kill $m 2>/dev/null; wait $m; rm -rf {dir}";
