@@ -90,7 +90,7 @@ namespace Nornenia.Archive
         public FileID Id { get => id; set => id = value; }
         public string Name { get => name; set => name = value; }
         public long Size { get => size; set => size = value; }
-        public Stream ClientFile => clientChanges ? file : null;
+        public Stream ClientFile { get => clientChanges ? file : null; set { file = value; clientChanges = value != null; } }
         public Md5Value ClientMd5 => md5;
         public bool Changed => clientChanges;
 
@@ -164,6 +164,8 @@ namespace Nornenia.Archive
         public int ExtensionCount => ExtensionsEx.Count;
         public int LastValidDocverBeforeDel { get; set; }
         public int implicitOrder;
+        /// <summary>Set while shelving when the content's version was raised for the shelved copy.</summary>
+        public bool increasedShelvedVersion;
         public ConRetrieveActions Action => (ConRetrieveActions)GetUserValue<int>("conaction", 0);
         public string ActionParam => GetUserValue<string>("conactionparam", null);
 
@@ -225,5 +227,18 @@ namespace Nornenia.Archive
 
         public IContent GetContentByID(string conId) => ContentsEx.FirstOrDefault(c => c.ConId == conId);
         public InternalCont GetInternalContentByID(string conId) => (InternalCont)GetContentByID(conId);
+    }
+}
+
+namespace Nornenia.Archive
+{
+    public sealed partial class NorneniaArchiveAccessInt
+    {
+        /// <summary>Orders contents by their position in the document.</summary>
+        private partial class ContentComparer
+        {
+            public static readonly ContentComparer Instance = new ContentComparer();
+            public int Compare(IContent x, IContent y) => x.Order.CompareTo(y.Order);
+        }
     }
 }

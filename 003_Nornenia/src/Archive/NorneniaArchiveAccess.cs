@@ -8,6 +8,9 @@ namespace Nornenia.Archive
 	/// </summary>
 	public abstract class NorneniaArchiveAccess : MarshalByRefObject
 	{
+		/// <summary>The server's document types, for serializers of shelved documents (the server fills it).</summary>
+		public static Type[] KnownTypes { get; set; } = new Type[0];
+
 		[Obsolete("Prefer the overload with the PAUser as argument!")]
 		public abstract INorneniaArchive Connect(string userName, string userMachine);
 
