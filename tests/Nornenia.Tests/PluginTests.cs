@@ -93,7 +93,15 @@ namespace Nornenia.Tests
                 IDisposable instance = stored.GetObject<IDisposable>(type);
                 instance.Dispose();
                 Assert.Equal(executeInAppDomain, System.Runtime.Remoting.RemotingServices.IsTransparentProxy(instance));
+
+                // a change in the watched folder restarts the plugin, Stop ends the watching
+                var restarted = new System.Threading.ManualResetEventSlim();
+                stored.OnAfterStop += (sender, e) => restarted.Set();
+                stored.Watch = true;
+                File.WriteAllText(Path.Combine(stored.Path, "changed.txt"), "x");
+                Assert.True(restarted.Wait(10000));
                 stored.Stop();
+                Assert.False(stored.Watch);
             }
         }
 
