@@ -166,6 +166,7 @@ namespace Nornenia.Tests
         public void Placeholder_FollowsTheDialect()
         {
             Assert.Equal("@DOBID0_BETWEEN_0", new NorneniaDBConnection("Server=none", DatabaseType.SQLSERVER).BuildParamName("DOBID0.BETWEEN.0"));
+            Assert.Equal(":a", DBAccess.BuildParamName("@a", false, DatabaseType.ORA_ORACLE));
             using (var db = MariaDb.Connect(schema))
             using (var cmd = db.CreateCommand(null))
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Globalization;
+using System.Linq;
 using System.Text.RegularExpressions;
 
 namespace Nornenia.DB
@@ -21,6 +22,14 @@ namespace Nornenia.DB
 		public static string BuildObjectName(string schema, string name)
 		{
 			return string.IsNullOrEmpty(schema) ? name : schema + "." + name;
+		}
+
+		/// <summary>The placeholder of a parameter in the engine's SQL (":name" on Oracle, "@name" on SQL Server);
+		/// withoutMarker gives the bare name. Characters a parameter name can't hold become '_'.</summary>
+		public static string BuildParamName(string name, bool withoutMarker, DatabaseType typeOfDb)
+		{
+			string bare = new string(name.TrimStart(':', '@').Select(c => char.IsLetterOrDigit(c) || c == '_' ? c : '_').ToArray());
+			return withoutMarker ? bare : (typeOfDb.IsMSSQL() ? "@" : ":") + bare;
 		}
 
 		/// <summary>A plain name: a letter or '_' first, then letters, digits, '_', '$' or '#'.</summary>

@@ -144,7 +144,7 @@ namespace Nornenia.DB
 			/// <summary>Brings a caller's parameter name to the provider's form: no marker, only letters, digits and '_', then the provider's prefix.</summary>
 			private static void CheckParamPrefix(ref string name, string marker, string providerPrefix)
 			{
-				name = providerPrefix + new string(name.TrimStart(':', '@').Select(c => char.IsLetterOrDigit(c) || c == '_' ? c : '_').ToArray());
+				name = providerPrefix + DBAccess.BuildParamName(name, true, DatabaseType.NONE);
 			}
 
 			public string GetParameterName(string name) => GetCheckedParameterName(name);
@@ -168,14 +168,26 @@ namespace Nornenia.DB
 
 			private IDbDataParameter NewParameter(string name, DbType type, ParameterDirection direction, object value)
 			{
+				IDbDataParameter p = CreateParameter(name, type, direction, value);
+				AddParameter(p);
+				return p;
+			}
+
+			/// <summary>A parameter of the provider, not yet added; name may be given with its marker.</summary>
+			public IDbDataParameter CreateParameter(string name, DbType type, ParameterDirection direction, object value)
+			{
 				IDbDataParameter p = c341e68cb9c87377d105e185057de8732.CreateParameter();
 				p.ParameterName = GetCheckedParameterName(name);
 				if ((int)type != -1) p.DbType = type;
 				p.Direction = direction;
 				p.Value = value ?? DBNull.Value;
-				c341e68cb9c87377d105e185057de8732.Parameters.Add(p);
 				return p;
 			}
+
+			public void AddParameter(IDbDataParameter parameter) => c341e68cb9c87377d105e185057de8732.Parameters.Add(parameter);
+
+			/// <summary>The placeholder of a parameter in the SQL text.</summary>
+			public string BuildParamName(string name) => connection.BuildParamName(name);
 
 			public string AddParameterIn(string name, DbType type, object value, int size = -1) => AddParameter(name, type, ParameterDirection.Input, value, size);
 
