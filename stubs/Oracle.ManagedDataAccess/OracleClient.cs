@@ -2,7 +2,7 @@
 // Only the members the project calls. The work is handed on to MySqlConnector against a MariaDB server started
 // with sql_mode=ORACLE (sequences, DUAL, ROWNUM, PL/SQL blocks); setup.sql holds the Oracle dictionary views.
 // What MariaDB's Oracle mode lacks is bridged here: ":name" markers become "@name", NVARCHAR2/NCLOB become
-// VARCHAR2/CLOB, and an index name loses its schema prefix.
+// VARCHAR2/CLOB, an index name loses its schema prefix, and "DELETE t" gets its FROM.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -53,6 +53,7 @@ namespace Oracle.ManagedDataAccess.Client
     {
         private static readonly Regex NationalTypes = new Regex(@"\bN(VARCHAR2|CLOB)\b", RegexOptions.IgnoreCase);
         private static readonly Regex IndexSchema = new Regex(@"(CREATE\s+(UNIQUE\s+)?INDEX\s+)[A-Za-z0-9_$#]+\.", RegexOptions.IgnoreCase);
+        private static readonly Regex DeleteWithoutFrom = new Regex(@"^(\s*DELETE)\s+(?!FROM\b)", RegexOptions.IgnoreCase);
         private readonly MySqlCommand inner = new MySqlCommand();
         private readonly OracleParameterCollection parameters = new OracleParameterCollection();
         private OracleConnection connection;
@@ -105,7 +106,7 @@ namespace Oracle.ManagedDataAccess.Client
         {
             var names = new HashSet<string>(parameters.Items.Select(p => OracleParameterCollection.Bare(p.ParameterName)), StringComparer.OrdinalIgnoreCase);
             string sql = CommandType == CommandType.Text ? RewriteMarkers(CommandText ?? "", names) : CommandText;
-            sql = IndexSchema.Replace(NationalTypes.Replace(sql, "$1"), "$1");
+            sql = DeleteWithoutFrom.Replace(IndexSchema.Replace(NationalTypes.Replace(sql, "$1"), "$1"), "$1 FROM ");
             inner.CommandText = sql;
             inner.CommandType = CommandType;
             inner.Parameters.Clear();

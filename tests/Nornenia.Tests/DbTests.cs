@@ -61,7 +61,7 @@ namespace Nornenia.Tests
                     Assert.True(r.Read() && !r.Read());
 
                 Assert.Equal(1, db.ExecuteDelete(null, schema, "DOCS", "ID", 2));
-                Assert.Equal(1, db.ExecuteTypedDelete(null, table, "Name", DbType.AnsiString, "one"));
+                Assert.Equal(1, db.ExecuteNonQuery(null, "DELETE " + table + " WHERE Name = 'one'"));
                 Assert.True(db.TableIsEmptyEx(null, table));
             }
         }
