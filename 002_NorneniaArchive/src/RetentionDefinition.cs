@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using Nornenia.Audit;
 using Nornenia.Config;
 using System.Text;
-using NorneniaXmlLoaders;
 
 namespace Nornenia.Archive
 {
