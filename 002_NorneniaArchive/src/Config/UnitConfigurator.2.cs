@@ -2,11 +2,9 @@ using log4net;
 using System;
 using System.Data;
 using Nornenia.DB;
-using Nornenia.DB.DBAccess;
-using Nornenia.Plugins;
-using Nornenia.PluginsHelper;
+using static Nornenia.DB.DBAccess;
 using Nornenia.Archive.Config;
-using Nornenia.Archive.Config.Client;
+using A;
 
 namespace Nornenia.Archive.Config
 {
@@ -27,14 +25,14 @@ namespace Nornenia.Archive.Config
       // Any other controlGUID returns false without opening a context or touching the database.
       if (controlGUID == "100784BB-1BD0-4D94-B5EF-1E4A98542582")
       {
-        NorneniaConfigSection.Archive.Unit unitById = this.c31e6a1333f50f0db8e0664caa665b862.units.FindById(unitId);
+        NorneniaConfigSection.Archive.Unit unitById = this.m_ArchiveConfig.units.FindById(unitId);
         // An unknown unitId also returns false with no database work.
         if (unitById != null)
         {
           // Table names come from the unit's editable configuration, so they have to be resolved
           // before any delete runs.
-          TableNames tableNames = ((UnitConfig) this.Edit(unitId)).GetTableNames();
-          NorneniaConfigSection.Archive archive = this.cfd67e4a180ecc582cd9235f0a1086954.archives.FindById(this.cfd67e4a180ecc582cd9235f0a1086954.defaultArchive);
+          TableNames tableNames = ((cd896da54cbbcd510c2c0416213e2605f) this.Edit(unitId)).GetTableNames();
+          NorneniaConfigSection.Archive archive = this.m_GlobalConfig.archives.FindById(this.m_GlobalConfig.defaultArchive);
           DBConnectionLogger dbConnection1 = dbConnection as DBConnectionLogger;
           // Logging mode is chosen when no connection is passed or the connection is a
           // DBConnectionLogger. Any other connection type uses the plain DBContext path, so
@@ -42,9 +40,9 @@ namespace Nornenia.Archive.Config
           bool flag = (object) dbConnection == null || (object) dbConnection1 != null;
           // Only the logging context gets the default archive. In the plain mode this is null, and
           // so are the script logger and the command logger created from it.
-          using (DBContextLogger dbContextLogger = flag ? DBContext.newInstance(dbConnection1, transaction, false, this.c31e6a1333f50f0db8e0664caa665b862, archive) : (DBContextLogger) null)
+          using (DBContextLogger dbContextLogger = flag ? dbConnection1.CreateDBContextLogger(transaction, false, this.m_ArchiveConfig, archive) : (DBContextLogger) null)
           {
-            using (DBContext dbContext = flag ? (DBContext) null : DBContext.newInstance(dbConnection, transaction, false, this.c31e6a1333f50f0db8e0664caa665b862))
+            using (DBContext dbContext = flag ? (DBContext) null : dbConnection.CreateDBContext(transaction, false, this.m_ArchiveConfig))
             {
               // The script logger exists only in logging mode, so every later use of it goes
               // through the null-conditional operator.
@@ -168,17 +166,17 @@ namespace Nornenia.Archive.Config
                         // dbScheme prefix. This runs in both modes and in the same transaction as
                         // the table deletes.
                         if (dbContextLogger == null)
-                          dbContext.Connection.ExecuteDelete(transaction, this.c31e6a1333f50f0db8e0664caa665b862.dbScheme + "audit_formats", "unit_id", (object) unitById.id);
+                          dbContext.Connection.ExecuteDelete(transaction, this.m_ArchiveConfig.dbScheme + "audit_formats", "unit_id", (object) unitById.id);
                         else
-                          ((NorneniaDBConnection) dbContextLogger.Connection).ExecuteDelete(transaction, this.c31e6a1333f50f0db8e0664caa665b862.dbScheme + "audit_formats", "unit_id", (object) unitById.id);
+                          ((NorneniaDBConnection) dbContextLogger.Connection).ExecuteDelete(transaction, this.m_ArchiveConfig.dbScheme + "audit_formats", "unit_id", (object) unitById.id);
                         if (dbContextLogger == null)
-                          dbContext.Connection.ExecuteDelete(transaction, this.c31e6a1333f50f0db8e0664caa665b862.dbScheme + "audit_adv_formats", "unit_id", (object) unitById.id);
+                          dbContext.Connection.ExecuteDelete(transaction, this.m_ArchiveConfig.dbScheme + "audit_adv_formats", "unit_id", (object) unitById.id);
                         else
-                          ((NorneniaDBConnection) dbContextLogger.Connection).ExecuteDelete(transaction, this.c31e6a1333f50f0db8e0664caa665b862.dbScheme + "audit_adv_formats", "unit_id", (object) unitById.id);
+                          ((NorneniaDBConnection) dbContextLogger.Connection).ExecuteDelete(transaction, this.m_ArchiveConfig.dbScheme + "audit_adv_formats", "unit_id", (object) unitById.id);
                         // The unit is dropped from the in-memory configuration only after every
                         // database delete has succeeded. The return value is whatever RemoveById
                         // reports.
-                        result = this.c31e6a1333f50f0db8e0664caa665b862.units.RemoveById(unitById.id);
+                        result = this.m_ArchiveConfig.units.RemoveById(unitById.id);
                       }
                       // The script is committed even when nothing was deleted, so an empty run
                       // still ends the script normally.
@@ -256,14 +254,14 @@ namespace Nornenia.Archive.Config
     /// </summary>
     public void EnsureUnitTables(NorneniaConfigSection norneniaSection, ICreateTable createTableCallback, NorneniaDBConnection connection = null, IDbTransaction transaction = null)
     {
-      NorneniaConfigSection.Archive archive = this.cfd67e4a180ecc582cd9235f0a1086954.archives.FindById(this.cfd67e4a180ecc582cd9235f0a1086954.defaultArchive);
+      NorneniaConfigSection.Archive archive = this.m_GlobalConfig.archives.FindById(this.m_GlobalConfig.defaultArchive);
       DBConnectionLogger dbConnection = connection as DBConnectionLogger;
       // The mode is chosen by the same rule as in Delete: a null connection or a
       // DBConnectionLogger selects the logging context with the default archive.
       bool flag = (object) connection == null || (object) dbConnection != null;
-      using (DBContextLogger dbContextLogger = flag ? DBContext.newInstance(dbConnection, transaction, false, this.c31e6a1333f50f0db8e0664caa665b862, archive) : (DBContextLogger) null)
+      using (DBContextLogger dbContextLogger = flag ? dbConnection.CreateDBContextLogger(transaction, false, this.m_ArchiveConfig, archive) : (DBContextLogger) null)
       {
-        using (DBContext dbContext = flag ? (DBContext) null : DBContext.newInstance(connection, transaction, false, this.c31e6a1333f50f0db8e0664caa665b862))
+        using (DBContext dbContext = flag ? (DBContext) null : connection.CreateDBContext(transaction, false, this.m_ArchiveConfig))
         {
           using (ScriptLogger scriptLogger = dbContextLogger?.Connection.Factory.BeginScript(ScriptType.SCRIPT_TYPE_REGULAR))
           {
@@ -272,11 +270,11 @@ namespace Nornenia.Archive.Config
               // The transaction is taken from the context rather than the argument, so both tables
               // are checked within the context's own transaction. The key columns are passed as
               // one comma-joined string, "id, unit_id", not as two entries.
-              this.EnsureTable((NorneniaDBConnection) dbContextLogger?.Connection ?? dbContext.Connection, flag ? dbContextLogger.Transaction : dbContext.Transaction, this.c31e6a1333f50f0db8e0664caa665b862.dbScheme, "audit_formats", "PRIMARY", new string[1]
+              this.CreateTable((NorneniaDBConnection) dbContextLogger?.Connection ?? dbContext.Connection, flag ? dbContextLogger.Transaction : dbContext.Transaction, this.m_ArchiveConfig.dbScheme, "audit_formats", "PRIMARY", new string[1]
               {
                 "id, unit_id"
               }, createTableCallback);
-              this.EnsureTable((NorneniaDBConnection) dbContextLogger?.Connection ?? dbContext.Connection, flag ? dbContextLogger.Transaction : dbContext.Transaction, this.c31e6a1333f50f0db8e0664caa665b862.dbScheme, "audit_adv_formats", "PRIMARY", new string[1]
+              this.CreateTable((NorneniaDBConnection) dbContextLogger?.Connection ?? dbContext.Connection, flag ? dbContextLogger.Transaction : dbContext.Transaction, this.m_ArchiveConfig.dbScheme, "audit_adv_formats", "PRIMARY", new string[1]
               {
                 "id, unit_id"
               }, createTableCallback);

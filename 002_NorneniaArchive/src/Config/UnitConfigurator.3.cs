@@ -1,11 +1,9 @@
-using Nornenia.Archive.Config.Client;
 using Nornenia.DB;
-using Nornenia.DB.DBAccess;
+using static Nornenia.DB.DBAccess;
+using A;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Nornenia.Archive.Properties;
-using Nornenia.Archive.TableProc;
 
 namespace Nornenia.Archive.Config
 {
@@ -22,7 +20,7 @@ namespace Nornenia.Archive.Config
       // Create builds a unit in two database passes: first the registry tables and the unit's own
       // tables, then the index scripts, initialization commands, column info rows and registration
       // rows, committed once at the end.
-      NorneniaConfigSection.Archive config = _config;
+      NorneniaConfigSection.Archive config = m_ArchiveConfig;
       DatabaseType dbType = config.dbType;
 
       NorneniaConfigSection.Archive.Unit x = new NorneniaConfigSection.Archive.Unit();
@@ -52,7 +50,7 @@ namespace Nornenia.Archive.Config
         else tn.SetToPrefix(settings.TablePrefix, name, config.dbScheme);
       }
       List<string> deleteUnitTablesCmds = new List<string>();
-      NorneniaConfigSection.Archive auConfig = _auConfiguration.archives.FindById(_auConfiguration.defaultArchive);
+      NorneniaConfigSection.Archive auConfig = m_GlobalConfig.archives.FindById(m_GlobalConfig.defaultArchive);
 
       DBConnectionLogger log = connection as DBConnectionLogger;
       // A null connection also takes the logger path, so every later step must work when context
@@ -61,8 +59,8 @@ namespace Nornenia.Archive.Config
 
       // The first pass opens its context with false and the second with true, and only the second
       // pass calls Commit.
-      using (DBContextLogger context = useLogger ? DBContext.NewContext(log, transaction, false, config, auConfig) : null)
-      using (DBContext context2 = useLogger ? null : DBContext.NewContext(connection, transaction, false, config))
+      using (DBContextLogger context = useLogger ? log.CreateDBContextLogger(transaction, false, config, auConfig) : null)
+      using (DBContext context2 = useLogger ? null : connection.CreateDBContext(transaction, false, config))
       using (ScriptLogger script2 = context?.Connection.Factory.BeginScript(ScriptType.Cmd))
       {
         try
@@ -81,11 +79,11 @@ namespace Nornenia.Archive.Config
             {
               using (NorneniaDBCommand cmd = (context == null ? context2 : context).Connection.CreateCommand(context == null ? context2.Transaction : context.Transaction))
               {
-                cmd.CommandTimeout = _commandTimeOut;
-                cmd.CommandText = $"SELECT MAX({Constant.UnitTableUnitId}) FROM {Utils.BuildObjectName(config.dbScheme, Constant.UnitTableName)}";
+                cmd.CommandTimeout = c_CommandTimeout;
+                cmd.CommandText = $"SELECT MAX({Constant.UnitTableUnitId}) FROM {DBAccess.BuildObjectName(config.dbScheme, Constant.UnitTableName)}";
                 // An empty registry gives a null maximum, converted to 0, so lastId becomes 1;
                 // Math.Max keeps whichever is higher of the configured and stored next id.
-                short lastId = Utils.ConvertValue<short>(cmd.ExecuteScalar(), (short)0);
+                short lastId = DBAccess.ConvertValue<short>(cmd.ExecuteScalar(), (short)0);
                 lastId++;
                 unitId = Math.Max(unitId, lastId);
               }
@@ -94,15 +92,15 @@ namespace Nornenia.Archive.Config
             {
               using (NorneniaDBCommand cmd = (context == null ? context2 : context).Connection.CreateCommand(context == null ? context2.Transaction : context.Transaction))
               {
-                cmd.CommandTimeout = _commandTimeOut;
-                cmd.CommandText = $"SELECT {Constant.UnitTableName_Name} FROM {Utils.BuildObjectName(config.dbScheme, Constant.UnitTableName)} WHERE {cmd.AddParameterInValue($"@{Constant.UnitTableUnitId}", unitId)}";
+                cmd.CommandTimeout = c_CommandTimeout;
+                cmd.CommandText = $"SELECT {Constant.UnitTableName_Name} FROM {DBAccess.BuildObjectName(config.dbScheme, Constant.UnitTableName)} WHERE {cmd.AddParameterInValue($"@{Constant.UnitTableUnitId}", unitId)}";
                 using (IDataReader reader = cmd.ExecuteReader())
                 {
                   // A caller-given id that already has a row is rejected with the existing unit's
                   // name, before any unit table is created.
                   if (reader.Read())
                   {
-                    throw new ArgumentException(string.Format(Nornenia.Archive.Properties.Resources.UnitId_Already_Used, unitId, reader.GetString(0)));
+                    throw new ArgumentException(string.Format(RES.UnitId_Already_Used, unitId, reader.GetString(0)));
                   }
                 }
               }
@@ -125,7 +123,7 @@ namespace Nornenia.Archive.Config
 
       x.name = name;
       x.id = unitId;
-      EID eid = new EID(_auConfiguration.LocationID, config.id, unitId);
+      EID eid = new EID(m_GlobalConfig.LocationID, config.id, unitId);
 
       List<string> tablesCmd = new List<string>(),
         descInitNew = new List<string>(),
@@ -179,8 +177,8 @@ namespace Nornenia.Archive.Config
 
         // The ERP link initialization is built with the unit's EID prefix, so it depends on unitId
         // having been finally resolved above.
-        descInitNew.Add(DB_MakeSapArchLinkInitialization(config.dbType, tn.Desc, eid.Prefix()));
-        descInitNew.AddRange(DB_MakeSapArchLinkComputedFields(config.dbType, tn.Cont));
+        descInitNew.Add(Create_DescTable_AU_SITE(config.dbType, tn.Desc, eid.Prefix()));
+        descInitNew.AddRange(Create_Content_Tables_Indexes_SITE(config.dbType, tn.Cont));
       }
 
       if (options.HasFlag(UnitCreationOptions.SAP_ERPatNORNENIA))
@@ -287,8 +285,8 @@ namespace Nornenia.Archive.Config
       // they run last in the second pass.
       descInitNew.AddRange(deleteUnitTablesCmds); // add cleanup at the end of the command
       
-      using (DBContextLogger context = useLogger ? DBContext.NewContext(log, transaction, true, config, auConfig) : null)
-      using (DBContext context2 = useLogger ? null : DBContext.NewContext(connection, transaction, true, config))
+      using (DBContextLogger context = useLogger ? log.CreateDBContextLogger(transaction, true, config, auConfig) : null)
+      using (DBContext context2 = useLogger ? null : connection.CreateDBContext(transaction, true, config))
       using (ScriptLogger script2 = context?.Connection.Factory.BeginScript(ScriptType.Cmd))
       {
         try
@@ -298,22 +296,22 @@ namespace Nornenia.Archive.Config
           {
             if (useLogger)
             {
-              cmd.CommandTimeout = _commandTimeOut;
+              cmd.CommandTimeout = c_CommandTimeout;
             }
             else
             {
-              cmd2.CommandTimeout = _commandTimeOut;
+              cmd2.CommandTimeout = c_CommandTimeout;
             }
 
             foreach (string txt in tablesCmd)
             {
               if (useLogger)
               {
-                cmd.CommandText = PreprocessCommandText(txt);
+                cmd.CommandText = ReplaceSQL(txt);
               }
               else
               {
-                cmd2.CommandText = PreprocessCommandText(txt);
+                cmd2.CommandText = ReplaceSQL(txt);
               }
 
               // The command that was created is the one executed; the other stays null for the
@@ -326,11 +324,11 @@ namespace Nornenia.Archive.Config
               string cmdText = s;
               if (useLogger)
               {
-                cmd.CommandText = PreprocessCommandText(cmdText);
+                cmd.CommandText = ReplaceSQL(cmdText);
               }
               else
               {
-                cmd2.CommandText = PreprocessCommandText(cmdText);
+                cmd2.CommandText = ReplaceSQL(cmdText);
               }
 
               if (cmd == null) cmd2.ExecuteNonQuery();
@@ -365,7 +363,7 @@ namespace Nornenia.Archive.Config
             }
 
             //Backward compatibility
-            if (_auConfiguration.Nornenia3Compatible)
+            if (m_GlobalConfig.Nornenia3Compatible)
             {
               foreach (CollationItem item in _collationItemsNornenia3)
               {
@@ -407,7 +405,7 @@ namespace Nornenia.Archive.Config
 
           // The in-memory configuration gains the unit before Commit; if Commit throws, the unit
           // stays in _config.units although the database work is not committed.
-          _config.units.Add(x);
+          m_ArchiveConfig.units.Add(x);
 
           if (useLogger)
           {

@@ -4,12 +4,10 @@ using System.Configuration;
 using System.Data;
 using System.Linq;
 using Nornenia;
-using Nornenia.Archive.API;
 using Nornenia.Archive.Config;
-using Nornenia.Archive.Config.Client;
 using Nornenia.DB;
-using Nornenia.DB.DBAccess;
-using Nornenia.Match;
+using static Nornenia.DB.DBAccess;
+using A;
 using Nornenia.Utils;
 
 
@@ -78,7 +76,7 @@ namespace Nornenia.Archive.Config
 			if ( unit == null)
 				throw new NorneniaKeyNotFoundException(null, LangString.CreateOwnRes(RES.Unit__, id, m_ArchiveConfig.id));
 
-			return new UnitEditor(this, unit);
+			return new cd896da54cbbcd510c2c0416213e2605f(this, unit);
 		}
 
 
@@ -104,18 +102,18 @@ namespace Nornenia.Archive.Config
 
             // Only the Sql database type offers the date/time, small integer, currency and single
             // types; every other type gets the shorter list.
-            if (dbType == DatabaseType.Sql)
+            if (dbType == DatabaseType.SQLSERVER)
             {
-                types.Add( new ColumnType( DbType.AnsiString,   RES.s_col_db_type_AnsiString,   LenType.mandatory));
-                types.Add( new ColumnType( DbType.AnsiStringFixedLength, RES.s_col_db_type_AnsiStringFixedLength, LenType.mandatory));
-                types.Add( new ColumnType( DbType.StringFixedLength, RES.s_col_db_type_StringFixedLength, LenType.mandatory));
-                types.Add( new ColumnType( DbType.String,RES.s_col_db_type_String, LenType.mandatory));
+                types.Add( new ColumnType( DbType.AnsiString,   RES.s_col_db_type_AnsiString,   LenType.len));
+                types.Add( new ColumnType( DbType.AnsiStringFixedLength, RES.s_col_db_type_AnsiStringFixedLength, LenType.len));
+                types.Add( new ColumnType( DbType.StringFixedLength, RES.s_col_db_type_StringFixedLength, LenType.len));
+                types.Add( new ColumnType( DbType.String,RES.s_col_db_type_String, LenType.len));
                 types.Add( new ColumnType( DbType.Date,RES.s_col_db_type_Date,LenType.none));
                 types.Add( new ColumnType( DbType.Time,RES.s_col_db_type_Time,LenType.none));
                 types.Add( new ColumnType( DbType.DateTime ,RES.s_col_db_type_DateTime,LenType.none));
-                types.Add( new ColumnType( DbType.Decimal ,RES.s_col_db_type_Decimal,LenType.onlyMax));
+                types.Add( new ColumnType( DbType.Decimal ,RES.s_col_db_type_Decimal,LenType.prec));
                 // Decimal appears twice, and the two entries differ only in their display text.
-                types.Add( new ColumnType( DbType.Decimal ,RES.s_col_db_type_DecimalWithPoint,LenType.onlyMax));
+                types.Add( new ColumnType( DbType.Decimal ,RES.s_col_db_type_DecimalWithPoint,LenType.prec));
                 types.Add( new ColumnType( DbType.SByte,RES.s_col_db_type_SByte,LenType.none));
                 types.Add( new ColumnType( DbType.Int16 ,RES.s_col_db_type_Int16,LenType.none));
                 types.Add( new ColumnType( DbType.Int32 ,RES.s_col_db_type_Int32 ,LenType.none));
@@ -126,16 +124,16 @@ namespace Nornenia.Archive.Config
             }
             else
             {
-                types.Add(new ColumnType(DbType.AnsiStringFixedLength, RES.s_col_db_type_AnsiStringFixedLength, LenType.mandatory));
-                types.Add(new ColumnType(DbType.AnsiString, RES.s_col_db_type_AnsiString, LenType.mandatory));
-                types.Add(new ColumnType(DbType.StringFixedLength, RES.s_col_db_type_StringFixedLength, LenType.mandatory));
-                types.Add(new ColumnType(DbType.String, RES.s_col_db_type_String, LenType.mandatory));
+                types.Add(new ColumnType(DbType.AnsiStringFixedLength, RES.s_col_db_type_AnsiStringFixedLength, LenType.len));
+                types.Add(new ColumnType(DbType.AnsiString, RES.s_col_db_type_AnsiString, LenType.len));
+                types.Add(new ColumnType(DbType.StringFixedLength, RES.s_col_db_type_StringFixedLength, LenType.len));
+                types.Add(new ColumnType(DbType.String, RES.s_col_db_type_String, LenType.len));
                 types.Add(new ColumnType(DbType.Date, RES.s_col_db_type_Date, LenType.none));
-                types.Add(new ColumnType(DbType.Decimal, RES.s_col_db_type_Decimal, LenType.onlyMax));
+                types.Add(new ColumnType(DbType.Decimal, RES.s_col_db_type_Decimal, LenType.prec));
                 types.Add(new ColumnType(DbType.Int32, RES.s_col_db_type_Int32, LenType.none));
                 types.Add(new ColumnType(DbType.Int64, RES.s_col_db_type_Int64, LenType.none));
                 // Outside Sql, Double takes a scale instead of having no length.
-                types.Add(new ColumnType(DbType.Double, RES.s_col_db_type_Double, LenType.scale));
+                types.Add(new ColumnType(DbType.Double, RES.s_col_db_type_Double, LenType.precAndScale));
 
             }
             return types;
@@ -152,7 +150,7 @@ namespace Nornenia.Archive.Config
         {
             // Names are compared with ordinal, case-sensitive equality, so names that differ only
             // in case do not count as a clash.
-            if ( colParams.FindIndex(delegate(Column col) { return col.name == colName; }) >= 0)
+            if ( colParams.FindIndex(delegate(Column col) { return col.colName == colName; }) >= 0)
                 return false;
 
             return true;
@@ -222,10 +220,10 @@ namespace Nornenia.Archive.Config
             NorneniaConfigSection.Archive arch = m_GlobalConfig.archives.FindById(m_GlobalConfig.defaultArchive);
             // A new logging context is always built, either on the caller's connection and
             // transaction or on a fresh connection, and it is disposed at the end of this method.
-            DBContextLogger logger2 = (logger != null)?DBContextFactory.CreateLoggerFrom(logger.Connection, logger.Transaction, true, m_ArchiveConfig, arch):null;
+            DBContextLogger logger2 = (logger != null)?logger.Connection.CreateDBContextLogger( logger.Transaction, true, m_ArchiveConfig, arch):null;
             if (logger2 == null)
             {
-                logger2 = DBContextFactory.CreateLoggerFrom(null,null, true, m_ArchiveConfig, arch);
+                logger2 = DBContextExtensions.CreateDBContextLogger(null, null, true, m_ArchiveConfig, arch);
             }
 
 
@@ -272,10 +270,10 @@ namespace Nornenia.Archive.Config
 		internal void SqlExecuteNonQuery(string sqlText, DBContextLogger logger)
 		{
             NorneniaConfigSection.Archive arch = m_GlobalConfig.archives.FindById(m_GlobalConfig.defaultArchive);
-            DBContextLogger logger2 = (logger != null) ? DBContextFactory.CreateLoggerFrom(logger.Connection, logger.Transaction, true, m_ArchiveConfig,arch) : null;
+            DBContextLogger logger2 = (logger != null) ? logger.Connection.CreateDBContextLogger( logger.Transaction, true, m_ArchiveConfig,arch) : null;
             if (logger2 == null)
             {
-                logger2 = DBContextFactory.CreateLoggerFrom(null, null, true, m_ArchiveConfig, arch);
+                logger2 = DBContextExtensions.CreateDBContextLogger(null, null, true, m_ArchiveConfig, arch);
             }
 
             using (logger2)
@@ -414,8 +412,8 @@ namespace Nornenia.Archive.Config
             // DBContext.
             bool loggerMode = connection == null || conLogger != null;
 
-            using (DBContextLogger logger = loggerMode?DBContextFactory.CreateLoggerFrom(conLogger, transaction, false, m_ArchiveConfig, arch):null)
-            using (DBContext context = loggerMode ? null : DBContextFactory.CreateContextFrom(connection, transaction, false, m_ArchiveConfig) ) 
+            using (DBContextLogger logger = loggerMode?conLogger.CreateDBContextLogger( transaction, false, m_ArchiveConfig, arch):null)
+            using (DBContext context = loggerMode ? null : connection.CreateDBContext( transaction, false, m_ArchiveConfig) ) 
             using (ScriptLogger script=logger?.Connection.Factory.BeginScript(ScriptType.ExplizitStatement))
             {
 

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using log4net;
-using Nornenia.Archive.API;
 using Nornenia.DB;
-using Nornenia.DB.Config;
-using Nornenia.Match;
+using static Nornenia.DB.DBAccess;
 using Nornenia.Archive.Config;
 
 namespace Nornenia.Archive.Config
@@ -19,7 +17,7 @@ namespace Nornenia.Archive.Config
             /// against the single value passed in, and SAP_ERPatNORNENIA and SAP_ERPatNORNENIA_Only
             /// share one branch. A value that matches no branch changes nothing.
             /// </summary>
-            public void AddFeature(UnitCreationOptions feature, Nornenia.DB.DBAccess.DBContextLogger dbContextLogger)
+            public void AddFeature(UnitCreationOptions feature, DBContextLogger dbContextLogger)
             {
                 // The basic, flat and thumbnail features each go through Create_DescTable_AU,
                 // always with the flag set to true. Only the table type and the two script
@@ -42,7 +40,7 @@ namespace Nornenia.Archive.Config
                     executeSql.AddRange(execEformsCt);
                     executeSql.AddRange(execEformCaCt);
 
-                    c456c4f2986e2f333f39a9d92f5dd750a.ExecuteSQL(executeSql.ToArray(), dbContextLogger);
+                    c456c4f2986e2f333f39a9d92f5dd750a.SqlExecuteNonQuery(executeSql.ToArray(), dbContextLogger);
                 }
 
                 if (feature == UnitCreationOptions.SAP)
@@ -63,8 +61,8 @@ namespace Nornenia.Archive.Config
                     // ColumnMissing check below sees the schema as it was on entry, and a column
                     // added by this batch is seen only on a later call. Repeat calls therefore
                     // queue only the columns still absent.
-                    List<Nornenia.DB.Config.Column> ctCols = Create_Indexes_Columns(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.Desc, true);
-                    List<Nornenia.DB.Config.Column> contCols = Create_Indexes_Columns(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.Cont, true);
+                    List<ColumnInfo> ctCols = Create_Indexes_Columns(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.Desc, true);
+                    List<ColumnInfo> contCols = Create_Indexes_Columns(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.Cont, true);
 
                     if (UnitConfigurator.ColumnMissing(ctCols, "ContextStatus"))
                     {
@@ -141,17 +139,17 @@ namespace Nornenia.Archive.Config
 
                     // The EID is built from the archive location, the site id and the unit id.
                     // Only its Prefix() is used, in the site statement below.
-                    EID PAMEID = new EID(c456c4f2986e2f333f39a9d92f5dd750a.ArchiveConfig.LocationID, c456c4f2986e2f333f39a9d92f5dd750a.NORNENIASite.id, c6bf45a5da191a4393bc1490719e14aeb.id);
+                    EID PAMEID = new EID(c456c4f2986e2f333f39a9d92f5dd750a.m_GlobalConfig.LocationID, c456c4f2986e2f333f39a9d92f5dd750a.m_ArchiveConfig.id, c6bf45a5da191a4393bc1490719e14aeb.id);
 
                     // The site statements are appended on every SAP call, whether or not any
                     // column was missing. So the batch below is never empty.
-                    sql.Add(UnitConfigurator.Create_DescTable_AU_SITE(c456c4f2986e2f333f39a9d92f5dd750a.NORNENIASite.dbType, tn.Desc, PAMEID.Prefix()));
+                    sql.Add(UnitConfigurator.Create_DescTable_AU_SITE(c456c4f2986e2f333f39a9d92f5dd750a.m_ArchiveConfig.dbType, tn.Desc, PAMEID.Prefix()));
 
-                    sql.AddRange(UnitConfigurator.Create_Content_Tables_Indexes_SITE(c456c4f2986e2f333f39a9d92f5dd750a.NORNENIASite.dbType, tn.Cont));
+                    sql.AddRange(UnitConfigurator.Create_Content_Tables_Indexes_SITE(c456c4f2986e2f333f39a9d92f5dd750a.m_ArchiveConfig.dbType, tn.Cont));
 
                     // Nothing in the SAP branch reaches the database before this point. All queued
                     // statements go in one ExecuteSQL call, in the order they were added.
-                    c456c4f2986e2f333f39a9d92f5dd750a.ExecuteSQL(sql.ToArray(), dbContextLogger);
+                    c456c4f2986e2f333f39a9d92f5dd750a.SqlExecuteNonQuery(sql.ToArray(), dbContextLogger);
                 }
 
                 if (feature == UnitCreationOptions.SAP_ERPatNORNENIA || feature == UnitCreationOptions.SAP_ERPatNORNENIA_Only)
@@ -168,7 +166,7 @@ namespace Nornenia.Archive.Config
                     // This branch checks only the description table; no content-table columns are
                     // examined. If every column already exists, the array passed to ExecuteSQL is
                     // empty.
-                    List<Nornenia.DB.Config.Column> ctCols = Create_Indexes_Columns(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, descTable, true);
+                    List<ColumnInfo> ctCols = Create_Indexes_Columns(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, descTable, true);
 
                     if (UnitConfigurator.ColumnMissing(ctCols, "GUID"))
                     {
@@ -207,7 +205,7 @@ namespace Nornenia.Archive.Config
                         sql.Add(appDocType);
                     }
 
-                    c456c4f2986e2f333f39a9d92f5dd750a.ExecuteSQL(sql.ToArray(), dbContextLogger);
+                    c456c4f2986e2f333f39a9d92f5dd750a.SqlExecuteNonQuery(sql.ToArray(), dbContextLogger);
                 }
 
                 if (feature == UnitCreationOptions.NorneniaLocalStorage)
@@ -219,15 +217,15 @@ namespace Nornenia.Archive.Config
                     // activity column is added to any of them.
                     string m_ls_func = c456c4f2986e2f333f39a9d92f5dd750a.ReplaceSQL(DBAccess.TableNameSQL.CONTROLCTABLE_LS_ADDFUNC);
                     c456c4f2986e2f333f39a9d92f5dd750a.ReplaceSQL(DBAccess.TableNameSQL.CONTROLDESCRTABLE_UAU_SAPContextStatus);
-                    bool m1 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.Cont, DBAccess.TableNameSQL.CONTROLCTABLE_LS_FIELD, m_ls_func, dbContextLogger);
-                    bool m2 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.ContV, DBAccess.TableNameSQL.CONTROLCTABLE_LS_FIELD, m_ls_func, dbContextLogger);
-                    bool m3 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.Ext, DBAccess.TableNameSQL.CONTROLCTABLE_LS_FIELD, m_ls_func, dbContextLogger);
-                    bool m4 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.ExtV, DBAccess.TableNameSQL.CONTROLCTABLE_LS_FIELD, m_ls_func, dbContextLogger);
+                    bool m1 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.Cont, DBAccess.TableNameSQL.CONTROLCTABLE_LS_FIELD, m_ls_func, dbContextLogger);
+                    bool m2 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.ContV, DBAccess.TableNameSQL.CONTROLCTABLE_LS_FIELD, m_ls_func, dbContextLogger);
+                    bool m3 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.Ext, DBAccess.TableNameSQL.CONTROLCTABLE_LS_FIELD, m_ls_func, dbContextLogger);
+                    bool m4 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.ExtV, DBAccess.TableNameSQL.CONTROLCTABLE_LS_FIELD, m_ls_func, dbContextLogger);
 
-                    bool a1 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.Cont, DBAccess.TableNameSQL.CONTROLCTABLE_LS_ACTIV, m_ls_func, dbContextLogger);
-                    bool a2 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.ContV, DBAccess.TableNameSQL.CONTROLCTABLE_LS_ACTIV, m_ls_func, dbContextLogger);
-                    AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.Ext, DBAccess.TableNameSQL.CONTROLCTABLE_LS_ACTIV, m_ls_func, dbContextLogger);
-                    AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.ExtV, DBAccess.TableNameSQL.CONTROLCTABLE_LS_ACTIV, m_ls_func, dbContextLogger);
+                    bool a1 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.Cont, DBAccess.TableNameSQL.CONTROLCTABLE_LS_ACTIV, m_ls_func, dbContextLogger);
+                    bool a2 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.ContV, DBAccess.TableNameSQL.CONTROLCTABLE_LS_ACTIV, m_ls_func, dbContextLogger);
+                    AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.Ext, DBAccess.TableNameSQL.CONTROLCTABLE_LS_ACTIV, m_ls_func, dbContextLogger);
+                    AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.ExtV, DBAccess.TableNameSQL.CONTROLCTABLE_LS_ACTIV, m_ls_func, dbContextLogger);
                 }
                 if (feature == UnitCreationOptions.DocHash)
                 {
@@ -245,29 +243,29 @@ namespace Nornenia.Archive.Config
                     // The enum statement runs only when AddNewColumn returns true for the base
                     // description table. DescV receives the same column but never the enum
                     // statement.
-                    if (AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.Desc, DBAccess.TableNameSQL.CONTROLDESCRTABLE_DH_ALGO, m_ls_func, dbContextLogger))
+                    if (AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.Desc, DBAccess.TableNameSQL.CONTROLDESCRTABLE_DH_ALGO, m_ls_func, dbContextLogger))
                     {
                         string sql = string.Format(DBAccess.TableNameSQL.CONTROLDESCRTABLE_DH_ALGOENUM, schema, tabname);
 
                         sql = c456c4f2986e2f333f39a9d92f5dd750a.ReplaceOptionalScheme(sql);
 
-                        c456c4f2986e2f333f39a9d92f5dd750a.ExecuteSQL(sql, dbContextLogger);
+                        c456c4f2986e2f333f39a9d92f5dd750a.SqlExecuteNonQuery(sql, dbContextLogger);
                     }
 
-                    AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.DescV, DBAccess.TableNameSQL.CONTROLDESCRTABLE_DH_ALGO, m_ls_func, dbContextLogger);
+                    AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.DescV, DBAccess.TableNameSQL.CONTROLDESCRTABLE_DH_ALGO, m_ls_func, dbContextLogger);
 
                     // Same pattern as the algorithm column: the hash enum statement is tied to the
                     // AddNewColumn result on tn.Desc alone.
-                    if (AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.Desc, DBAccess.TableNameSQL.CONTROLDESCRTABLE_DH_HASH, m_ls_func, dbContextLogger))
+                    if (AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.Desc, DBAccess.TableNameSQL.CONTROLDESCRTABLE_DH_HASH, m_ls_func, dbContextLogger))
                     {
                         string sql = string.Format(DBAccess.TableNameSQL.CONTROLDESCRTABLE_DH_HASHENUM, schema, tabname);
 
                         sql = c456c4f2986e2f333f39a9d92f5dd750a.ReplaceOptionalScheme(sql);
 
-                        c456c4f2986e2f333f39a9d92f5dd750a.ExecuteSQL(sql, dbContextLogger);
+                        c456c4f2986e2f333f39a9d92f5dd750a.SqlExecuteNonQuery(sql, dbContextLogger);
                     }
 
-                    AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.DescV, DBAccess.TableNameSQL.CONTROLDESCRTABLE_DH_HASH, m_ls_func, dbContextLogger);
+                    AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.DescV, DBAccess.TableNameSQL.CONTROLDESCRTABLE_DH_HASH, m_ls_func, dbContextLogger);
                 }
                 if (feature == UnitCreationOptions.HybridStore)
                 {
@@ -277,10 +275,10 @@ namespace Nornenia.Archive.Config
 
                     // The hybrid-store column goes to the same four tables as local storage, in
                     // the order Cont, ContV, Ext, ExtV.
-                    bool m1 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.Cont, DBAccess.TableNameSQL.CONTROLCTABLE_UAU_NORNENIA4THSTX, sql, dbContextLogger);
-                    bool m2 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.ContV, DBAccess.TableNameSQL.CONTROLCTABLE_UAU_NORNENIA4THSTX, sql, dbContextLogger);
-                    bool m3 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.Ext, DBAccess.TableNameSQL.CONTROLCTABLE_UAU_NORNENIA4THSTX, sql, dbContextLogger);
-                    bool m4 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.ExtV, DBAccess.TableNameSQL.CONTROLCTABLE_UAU_NORNENIA4THSTX, sql, dbContextLogger);
+                    bool m1 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.Cont, DBAccess.TableNameSQL.CONTROLCTABLE_UAU_NORNENIA4THSTX, sql, dbContextLogger);
+                    bool m2 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.ContV, DBAccess.TableNameSQL.CONTROLCTABLE_UAU_NORNENIA4THSTX, sql, dbContextLogger);
+                    bool m3 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.Ext, DBAccess.TableNameSQL.CONTROLCTABLE_UAU_NORNENIA4THSTX, sql, dbContextLogger);
+                    bool m4 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.ExtV, DBAccess.TableNameSQL.CONTROLCTABLE_UAU_NORNENIA4THSTX, sql, dbContextLogger);
                 }
                 if (feature == UnitCreationOptions.AttachmentSplit)
                 {
@@ -290,8 +288,8 @@ namespace Nornenia.Archive.Config
 
                     // The attachment-split column is added only to the two content tables, Cont
                     // and ContV.
-                    bool m1 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.Cont, DBAccess.TableNameSQL.CONTROLCTABLE_UAU_NORNENIA4QXML, sql, dbContextLogger);
-                    bool m2 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.dbContextNORNENIA, tn.ContV, DBAccess.TableNameSQL.CONTROLCTABLE_UAU_NORNENIA4QXML, sql, dbContextLogger);
+                    bool m1 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.Cont, DBAccess.TableNameSQL.CONTROLCTABLE_UAU_NORNENIA4QXML, sql, dbContextLogger);
+                    bool m2 = AddNewColumn(c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory, tn.ContV, DBAccess.TableNameSQL.CONTROLCTABLE_UAU_NORNENIA4QXML, sql, dbContextLogger);
                 }
             }
         }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Nornenia.DB;
-using Nornenia.DB.DBAccess;
+using static Nornenia.DB.DBAccess;
 using log4net;
 
 namespace Nornenia.Archive.Config
@@ -15,12 +15,12 @@ namespace Nornenia.Archive.Config
             public bool EnsureNorneniaArchiveColumns(DBContextLogger dbContextLogger)
             {
                 TableNames names =
-                    c456c4f2986e2f333f39a9d92f5dd750a.ConnectionOb.UnitTables[
+                    c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory.Units[
                         (int)c6bf45a5da191a4393bc1490719e14aeb.id].TableNames;
-                DbConnOb.DbConnectionOb c = c456c4f2986e2f333f39a9d92f5dd750a.ConnectionOb;
+                DBAccessRegistry.DBAccessFactory c = c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory;
                 // This is the length passed for the added NORNENIA_TS columns. SQL Server gets its
                 // own value, and every other database type gets "8000".
-                string size7 = (c.DbType == DatabaseType.SqlServer ?  I.en("50") : "8000" );
+                string size7 = (c.DbType == DatabaseType.SQLSERVER ?  I.en("50") : "8000" );
                 bool columnData = false;
                 bool columnDataV = false;
                 bool columnExt = false;
@@ -53,11 +53,11 @@ namespace Nornenia.Archive.Config
             public bool EnsurePrimaryKey(TableType tab, DBContextLogger dbContextLogger)
             {
                 TableNames names =
-                    c456c4f2986e2f333f39a9d92f5dd750a.ConnectionOb.UnitTables[
+                    c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory.Units[
                         (int)c6bf45a5da191a4393bc1490719e14aeb.id].TableNames;
-                DbConnOb.DbConnectionOb c = c456c4f2986e2f333f39a9d92f5dd750a.ConnectionOb;
+                DBAccessRegistry.DBAccessFactory c = c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory;
                 string[] sqls = EnsurePrimaryKeySql( tab );
-                c456c4f2986e2f333f39a9d92f5dd750a.ExecuteSql( sqls, dbContextLogger );
+                c456c4f2986e2f333f39a9d92f5dd750a.SqlExecuteNonQuery( sqls, dbContextLogger );
                 // Returns true only if key statements were generated and handed to ExecuteSql. A
                 // table that already had a key returns false.
                 return ( sqls != null && sqls.Length > 0 );
@@ -66,9 +66,9 @@ namespace Nornenia.Archive.Config
             public string[] EnsurePrimaryKeySql(TableType tab)
             {
                 TableNames names =
-                    c456c4f2986e2f333f39a9d92f5dd750a.ConnectionOb.UnitTables[
+                    c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory.Units[
                         (int)c6bf45a5da191a4393bc1490719e14aeb.id].TableNames;
-                using (NorneniaDBConnection db = c456c4f2986e2f333f39a9d92f5dd750a.ConnectionOb.OpenConnection())
+                using (NorneniaDBConnection db = c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory.OpenNorneniaConnection())
                 {
 
                     string owner;
@@ -95,15 +95,15 @@ namespace Nornenia.Archive.Config
                                 primaryKeyColName = (I.en ("SECTION") );
                                 break;
                         }
-                        string alterString = string.Format(I.en("ALTER TABLE {0} ADD CONSTRAINT {1} PRIMARY KEY ({2})"), owner, tabName, primaryKeyColName);
-                        if (db.TypeOfDb == DatabaseType.SqlServer)
+                        string alterString = string.Format(I.en("ALTER TABLE {0} ADD CONSTRAINT {1} PRIMARY KEY ({2})"), GetTableName(tab), "PK_" + tabName, primaryKeyColName);
+                        if (db.TypeOfDb == DatabaseType.SQLSERVER)
                         {
                             // On SQL Server, the first statement drops the table's first unique
                             // constraint, if there is one, and then makes the key column NOT NULL
                             // before the primary key is added. A primary key column cannot be
                             // nullable, so this statement must run before the ALTER TABLE in
                             // alterString.
-                            string removeConstraint = string.Format(I.en("declare @NAME  SYSNAME;\nselect @NAME = (SELECT TOP 1 NAME FROM SYS.SYSOBJECTS WHERE XTYPE = 'uq' AND PARENT_OBJ= OBJECT_ID('{1}'));\nIF EXISTS (SELECT NAME FROM SYS.SYSOBJECTS WHERE name = @NAME) \nbegin ALTER TABLE {1} DROP CONSTRAINT [{2}] end;\nALTER TABLE {1} ALTER COLUMN {3} VARCHAR({4}) NOT NULL"), owner, tabName, primaryKeyColName);
+                            string removeConstraint = string.Format(I.en("declare @NAME  SYSNAME;\nselect @NAME = (SELECT TOP 1 NAME FROM SYS.SYSOBJECTS WHERE XTYPE = 'uq' AND PARENT_OBJ= OBJECT_ID('{1}'));\nIF EXISTS (SELECT NAME FROM SYS.SYSOBJECTS WHERE name = @NAME) \nbegin ALTER TABLE {1} DROP CONSTRAINT [{2}] end;\nALTER TABLE {1} ALTER COLUMN {3} VARCHAR({4}) NOT NULL"), owner, GetTableName(tab), primaryKeyColName, primaryKeyColName, 50);
                         // The order matters: the constraint drop and column change must come
                         // before adding the primary key.
                         return new string[] { removeConstraint, alterString };
@@ -127,8 +127,8 @@ namespace Nornenia.Archive.Config
               TableType tabType,
               Boolean includeSystem)
             {
-                TableNames names = c456c4f2986e2f333f39a9d92f5dd750a.ConnectionOb.UnitTables[(int)c6bf45a5da191a4393bc1490719e14aeb.id].TableNames;
-                DbConnOb.DbConnectionOb c = c456c4f2986e2f333f39a9d92f5dd750a.ConnectionOb;
+                TableNames names = c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory.Units[(int)c6bf45a5da191a4393bc1490719e14aeb.id].TableNames;
+                DBAccessRegistry.DBAccessFactory c = c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory;
                 // Only Description and Content can be listed here. Any other table type lists the
                 // content table.
                 String tabName = (TableType.Description == tabType) ? names.Desc : names.Cont;
@@ -136,7 +136,7 @@ namespace Nornenia.Archive.Config
             }
 
             public List<Column> ListNorneniaColumns(
-            DbConnOb.DbConnectionOb c,
+            DBAccessRegistry.DBAccessFactory c,
               String tableName,
               Boolean includeSystem)
             {
@@ -151,7 +151,7 @@ namespace Nornenia.Archive.Config
                     owner = c.Schema;
                 }
 
-                using (NorneniaDBConnection db = c.OpenConnection())
+                using (NorneniaDBConnection db = c.OpenNorneniaConnection())
                 {
                     List<ColumnInfo> colsInfo = db.ReadTableColums(null, Nornenia.DB.DBAccess.BuildObjectName(owner, objName));
                     List<Column> ret = new List<Column>();
@@ -213,7 +213,7 @@ namespace Nornenia.Archive.Config
                 // A NOT NULL column can only be added to an empty table. Existing rows would have
                 // no value for it.
                 EnsureNullableOrEmpty(tabType, nullable);
-                c456c4f2986e2f333f39a9d92f5dd750a.ExecuteSql(sql, dbContextLogger);
+                c456c4f2986e2f333f39a9d92f5dd750a.SqlExecuteNonQuery(sql, dbContextLogger);
             }
 
 
@@ -234,7 +234,7 @@ namespace Nornenia.Archive.Config
             {
                 string[] sql = AddColumnSql(tabType, name, typeDefinition, nullable, true);
                 EnsureNullableOrEmpty(tabType, nullable);
-                c456c4f2986e2f333f39a9d92f5dd750a.ExecuteSql(sql, dbContextLogger);
+                c456c4f2986e2f333f39a9d92f5dd750a.SqlExecuteNonQuery(sql, dbContextLogger);
             }
 
             public void AlterColumn(
@@ -254,7 +254,7 @@ namespace Nornenia.Archive.Config
             {
                 string[] sql = AlterColumnSql(tabType, name, typeDefinition, nullable);
                 EnsureNullableOrEmpty(tabType, nullable);
-                c456c4f2986e2f333f39a9d92f5dd750a.ExecuteSql(sql, dbContextLogger);
+                c456c4f2986e2f333f39a9d92f5dd750a.SqlExecuteNonQuery(sql, dbContextLogger);
             }
 
             public void AddColumn(TableType tabType, ColumnType newColumn, string name, int len1, int len2, bool nullable)
@@ -265,7 +265,7 @@ namespace Nornenia.Archive.Config
             {
                 string[] sql = AddColumnSql(tabType, newColumn, name, len1, len2, nullable);
                 EnsureNullableOrEmpty(tabType, nullable);
-                c456c4f2986e2f333f39a9d92f5dd750a.ExecuteSql(sql, dbContextLogger);
+                c456c4f2986e2f333f39a9d92f5dd750a.SqlExecuteNonQuery(sql, dbContextLogger);
             }
             /// <summary>
             /// Nullable columns are always allowed. A non-nullable change is refused with
@@ -281,7 +281,7 @@ namespace Nornenia.Archive.Config
                 {
                     // Only the unversioned table is checked, never the versioned one.
                     String tname = GetTableName(tabType, false);
-                    if (!c456c4f2986e2f333f39a9d92f5dd750a.IsTableEmpty(tname))
+                    if (!c456c4f2986e2f333f39a9d92f5dd750a.TableIsEmptyEx(tname))
                     {
                         throw new NorneniaTableNotEmpty(this, tname);
                     }
@@ -311,15 +311,15 @@ namespace Nornenia.Archive.Config
                 string notZero = !c456c4f2986e2f333f39a9d92f5dd750a.EmptyStringIsNull ? I.en("")
                    : "";
                 string cnt = string.Format(I.en("SELECT COUNT({3}) FROM {0} WHERE {1} <> '{2}'"),
-                  tabName, name, notZero);
+                  tabName, name, notZero, name);
                 // A column is dropped only when the count query returns 0, meaning no row holds a
                 // value in it. Otherwise NorneniaColumnNotEmptyException is thrown and no SQL runs.
-                if (Convert.ToInt32(c456c4f2986e2f333f39a9d92f5dd750a.ExecuteScalar(cnt)) != 0)
+                if (Convert.ToInt32(c456c4f2986e2f333f39a9d92f5dd750a.SqlExecuteScalar(cnt)) != 0)
                 {
                     throw new NorneniaColumnNotEmptyException(this, name);
                 }
                 string[] sql = DelColumnSql(tabType, name);
-                c456c4f2986e2f333f39a9d92f5dd750a.ExecuteSql(sql, dbContextLogger);
+                c456c4f2986e2f333f39a9d92f5dd750a.SqlExecuteNonQuery(sql, dbContextLogger);
             }
 
             /// <summary>
@@ -328,7 +328,7 @@ namespace Nornenia.Archive.Config
             /// </summary>
             public void Save()
             {
-                this.c6bf45a5da191a4393bc1490719e14aeb.RetentionTimes = RetentionDefinition.ToRetentionTimes(cdffe6fb53a73d384a562a3a7dc353828);
+                this.c6bf45a5da191a4393bc1490719e14aeb.RetentionTimes = RetentionDefinition.ToConf(cdffe6fb53a73d384a562a3a7dc353828);
                 c456c4f2986e2f333f39a9d92f5dd750a.Save();
             }
             #endregion
@@ -397,7 +397,7 @@ namespace Nornenia.Archive.Config
             /// Names are compared case-insensitively and system columns are included in the search.
             /// </summary>
             private Boolean ColumnExists(
-              DbConnOb.DbConnectionOb connection,
+              DBAccessRegistry.DBAccessFactory connection,
               String tabName,
               string columnName)
             {
@@ -412,7 +412,7 @@ namespace Nornenia.Archive.Config
             }
 
             private bool EnsureTableColumn(
-              DbConnOb.DbConnectionOb connection,
+              DBAccessRegistry.DBAccessFactory connection,
               String tabName,
               String columnName,
               String columnSize,
@@ -427,7 +427,7 @@ namespace Nornenia.Archive.Config
                     // the column argument, and the type is always VARCHAR with the given size.
                     string cv = string.Format(I.en("CALL {1}.ADD_COLUMN('{0}', '{2}', '{3}');"),
                       tabName, columnName, columnSize, I.en("VARCHAR"));
-                    c456c4f2986e2f333f39a9d92f5dd750a.ExecuteSql(cv, dbContextLogger);
+                    c456c4f2986e2f333f39a9d92f5dd750a.SqlExecuteNonQuery(cv, dbContextLogger);
                     return true;
                 }
                 return false;
@@ -467,12 +467,12 @@ namespace Nornenia.Archive.Config
             {
                 if (HasTableNames)
                     return
-                        c456c4f2986e2f333f39a9d92f5dd750a.ConnectionOb.UnitTables[
+                        c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory.Units[
                             (int)c6bf45a5da191a4393bc1490719e14aeb.id].TableNames;
                 else
                 {
                     TableNames names = new TableNames();
-                    names.SetToDefault(c6bf45a5da191a4393bc1490719e14aeb.name.ToUpper(), c456c4f2986e2f333f39a9d92f5dd750a.ConnectionOb.Schema);
+                    names.SetToDefault(c6bf45a5da191a4393bc1490719e14aeb.name.ToUpper(), c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory.Schema);
                     return names;
                 }
             }
@@ -481,7 +481,7 @@ namespace Nornenia.Archive.Config
             /// </summary>
             internal bool HasTableNames
             {
-                get { return c456c4f2986e2f333f39a9d92f5dd750a.ConnectionOb.UnitTables.ContainsKey((int)c6bf45a5da191a4393bc1490719e14aeb.id); }
+                get { return c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory.Units.ContainsKey((int)c6bf45a5da191a4393bc1490719e14aeb.id); }
             }
             #endregion
 
