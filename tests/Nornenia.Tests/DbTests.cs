@@ -78,6 +78,7 @@ namespace Nornenia.Tests
                 Assert.True(db.TableExists(schema + ".", "units", null));
                 Assert.True(db.TableExists(table, "the units", null));
                 Assert.Equal(new[] { "ID" }, db.TablePrimaryKeyColumnsEx(null, schema, "UNITS"));
+                Assert.Equal(new[] { "ID" }, db.TablePrimaryKeyColumnsEx(null, null, "UNITS"));
 
                 var more = Columns();
                 more.Add(new ColumnInfo("Size", DbType.Int64, "NUMBER", LenType.prec, 19));

@@ -43,7 +43,9 @@ namespace Nornenia.DB
 
 			internal int NextScriptId() => ++scriptCount;
 
-			public DBCommandLogger CreateCommandLogger(IDbTransaction transaction) => new DBCommandLogger(CreateCommand(transaction));
+			public DBCommandLogger CreateCommandLogger(IDbTransaction transaction) => CreateCommandLogger(transaction, null);
+
+			public DBCommandLogger CreateCommandLogger(IDbTransaction transaction, string commandText) => new DBCommandLogger(CreateCommand(transaction, commandText));
 
 			public NorneniaDBCommandBuilder.Insert CreateInsertLogger(IDbTransaction transaction, string fullTableName) => CreateInsert(transaction, fullTableName);
 
