@@ -13,7 +13,7 @@ using System.Net;
 using System.Net.Security;
 using System.Net.Sockets;
 using Nornenia.Archive.API;
-using Nornenia.Configuration;
+using Nornenia.Config;
 using log4net;
 
 namespace Nornenia.Archive
@@ -62,7 +62,7 @@ namespace Nornenia.Archive
         {
             if (!ownInternalArchive)
             {
-                Start(true);
+                Start(security);
                 ownInternalArchive = true;
             }
         }
@@ -294,14 +294,22 @@ namespace Nornenia.Archive
 
             if (security)
             {
-                m_tcpChannel = new TcpServerChannel(tcpOptions, binFormatter, new RemotingAuthorization(allowedIPs, allowedUser));
+                m_tcpChannel = CreateSecureTcpChannel(tcpOptions, binFormatter, allowedIPs, allowedUser);
             }
             else
             {
                 m_tcpChannel = new System.Runtime.Remoting.Channels.Tcp.TcpServerChannel(tcpOptions, binFormatter);
             }
             ChannelServices.RegisterChannel(m_tcpChannel, security);
-            return "tcp://" + machineName + "_HostId-" + port.ToString();
+            return "tcp://" + machineName + ":" + port.ToString();
+        }
+
+        /// <summary>
+        /// Apart from StartTcp because Mono lacks this constructor: there only the unsecure channel runs.
+        /// </summary>
+        private static IChannel CreateSecureTcpChannel(Hashtable tcpOptions, IServerChannelSinkProvider binFormatter, string[] allowedIPs, string[] allowedUser)
+        {
+            return new TcpServerChannel(tcpOptions, binFormatter, new RemotingAuthorization(allowedIPs, allowedUser));
         }
 
         /// <summary>

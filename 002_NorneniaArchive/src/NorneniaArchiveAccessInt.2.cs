@@ -11,15 +11,9 @@ using System.Runtime.Remoting.Services;
 using System.Xml.Xsl;
 using log4net;
 using Nornenia.Archive.API;
-using Nornenia.Archive.Entities;
 using Nornenia.DB;
-using Nornenia.DB.DBAccess;
-using Nornenia.DB.SchemaHandling;
+using static Nornenia.DB.DBAccess;
 using Nornenia.Config;
-using Nornenia.Support;
-using Nornenia.SessionContext;
-using Nornenia.Policy;
-using Nornenia.Cryptography;
 using Nornenia.Plugins;
 
 namespace Nornenia.Archive
@@ -93,12 +87,12 @@ namespace Nornenia.Archive
                // plugin tables and calls this method again.
                foreach (Plugin plugin in PluginManager.GetPluginsNoDbChange(dbc, myPluginContext).Values)
                {
-                  _Log.DebugFormat("PlugIn {0} ({1}) {2} ({3})", plugin.Name, plugin.ID, plugin.Active, plugin.Runtime);
+                  c97b7c7fd22f323b66c62cfa0180ce662.DebugFormat("PlugIn {0} ({1}) {2} ({3})", plugin.Name, plugin.ID, plugin.Active, plugin.Runtime);
                   // Plugins built for another framework runtime are skipped, not failed, so one
                   // incompatible entry does not stop the others.
                   if (!plugin.IsRuntimeCompatible(currentRuntime))
                   {
-                     _Log.DebugFormat("Skipping plugin {0} ({1}) {2} ({3}) because runtimedoes not match with our current runtime {4}", plugin.Name, plugin.ID, plugin.Active, plugin.Runtime, currentRuntime);
+                     c97b7c7fd22f323b66c62cfa0180ce662.DebugFormat("Skipping plugin {0} ({1}) {2} ({3}) because runtimedoes not match with our current runtime {4}", plugin.Name, plugin.ID, plugin.Active, plugin.Runtime, currentRuntime);
                      continue;
                   }
                   if (plugin.Active)
@@ -122,7 +116,7 @@ namespace Nornenia.Archive
                      }
                      catch (System.Exception ex)
                      {
-                        _Log.Error($"Plugin[{plugin.Name}:{plugin.ID}] has to be updated first", ex);
+                        c97b7c7fd22f323b66c62cfa0180ce662.Error($"Plugin[{plugin.Name}:{plugin.ID}] has to be updated first", ex);
                         PreparingPlugin(dbc, null, plugin, c, true);
                      }
 
@@ -130,16 +124,16 @@ namespace Nornenia.Archive
                      // in GetLoadedPlugInInfo with no type.
                      if (c.PlugInList.Count == 0)
                      {
-                        _Log.Error($"No PlugIn detected in {plugin.Name} Assembly. Maybe you have to install specific PlugIn Schema");
+                        c97b7c7fd22f323b66c62cfa0180ce662.Error($"No PlugIn detected in {plugin.Name} Assembly. Maybe you have to install specific PlugIn Schema");
                      }
 
-                     _Log.DebugFormat("Plugin[{0}:{1}]={2}", plugin.Name, plugin.ID, plugin.ConfigFile);
+                     c97b7c7fd22f323b66c62cfa0180ce662.DebugFormat("Plugin[{0}:{1}]={2}", plugin.Name, plugin.ID, plugin.ConfigFile);
                      c.ConfigFile = plugin.ConfigFile;
 
                      c.ConfigFileList = new List<string>();
                      foreach (PluginFile pf in plugin.OtherFilesOnly)
                      {
-                        _Log.DebugFormat("Plugin[{0}:{1}]={2}", plugin.Name, plugin.ID, pf.FileFullname);
+                        c97b7c7fd22f323b66c62cfa0180ce662.DebugFormat("Plugin[{0}:{1}]={2}", plugin.Name, plugin.ID, pf.FileFullname);
                         c.ConfigFileList.Add(pf.FileFullname);
                      }
 
@@ -182,7 +176,7 @@ namespace Nornenia.Archive
             }
             catch (System.Exception ex)
             {
-               _Log.Warn($"Issue occured while loading plugin {currentPlugin.Name} on path {currentPlugin.Path}", ex);
+               c97b7c7fd22f323b66c62cfa0180ce662.Warn($"Issue occured while loading plugin {currentPlugin.Name} on path {currentPlugin.Path}", ex);
                // Rethrown so the caller can decide whether to retry with forced creation.
                throw;
             }
@@ -204,7 +198,7 @@ namespace Nornenia.Archive
                string Path = "";
                try
                {
-                  Path = MethodInfo.GetCurrentMethod().DeclaringType.Assembly.CodeBase;
+                  Path = MethodInfo.GetCurrentMethod().DeclaringType.Assembly.Location;
                   Path = System.IO.Path.GetDirectoryName(Path);
                   Path = Path.TrimEnd('\\');
                   // When the assembly sits in a "bin" folder, the plugin directory is taken beside
@@ -215,7 +209,7 @@ namespace Nornenia.Archive
                      Path = Path.Substring(0, Path.Length - 4);
                   }
                   Path = System.IO.Path.Combine(Path, "Plugins");
-                  _Log.Info($"Defining plugin directory {Path}");
+                  c97b7c7fd22f323b66c62cfa0180ce662.Info($"Defining plugin directory {Path}");
 
                   myPluginContext = new PluginContext(_Configuration.GetConfigurationKey().SqlConnection, Id_System.Id_NorneniaPlugins.HostId, Path);
 
@@ -254,12 +248,12 @@ namespace Nornenia.Archive
                         // its other files; plain IPlugIn ones get the server instance only.
                         if (ipi != null)
                         {
-                           _Log.DebugFormat("StartingPlugIn2[{0}:{1}]",pi?.Plugin.Name, pi?.Plugin.ID);
+                           c97b7c7fd22f323b66c62cfa0180ce662.DebugFormat("StartingPlugIn2[{0}:{1}]",pi?.Plugin.Name, pi?.Plugin.ID);
                            ipi.Start(NorneniaArchiveAccessInt.Single, pi.ConfigFile, pi.ConfigFileList);
                         }
                         else
                         {
-                           _Log.DebugFormat("StartingPlugIn[{0}:{1}]", pi?.Plugin.Name, pi?.Plugin.ID);
+                           c97b7c7fd22f323b66c62cfa0180ce662.DebugFormat("StartingPlugIn[{0}:{1}]", pi?.Plugin.Name, pi?.Plugin.ID);
                            pit.Start(NorneniaArchiveAccessInt.Single);
                         }
                      }
@@ -272,7 +266,7 @@ namespace Nornenia.Archive
                }
                catch (System.Exception ex)
                {
-                  _Log.Error("Error in LoadPlugins for Path: " + Path, ex);
+                  c97b7c7fd22f323b66c62cfa0180ce662.Error("Error in LoadPlugins for Path: " + Path, ex);
                   throw;
                }
             }
@@ -308,10 +302,10 @@ namespace Nornenia.Archive
          {
             // The writer lock keeps the plugin set from changing while requests read it, and
             // Plugin_OnStop or Plugin_OnStart cannot run in between.
-            m_readerwriterlock.AcquireWriterLock(LockTimeout);
+            c664e32a204b8ae4ecbf29ee282695256.AcquireWriterLock(caeb32ce2195ab099feaed5995f3a3e36);
             try
             {
-               using (NorneniaStopWatch.Create(SwLog, "StopPlugins"))
+               using (NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "StopPlugins"))
                {
                   if (NorneniaArchiveAccessInt.Single != null)
                   {
@@ -324,10 +318,10 @@ namespace Nornenia.Archive
                   {
                      foreach (PlugInInfo pi in _PlugInInfoDict.Values)
                      {
-                        _Log.DebugFormat("StoppingPlugIn[{0}:{1}]", pi?.Plugin.Name, pi?.Plugin.ID);
+                        c97b7c7fd22f323b66c62cfa0180ce662.DebugFormat("StoppingPlugIn[{0}:{1}]", pi?.Plugin.Name, pi?.Plugin.ID);
                         pi.PlugInList.ForEach(x =>
                         {
-                           _Log.DebugFormat("StoppingPlugIn[{0}:{1}]", x?.GetType()?.GetCustomAttribute<PlugInAttribute>()?.PlugIn_GUID,x?.GetType()?.Name);
+                           c97b7c7fd22f323b66c62cfa0180ce662.DebugFormat("StoppingPlugIn[{0}:{1}]", x?.GetType()?.GetCustomAttribute<PlugInAttribute>()?.PlugIn_GUID,x?.GetType()?.Name);
                            x.Stop();
                         });
 
@@ -346,13 +340,13 @@ namespace Nornenia.Archive
             }
             finally
             {
-               m_readerwriterlock.ReleaseWriterLock();
+               c664e32a204b8ae4ecbf29ee282695256.ReleaseWriterLock();
             }
          }
 
          static void Plugin_OnStop(object sender, EventArgs e)
          {
-            m_readerwriterlock.AcquireWriterLock(LockTimeout);
+            c664e32a204b8ae4ecbf29ee282695256.AcquireWriterLock(caeb32ce2195ab099feaed5995f3a3e36);
             try
             {
                if (sender is Plugin plugin)
@@ -365,13 +359,13 @@ namespace Nornenia.Archive
             }
             finally
             {
-               m_readerwriterlock.ReleaseWriterLock();
+               c664e32a204b8ae4ecbf29ee282695256.ReleaseWriterLock();
             }
          }
 
          static void Plugin_OnStart(object sender, EventArgs e)
          {
-            m_readerwriterlock.AcquireWriterLock(LockTimeout);
+            c664e32a204b8ae4ecbf29ee282695256.AcquireWriterLock(caeb32ce2195ab099feaed5995f3a3e36);
             try
             {
 
@@ -394,7 +388,7 @@ namespace Nornenia.Archive
             }
             finally
             {
-               m_readerwriterlock.ReleaseWriterLock();
+               c664e32a204b8ae4ecbf29ee282695256.ReleaseWriterLock();
             }
          }
 
@@ -407,9 +401,9 @@ namespace Nornenia.Archive
          /// </summary>
          internal static void _CreateConfigurationCache(string cfgFilePath, bool loadPlugins, bool readOnly, bool trace, NorneniaDBConnection dbcSrc = null, IDbTransaction tra = null)
          {
-            _Log.Info($"Enter _CreateConfigurationCache, config hash is {_Configuration?.ConfigHashCode}");
+            c97b7c7fd22f323b66c62cfa0180ce662.Info($"Enter _CreateConfigurationCache, config hash is {_Configuration?.ConfigHashCode}");
 
-            using (NorneniaStopWatch.Create(SwLog, "CreateConfigurationCache"))
+            using (NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "CreateConfigurationCache"))
             {
                ArchiveServerConfig.ConfigurationKey cfgKey = null;
                if (_Configuration != null)
@@ -472,7 +466,7 @@ namespace Nornenia.Archive
                }
             }
 
-            _Log.Info($"Leave _CreateConfigurationCache, config hash is {_Configuration?.ConfigHashCode}");
+            c97b7c7fd22f323b66c62cfa0180ce662.Info($"Leave _CreateConfigurationCache, config hash is {_Configuration?.ConfigHashCode}");
          }
 
 
@@ -482,7 +476,7 @@ namespace Nornenia.Archive
 
          internal static ArchiveServerConfig _CreateConfiguration(string loadPath, bool trace, NorneniaDBConnection dbcSrc = null, IDbTransaction transaction = null)
          {
-            using (NorneniaStopWatch.Create(SwLog, "CreateConfiguration"))
+            using (NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "CreateConfiguration"))
             {
                NorneniaConfigLoader loader = new NorneniaConfigLoader();
 
@@ -492,11 +486,11 @@ namespace Nornenia.Archive
                // back to the registry.
                if (loadPath == loader.FilePath)
                {
-                  _Log.Info($"Loaded ArchiveConfigration from file {loader.FilePath}");
+                  c97b7c7fd22f323b66c62cfa0180ce662.Info($"Loaded ArchiveConfigration from file {loader.FilePath}");
                }
                else
                {
-                  _Log.Info($"Loaded ArchiveConfigration from registry {loader.FilePath}");
+                  c97b7c7fd22f323b66c62cfa0180ce662.Info($"Loaded ArchiveConfigration from registry {loader.FilePath}");
                }
 
                if (pcs == null)
@@ -511,7 +505,7 @@ namespace Nornenia.Archive
                   }
                }
 
-               ArchiveServerConfig rcp = ArchiveServerConfig._Create(pcs, trace, _Log);
+               ArchiveServerConfig rcp = ArchiveServerConfig._Create(pcs, trace, c97b7c7fd22f323b66c62cfa0180ce662);
                // Validation runs before returning, so an invalid configuration is never assigned
                // to _Configuration by the caller.
                _ValidateArchiveServerConfig(rcp, dbcSrc, transaction);
@@ -528,7 +522,7 @@ namespace Nornenia.Archive
          {
             var pcs = cfgFile_NorneniaFile.Sections.Get(NorneniaConfigSection.SectionName) as NorneniaConfigSection;
 
-            _SaveConfiguration(cfgFile_ArchiveServerFile, pcs);
+            FixUpConfigFile(cfgFile_ArchiveServerFile, pcs);
          }
 
          #endregion

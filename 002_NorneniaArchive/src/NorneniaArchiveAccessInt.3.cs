@@ -9,8 +9,8 @@ using log4net.Config;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Http;
-using Nornenia.Match;
 using Nornenia.Archive;
+using Nornenia.DB;
 using static Nornenia.DB.DBAccess;
 using Nornenia.Archive.API;
 using Nornenia.Config;
@@ -20,7 +20,7 @@ namespace Nornenia.Archive
 {
     public sealed partial class NorneniaArchiveAccessInt : Nornenia.Archive.API.NorneniaArchiveAccessServer
     {
-        public partial class NorneniaArchiveConnection : System.MarshalByRefObject, Nornenia.Archive.API.INorneniaArchive
+        public partial class NorneniaArchiveConnection : System.MarshalByRefObject, INorneniaArchive
         {
             /// <summary>
             /// Both arguments are exe paths for OpenExeConfiguration, which opens the path with
@@ -133,8 +133,8 @@ namespace Nornenia.Archive
                         if (cbd7be0005e8a99b88d11f77de3380989 == null) {
                             // Initialisation runs while holding the lock, so concurrent callers
                             // wait and then read the same instance.
-                            if (ca9c53a5ac5015cae4eef25cf7d94dee8 == null || cbd7be0005e8a99b88d11f77de3380989 == null) {
-                                InitConnection(ca9c53a5ac5015cae4eef25cf7d94dee8?.FilePath, true, c77d5375b3d3331bd11503f4ea1ef4ce6, cef13647107e12ccfb5f28b4c6e79d907, null, null);
+                            if (Configuration == null || cbd7be0005e8a99b88d11f77de3380989 == null) {
+                                ResetConfiguration(Configuration?.FilePath, true, _ReadOnly, _Trace, null, null);
                             }
                             baseData = cbd7be0005e8a99b88d11f77de3380989;
                         } else {
@@ -319,7 +319,7 @@ namespace Nornenia.Archive
                                 }
                             } catch (NorneniaDBException ex) {
                                 if (c97b7c7fd22f323b66c62cfa0180ce662.IsDebugEnabled) {
-                                    c97b7c7fd22f323b66c62cfa0180ce662.DebugFormat("Could not get all stamps for user {0} from user id {1}", User, userId);
+                                    c97b7c7fd22f323b66c62cfa0180ce662.DebugFormat("Could not get all stamps for user {0} from user id {1}", UserName, userId);
                                 }
                                 // When a permission table is missing, the unfiltered list is
                                 // returned with full rights on every stamp. Any stamps already
@@ -364,7 +364,7 @@ namespace Nornenia.Archive
                 }
             }
 
-            public Nornenia.Archive.API.EID Shelve(IDocument docIn) {
+            public EID Shelve(IDocument docIn) {
                 // Only an InternalDoc with a contents collection can be shelved. Any other
                 // IDocument is rejected before anything is changed.
                 if (!(docIn is InternalDoc) || ((InternalDoc)docIn).ContentsEx == null) {
@@ -387,17 +387,17 @@ namespace Nornenia.Archive
 
                 // we always update last modified only doing a shelve
                 doc.LastModifiedDate = DateTime.Now;
-                doc.LastModifiedUser = cb432a89bb7bacf79d28e95ec85165acd;
-                doc.LastModifiedMachine = ca4ca075f446a6ad6e60ea1060e391597;
+                doc.LastModifiedUser = UserName;
+                doc.LastModifiedMachine = AccessMachine;
                 doc.LastModifiedId = UserIdOrNull;
 
                 AdditionalHeaderParameter.TableConInfo.ArchiveTableConInfo archiveTableConInfo = null;
 
                 if (bNewVersion) {
                     doc.CheckOutStatus = CheckOutStatus.CheckedOut;
-                    doc.CheckOutUser = cb432a89bb7bacf79d28e95ec85165acd;
-                    doc.CheckOutMachine = ca4ca075f446a6ad6e60ea1060e391597;
-                    doc.Creator = cb432a89bb7bacf79d28e95ec85165acd;
+                    doc.CheckOutUser = UserName;
+                    doc.CheckOutMachine = AccessMachine;
+                    doc.Creator = UserName;
                     // The creation date copies LastModifiedDate so that both carry the same
                     // instant.
                     doc.CreationDate = doc.LastModifiedDate;
@@ -452,7 +452,7 @@ namespace Nornenia.Archive
                 return ((IDocumentDescription)docIn).Eid;
             }
 
-            public void UndoShelve(Nornenia.Archive.API.EID eid) {
+            public void UndoShelve(EID eid) {
                 UndoShelveStorePacket(eid);
             }
 
@@ -500,8 +500,8 @@ namespace Nornenia.Archive
                         // have no id yet, a new id at version 1.
                         cont.LastModifiedDate = DateTime.Now;
                         cont.LastModifiedId = UserIdOrNull;
-                        cont.LastModifiedUser = cb432a89bb7bacf79d28e95ec85165acd;
-                        cont.LastModifiedMachine = ca4ca075f446a6ad6e60ea1060e391597;
+                        cont.LastModifiedUser = UserName;
+                        cont.LastModifiedMachine = AccessMachine;
 
                         if (String.IsNullOrEmpty(cont.ConId)) {
                             cont.ConId = CreateID();
@@ -555,8 +555,8 @@ namespace Nornenia.Archive
                         if (fileInfo.Changed) {
                             ext.LastModifiedDate = DateTime.Now;
                             ext.LastModifiedId = UserIdOrNull;
-                            ext.LastModifiedUser = cb432a89bb7bacf79d28e95ec85165acd;
-                            ext.LastModifiedMachine = ca4ca075f446a6ad6e60ea1060e391597;
+                            ext.LastModifiedUser = UserName;
+                            ext.LastModifiedMachine = AccessMachine;
 
                             // A new extension starts at ExtVer 1 and is marked IsNew. While IsNew
                             // stays set, later changes do not raise ExtVer.

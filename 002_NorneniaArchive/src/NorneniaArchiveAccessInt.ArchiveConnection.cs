@@ -419,29 +419,6 @@ namespace Nornenia.Archive
       }
       #endregion
 
-      #region public static string CreateID() - muss static sein
-      /// <summary>
-      /// erstellt ein ID, welches für temporäre Datei im Archive verwendet wird
-      /// </summary>
-      /// <returns>ID</returns>
-      public static string CreateID()
-      {
-        // keine Überschneidungen alle ms innerhalb eines Threads			
-        int id2 = System.Threading.Interlocked.Increment(ref cb7b0c6f7112dc41f4f05907abbe57f6b) & 0xFFFF; //2 byte
-        // The id is the local time down to the millisecond (17 digits), then the low 8 bits of the
-        // managed thread id in hex, then the low 16 bits of a shared counter in hex. Example:
-        // thread 0x1A and counter 0x00FF at 2024-01-02 03:04:05.006 give "20240102030405006" +
-        // "1A" + "FF". The hex parts have no fixed width, so thread 1 with counter 0x23 and thread
-        // 0x12 with counter 3 both end in "123"; two different ids can therefore produce the same
-        // string. The counter wraps after 65536 calls.
-        int id1 = Thread.CurrentThread.ManagedThreadId & 0xFF; // 1 byte
-        // The value comes from local time, so after a clock change or a daylight-saving switch an
-        // id can come out earlier than one created before it.
-        DateTime now = System.DateTime.Now;
-        return now.ToString("yyyyMMddHHmmss") + now.Millisecond.ToString("D3") + id1.ToString("X") + id2.ToString("X");
-      }
-      #endregion
-
       #region private void SetPropertyValue(IDictionary<string, IDescValue> props, string name, object value)
       /// <summary>
       /// setzt den Wert des angegebenen DescValues, sofern dieser vorhanden ist

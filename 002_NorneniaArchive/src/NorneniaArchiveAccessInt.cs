@@ -5,7 +5,7 @@ using System.IO;
 using Nornenia.Archive.API;
 using Nornenia.ArchiveFileAccess;
 using Nornenia.Audit;
-using Nornenia.DB.DBAccess;
+using static Nornenia.DB.DBAccess;
 using Nornenia.Plugins;
 
 namespace Nornenia.Archive
@@ -410,7 +410,7 @@ namespace Nornenia.Archive
 
         public static void ConfigurationMergeFileToFile(string intoExeFile, string fromExeFile)
         {
-            NorneniaArchiveConnection.ConfigurationMergeFileToFile(intoExeFile, fromExeFile);
+            NorneniaArchiveConnection.FixUpConfigFile(intoExeFile, fromExeFile);
         }
         #endregion ConfigurationMergeFileToFile()
 
@@ -418,7 +418,7 @@ namespace Nornenia.Archive
 
         public static void ConfigurationMergeConfigToConfig(System.Configuration.Configuration intoConfig, System.Configuration.Configuration fromConfig)
         {
-            NorneniaArchiveConnection.ConfigurationMergeConfigToConfig(intoConfig, fromConfig);
+            NorneniaArchiveConnection._SaveConfiguration(intoConfig, fromConfig);
         }
         #endregion ConfigurationMergeConfigToConfig()
 
@@ -438,7 +438,7 @@ namespace Nornenia.Archive
         #region RestartPlugins()
         public static void RestartPlugins()
         {
-            NorneniaArchiveConnection.RestartPlugins();
+            NorneniaArchiveConnection._ClearPlugins();
         }
         #endregion RestartPlugins()
 
@@ -615,7 +615,7 @@ namespace Nornenia.Archive
             private readonly string? UserName;
             private readonly string? AccessMachine;
             private readonly int NorneniaTenant;
-            private bool NoPlugins;
+            private bool RawMode;
             private HsmFileAccess ArchiveAccess;
             private Nornenia3FileAccess? Nornenia3Access;
             private NorneniaLocalStorageAccess? NorneniaLocalAccess;
@@ -646,10 +646,10 @@ namespace Nornenia.Archive
                     // name is lower-cased, so "HOST1" is stored as "host1".
                     AccessMachine = (string.IsNullOrEmpty(userMachine)) ? Environment.MachineName.ToLower() : userMachine!.ToLower();
                     UserName = paUser.Name;
-                    UserId = paUser.TenantId;
+                    UserId = paUser.Id;
                     PaUser = paUser;
                 }
-                NoPlugins = noPlugins;
+                RawMode = noPlugins;
                 c97b7c7fd22f323b66c62cfa0180ce662.InfoFormat("New connection request from user '{0}', machine '{1}', location {2}, no events: {3}", UserName, AccessMachine, location, noPlugins);
                 // A true result refuses the session. This happens before the configuration is
                 // loaded or any file access is built, so a refused request creates neither.

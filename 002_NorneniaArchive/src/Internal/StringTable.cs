@@ -2,13 +2,13 @@ namespace Nornenia.Archive.Internal
 {
     /// <summary>
     /// The assembly's hidden string table. Its entries are not part of the sources, so every entry
-    /// reads as absent (null): callers fall back to their defaults.
+    /// reads as empty.
     /// </summary>
     internal static class StringTable
     {
         internal static string Get(int id)
         {
-            return null;
+            return string.Empty;
         }
     }
 }
