@@ -18,13 +18,13 @@ namespace Nornenia.Tests
 		private static readonly Lazy<string> schema = new Lazy<string>(MariaDb.NewSchema);
 
 		/// <summary>A configuration file with archive 1 on a database of its own; the configurator opened on it.</summary>
-		internal static UnitConfigurator OpenConfigurator(string database, out string configFile)
+		internal static UnitConfigurator OpenConfigurator(string database, out string configFile, string dbScheme = "")
 		{
 			configFile = Path.Combine(Path.GetTempPath(), "units-" + Guid.NewGuid().ToString("N") + ".config");
 			File.WriteAllText(configFile, "<?xml version=\"1.0\"?><configuration><configSections>" +
 				"<section name=\"archive\" type=\"Nornenia.Archive.NorneniaConfigSection, Nornenia.Archive\"/></configSections>" +
 				"<archive defaultArchive=\"1\"><archives><add id=\"1\" name=\"test\" dbType=\"ORACLE\" connectionString=\"" +
-				MariaDb.ConnectionString(database) + "\"/></archives></archive></configuration>");
+				MariaDb.ConnectionString(database) + "\" dbScheme=\"" + dbScheme + "\"/></archives></archive></configuration>");
 			return new UnitConfigurator(configFile, 1);
 		}
 
@@ -44,12 +44,12 @@ namespace Nornenia.Tests
 		[Fact]
 		public void CreateUnit_MakesItsTablesAndRegistryRows_AndSavesTheConfiguration()
 		{
-			UnitConfigurator configurator = OpenConfigurator(schema.Value, out string configFile);
+			UnitConfigurator configurator = OpenConfigurator(schema.Value, out string configFile, schema.Value);
 			IUnitConfig unit = configurator.Create("Invoices", null);
 			unit.Save();
 
 			TableNames tables = unit.GetTableNames();
-			Assert.Equal("data0_INVOICES_DESC", tables.Desc);
+			Assert.Equal(schema.Value + ".data0_INVOICES_DESC", tables.Desc);
 			foreach (string table in new[] { tables.Desc, tables.Cont, tables.Ext, tables.Info, tables.DescV, tables.ContV, tables.ExtV })
 				Assert.NotEmpty(Columns(table));
 			Assert.Contains("DOCID", Columns(tables.Desc));
@@ -58,10 +58,12 @@ namespace Nornenia.Tests
 			Assert.Equal(tables.ExtV, Scalar($"SELECT EXTENSION_V FROM ARCHIVE_UNITS_TYPES WHERE UNIT_ID = {unit.ID}"));
 			Assert.Equal(2m, Convert.ToDecimal(Scalar($"SELECT COUNT(*) FROM {tables.Info}")));
 
-			// The saved file holds the unit; a second unit gets the next id; an id the registry holds is refused.
+			// The saved file holds the unit; a second unit gets the next id, a free id is taken, one the registry
+			// holds is refused.
 			UnitConfigurator reopened = new UnitConfigurator(configFile, 1);
 			Assert.Equal("Invoices", reopened.Edit(unit.ID).Name);
 			Assert.Equal(unit.ID + 1, reopened.Create("Orders", null).ID);
+			Assert.Equal(40, reopened.Create(40, "Archived", null).ID);
 			Assert.Throws<ArgumentException>(() => reopened.Create(unit.ID, "Other", null));
 		}
 

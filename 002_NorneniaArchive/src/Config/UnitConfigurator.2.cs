@@ -162,17 +162,17 @@ namespace Nornenia.Archive.Config
                             norneniaDbCommand.ExecuteNonQuery();
                           }
                         }
-                        // Audit format records are removed by unit_id under the configured
-                        // dbScheme prefix. This runs in both modes and in the same transaction as
+                        // Audit format records are removed by unit_id in the configured
+                        // dbScheme. This runs in both modes and in the same transaction as
                         // the table deletes.
                         if (dbContextLogger == null)
-                          dbContext.Connection.ExecuteDelete(transaction, this.m_ArchiveConfig.dbScheme + "audit_formats", "unit_id", (object) unitById.id);
+                          dbContext.Connection.ExecuteDelete(transaction, this.m_ArchiveConfig.dbScheme, "audit_formats", "unit_id", (object) unitById.id);
                         else
-                          ((NorneniaDBConnection) dbContextLogger.Connection).ExecuteDelete(transaction, this.m_ArchiveConfig.dbScheme + "audit_formats", "unit_id", (object) unitById.id);
+                          ((NorneniaDBConnection) dbContextLogger.Connection).ExecuteDelete(transaction, this.m_ArchiveConfig.dbScheme, "audit_formats", "unit_id", (object) unitById.id);
                         if (dbContextLogger == null)
-                          dbContext.Connection.ExecuteDelete(transaction, this.m_ArchiveConfig.dbScheme + "audit_adv_formats", "unit_id", (object) unitById.id);
+                          dbContext.Connection.ExecuteDelete(transaction, this.m_ArchiveConfig.dbScheme, "audit_adv_formats", "unit_id", (object) unitById.id);
                         else
-                          ((NorneniaDBConnection) dbContextLogger.Connection).ExecuteDelete(transaction, this.m_ArchiveConfig.dbScheme + "audit_adv_formats", "unit_id", (object) unitById.id);
+                          ((NorneniaDBConnection) dbContextLogger.Connection).ExecuteDelete(transaction, this.m_ArchiveConfig.dbScheme, "audit_adv_formats", "unit_id", (object) unitById.id);
                         // The unit is dropped from the in-memory configuration only after every
                         // database delete has succeeded. The return value is whatever RemoveById
                         // reports.

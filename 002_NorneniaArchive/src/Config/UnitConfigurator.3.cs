@@ -93,7 +93,7 @@ namespace Nornenia.Archive.Config
               using (NorneniaDBCommand cmd = (context == null ? context2 : context).Connection.CreateCommand(context == null ? context2.Transaction : context.Transaction))
               {
                 cmd.CommandTimeout = c_CommandTimeout;
-                cmd.CommandText = $"SELECT {Constant.UnitTableName_Name} FROM {DBAccess.BuildObjectName(config.dbScheme, Constant.UnitTableName)} WHERE {cmd.AddParameterInValue($"@{Constant.UnitTableUnitId}", unitId)}";
+                cmd.CommandText = $"SELECT {Constant.UnitTableName_Name} FROM {DBAccess.BuildObjectName(config.dbScheme, Constant.UnitTableName)} WHERE {Constant.UnitTableUnitId} = {cmd.AddParameterInValue($"@{Constant.UnitTableUnitId}", unitId)}";
                 using (IDataReader reader = cmd.ExecuteReader())
                 {
                   // A caller-given id that already has a row is rejected with the existing unit's
@@ -375,19 +375,18 @@ namespace Nornenia.Archive.Config
             }
           }
 
-          // The registry insert names its table by plain concatenation of scheme and table name,
-          // unlike the BuildObjectName call used for the id query.
-          using (NorneniaDBCommandBuilder.Insert cmd = context?.Connection.CreateInsertLogger(context.Transaction, config.dbScheme + Constant.ArchiveUnitsTable)
-            ?? context2.Connection.CreateInsert(context2.Transaction, config.dbScheme + Constant.ArchiveUnitsTable))
+          // The registry inserts name their tables with BuildObjectName, as the id query does.
+          using (NorneniaDBCommandBuilder.Insert cmd = context?.Connection.CreateInsertLogger(context.Transaction, DBAccess.BuildObjectName(config.dbScheme, Constant.ArchiveUnitsTable))
+            ?? context2.Connection.CreateInsert(context2.Transaction, DBAccess.BuildObjectName(config.dbScheme, Constant.ArchiveUnitsTable)))
           {
             cmd.AddValue(Constant.ArchiveUnits_UnitId, x.id);
             cmd.AddValue(Constant.ArchiveUnits_UnitName, x.name);
-            cmd.AddValue(Constant.ArchiveUnits_CollationTable, config.dbScheme + Constant.ArchiveUnitsTypesTable);
+            cmd.AddValue(Constant.ArchiveUnits_CollationTable, DBAccess.BuildObjectName(config.dbScheme, Constant.ArchiveUnitsTypesTable));
             cmd.Execute();
           }
 
-          using (NorneniaDBCommandBuilder.Insert cmd = context?.Connection.CreateInsertLogger(context.Transaction, config.dbScheme + Constant.ArchiveUnitsTypesTable)
-            ?? context2.Connection.CreateInsert(context2.Transaction, config.dbScheme + Constant.ArchiveUnitsTypesTable))
+          using (NorneniaDBCommandBuilder.Insert cmd = context?.Connection.CreateInsertLogger(context.Transaction, DBAccess.BuildObjectName(config.dbScheme, Constant.ArchiveUnitsTypesTable))
+            ?? context2.Connection.CreateInsert(context2.Transaction, DBAccess.BuildObjectName(config.dbScheme, Constant.ArchiveUnitsTypesTable)))
           {
             cmd.AddValue(Constant.ArchiveUnits_UnitId, x.id);
             // Every unit created here is registered with archive type 2 and the seven table base
