@@ -7,18 +7,8 @@ using System.Runtime.Remoting;
 using System.Xml.Serialization;
 using Nornenia.Archive.API;
 using Nornenia.Archive.Audit;
-using Nornenia.Archive.AuditInternal;
-using Nornenia.CallBack;
-using Nornenia.CallBack.BasicCallBack;
-using Nornenia.DB.DBAccess;
-using Nornenia.FIF;
-using Nornenia.FIF.Engine;
-using Nornenia.Match;
-using Nornenia.Match.Security;
-using Nornenia.Plugins;
-using Nornenia.PokProtection;
-using Nornenia.SplitService;
-using Nornenia.TSV;
+using static Nornenia.DB.DBAccess;
+using Nornenia.DB;
 
 namespace Nornenia.Archive
 {
@@ -28,14 +18,14 @@ namespace Nornenia.Archive
         {
 
             internal int DocumentPurge(
-                EID document, Func<PurgeFileInfo, bool> accept, DateTime? checktime, PurgeDocParams args
+                EID document, Func<PurgeFileInfo, bool> accept, DateTime? checktime, ReadDBScope args
                 )
             {
                 int num = 0;
                 if (args.Server.m_Options.ArchiveLogAuditing) AddAuditLogRecord(args, ArchiveAuditEvents.DocumentPurge, document);
                 using (NorneniaDBCommand cmd = args.CreateCmd())
                 {
-                    cmd.CommandText = string.Format(InternalCommands.FileDocInfo, args.Server.Tables.Desc, cmd.AddParameterInValue(Arg.DocId, document.DocID));
+                    cmd.CommandText = string.Format(InternalCommands.FileDocInfo, args.Server.Tables.Desc, cmd.AddParameterInValue(InternalCommands.Arg.DocId, document.DocID));
                     bool flag = false;
                     using (var rdr = cmd.ExecuteReader(System.Data.CommandBehavior.SingleRow))
                     {
@@ -116,7 +106,7 @@ namespace Nornenia.Archive
                         DateTime value8 = DBAccess.ConvertValue(dataReader, 5, DateTime.MinValue);
                         // A zero numeric file id means the file is located by its path in column 1
                         // instead; entries that resolve to an empty FileID are skipped.
-                        FileID fileID = ((value3 == 0L) ? ParseFilePath(args.Server, document, value4, dataReader, 5) : new FileID(value3));
+                        FileID fileID = ((value3 == 0L) ? ParseFilePath(args.Server, document, value4, dataReader, 1) : new FileID(value3));
                         if (!fileID.IsEmpty())
                         {
                             PurgeFileInfo item = new PurgeFileInfo
@@ -155,15 +145,15 @@ namespace Nornenia.Archive
                 // Rows are deleted in this order, extension rows, then content rows, then
                 // descriptor rows, with the affected counts summed into num2.
                 string[] array2 = new string[3] {
-                    string.Format(InternalCommands.DeleteFromCont, desc.ExtV, desc.ContV, args.DB.BuildParamName(Arg.DocId)),
-                    string.Format(InternalCommands.DeleteFromFile, desc.ContV, args.DB.BuildParamName(Arg.DocId)) ,
-                    string.Format(InternalCommands.DeleteFromFile, desc.DescV, args.DB.BuildParamName(Arg.DocId))
+                    string.Format(InternalCommands.DeleteFromCont, desc.ExtV, desc.ContV, args.DB.BuildParamName(InternalCommands.Arg.DocId)),
+                    string.Format(InternalCommands.DeleteFromFile, desc.ContV, args.DB.BuildParamName(InternalCommands.Arg.DocId)) ,
+                    string.Format(InternalCommands.DeleteFromFile, desc.DescV, args.DB.BuildParamName(InternalCommands.Arg.DocId))
                 };
 
                 int num2 = 0;
                 using (NorneniaDBCommand norneniaDBCommand2 = args.CreateCmd())
                 {
-                    norneniaDBCommand2.AddParameterIn(Arg.DocId, DbType.AnsiString, document.DocID);
+                    norneniaDBCommand2.AddParameterIn(InternalCommands.Arg.DocId, DbType.AnsiString, document.DocID);
                     for (int num3 = 0; num3 < array2.Length; num3++)
                     {
                         norneniaDBCommand2.CommandText = array2[num3];

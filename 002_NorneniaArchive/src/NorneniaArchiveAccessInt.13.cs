@@ -3,11 +3,9 @@ using System.Data;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Nornenia.DB.DBAccess;
-using Nornenia.Util;
+using static Nornenia.DB.DBAccess;
 using Nornenia.Utils;
 using Nornenia.Plugins;
-using Nornenia.Plugins.Data;
 using Nornenia.Archive.API;
 using Nornenia.Archive.Audit;
 
@@ -21,24 +19,24 @@ namespace Nornenia.Archive
       public Dictionary<string, object> RetrieveMetaData(EID eid, string condid)
       {
         var retVal = new Dictionary<string, object>();
-        using (var exclusive = new ArchiveLockExclusive(accessRights, lockTimeout))
+        using (var exclusive = new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
         {
-          using (var docEx = new DocumentAccess(eid, this))
+          using (var docEx = new Transaction(eid, this))
           {
-            var doc = docEx.RetrieveDocument(true);
+            var doc = docEx.RetrieveInternalDoc(0, true);
             var con = doc.GetContentByID(condid);
 
-            if (!archives.RaiseBeforeRetrieveMetaData(this, docEx.archive_, doc, con, ref retVal))
+            if (!c5c8690082be1a7616736cbb34cfaa3c7.RaiseBeforeRetrieveMetaData(this, docEx.Connection, doc, con, ref retVal))
             {
-              var dataFields = archiveSet.Archives[eid.Archive].Units[eid.ArchiveUnit].MetaDataFields;
+              var dataFields = docEx.Connection.DocumentType.MetaDataFields;
               if (dataFields != null)
               {
                 foreach (var dataField in dataFields)
                   retVal.Add(dataField.Name, dataField.RetrieveContent_Code(doc, con));
               }
-              archives.RaiseAfterRetrieveMetaData(this, docEx.archive_, doc, con, retVal);
+              c5c8690082be1a7616736cbb34cfaa3c7.RaiseAfterRetrieveMetaData(this, docEx.Connection, doc, con, retVal);
             }
-            docEx.archive_.RevokeDocCheckOut = true;
+            docEx.Connection.RevokeDocCheckOut = true;
           }
         }
         return retVal;
@@ -55,14 +53,14 @@ namespace Nornenia.Archive
 
       public IContent FindContentByDesc(short archive, short unit, DescValue docProp, DescValue conProp, bool excludeExtension)
       {
-        using var access = new ArchiveLockExclusive(accessRights, lockTimeout);
-        using var sw = NorneniaStopWatch.Create(traceSwLog, "Content find by desc with {0} and {1}", docProp, conProp);
-        archiveSet.GetArchiveSetInfo(archive, unit, out var set, out var info);
+        using var access = new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36);
+        using var sw = NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "Content find by desc with {0} and {1}", docProp, conProp);
+        m_eid.NorneniaArchiveSQLDBWriteContext(archive, unit, out var set, out var info);
 
         InternalCont result = null;
         EID eid = null;
 
-        using DBDataFieldHandler df = dataFieldDefinitions.CreateDBDataFieldHandler(set, info, this, RawMode);
+        using ArchiveContext df = ArchiveContext.CreateForObjectView(set, info, this, RawMode);
         {
           using NorneniaDBCommand command = df.CreateDBCommand();
           var paramDocPropValue = command.AddParameterInValue("DOC_PROP_NAME", docProp.Value);
@@ -86,8 +84,8 @@ and p.DESC_NAME = {paramConPropName} and p.TDESC_VALUE = {paramPropValue}";
               int offset = FixFieldCount + hybrid + info.DynPropsCont.Count;
               string docId = reader.GetString(offset);
 
-              eid = new EID(archiveSet.SetId, archive, unit, docId);
-              result = CreateRetrieveCont(info, eid, reader, null, () => GetCheckOutStatus(df, eid), 1, false);
+              eid = new EID(Location, archive, unit, docId);
+              result = m_SettingUpContentLoping(df, eid, reader, null, () => GetCheckOutStatus(df, eid.DocID, false).Area, 1, false);
             }
             else
               return null;
@@ -103,7 +101,7 @@ and p.DESC_NAME = {paramConPropName} and p.TDESC_VALUE = {paramPropValue}";
                   commandExt.AddParameterIn("CONID", System.Data.DbType.AnsiString, result.ConId));
               using (var reader = commandExt.ExecuteReader(CommandBehavior.SingleResult))
               {
-                result.ExtensionsEx = new ListWithDelete<IExtension>(CreateRetrieveExtensions(info, eid, result.ExtensionCount, reader));
+                result.ExtensionsEx = new ListWithDelete<IExtension>(loadExt(df, eid, reader).Values.SelectMany(l => l));
               }
             }
           }
@@ -113,15 +111,15 @@ and p.DESC_NAME = {paramConPropName} and p.TDESC_VALUE = {paramPropValue}";
 
       public IContent RetrieveContent(short archive, short unit, string conId)
       {
-        using var access = new ArchiveLockExclusive(accessRights, lockTimeout);
-        using (var sw = NorneniaStopWatch.Create(traceSwLog, "Content retrieve with conId={0}", conId))
+        using var access = new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36);
+        using (var sw = NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "Content retrieve with conId={0}", conId))
         {
-          archiveSet.GetArchiveSetInfo(archive, unit, out var set, out var info);
+          m_eid.NorneniaArchiveSQLDBWriteContext(archive, unit, out var set, out var info);
 
           InternalCont result = null;
           EID eid = null;
 
-          using DBDataFieldHandler df = dataFieldDefinitions.CreateDBDataFieldHandler(set, info, this, RawMode);
+          using ArchiveContext df = ArchiveContext.CreateForObjectView(set, info, this, RawMode);
           {
             using NorneniaDBCommand command = df.CreateDBCommand();
             string paramConId = command.AddParameterIn("CONID", System.Data.DbType.AnsiString, conId);
@@ -137,8 +135,8 @@ and p.DESC_NAME = {paramConPropName} and p.TDESC_VALUE = {paramPropValue}";
                 int offset = FixFieldCount + hybrid + info.DynPropsCont.Count;
                 string docId = reader.GetString(offset);
 
-                eid = new EID(archiveSet.SetId, archive, unit, docId);
-                result = CreateRetrieveCont(info, eid, reader, null, () => GetCheckOutStatus(df, eid), 1, false);
+                eid = new EID(Location, archive, unit, docId);
+                result = m_SettingUpContentLoping(df, eid, reader, null, () => GetCheckOutStatus(df, eid.DocID, false).Area, 1, false);
               }
               else
                 throw new NorneniaArgumentException("conId", LangString.CreateOwnRes("ConId {0} not found", conId));
@@ -150,7 +148,7 @@ and p.DESC_NAME = {paramConPropName} and p.TDESC_VALUE = {paramPropValue}";
             command.SetParamValue(0, conId);
             using (var reader = command.ExecuteReader(CommandBehavior.SingleResult))
             {
-              result.ExtensionsEx = new ListWithDelete<IExtension>(CreateRetrieveExtensions(info, eid, result.ExtensionCount, reader));
+              result.ExtensionsEx = new ListWithDelete<IExtension>(loadExt(df, eid, reader).Values.SelectMany(l => l));
             }
           }
           return result;
@@ -158,11 +156,11 @@ and p.DESC_NAME = {paramConPropName} and p.TDESC_VALUE = {paramPropValue}";
       }
       private InternalDoc TryUnshelve_(EID eid_)
       {
-        if (this.archiveSet.shelveActivated)
+        if (c8b49656df0b7f64cc38ae56c504b17f8.UseShelf)
         {
           try
           {
-            string dataPath = IsServerConnection ? GetLocalEIDPath(eid_) : Path.Combine(this.archiveSet.ArchiveDataPath, GetRelativeEIDPath(eid_));
+            string dataPath = IsServerConnection ? GetLocalEIDPath(eid_) : Path.Combine(c8b49656df0b7f64cc38ae56c504b17f8.ShelfDir, GetRelativeEIDPath(eid_));
             if (dataPath == null)
               return null;
             dataPath = Path.Combine(dataPath, DocumentAccess.shelvedDataFile);
@@ -176,7 +174,7 @@ and p.DESC_NAME = {paramConPropName} and p.TDESC_VALUE = {paramPropValue}";
           }
           catch (Exception x)
           {
-            logger.Error(String.Format("Unshelve from {0} for {1} failed", eid_, login), x);
+            c97b7c7fd22f323b66c62cfa0180ce662.Error(String.Format("Unshelve from {0} for {1} failed", eid_, UserName), x);
           }
         }
         return null;
@@ -276,10 +274,10 @@ and p.DESC_NAME = {paramConPropName} and p.TDESC_VALUE = {paramPropValue}";
       }
       private string GetLocalEIDPath(EID eid_)
       {
-        if (this.archiveSet.shelveActivated)
+        if (c8b49656df0b7f64cc38ae56c504b17f8.UseShelf)
         {
           var cleanEid = new EID(0, eid_.Archive, eid_.ArchiveUnit, eid_.DocID);
-          var res = Directory.GetDirectories(this.archiveSet.ArchiveDataPath, cleanEid.PathFormat(), System.IO.SearchOption.AllDirectories);
+          var res = Directory.GetDirectories(c8b49656df0b7f64cc38ae56c504b17f8.ShelfDir, cleanEid.PathFormat(), System.IO.SearchOption.AllDirectories);
           for (int i = 0; i < res.Length; ++i)
           {
             return res[i]; // only one possible
@@ -305,8 +303,8 @@ and p.DESC_NAME = {paramConPropName} and p.TDESC_VALUE = {paramPropValue}";
             else
             {
               localdoc.CheckOutStatus = docInShelf == null ? CheckOutStatus.CheckedOut : docInShelf.CheckOutStatus;
-              localdoc.CheckOutUser = docInShelf == null ? login : docInShelf.CheckOutUser;
-              localdoc.CheckOutMachine = docInShelf == null ? localMachine : docInShelf.CheckOutMachine;
+              localdoc.CheckOutUser = docInShelf == null ? UserName : docInShelf.CheckOutUser;
+              localdoc.CheckOutMachine = docInShelf == null ? AccessMachine : docInShelf.CheckOutMachine;
             }
             return localdoc;
           }
@@ -320,7 +318,7 @@ and p.DESC_NAME = {paramConPropName} and p.TDESC_VALUE = {paramPropValue}";
 
       private void CopyShelvedToDocuments(InternalDoc doc)
       {
-        archiveSet.GetArchiveSetInfo(doc.Archive, doc.ArchiveUnit, out _, out var info);
+        m_eid.NorneniaArchiveSQLDBWriteContext(doc.Archive, doc.ArchiveUnit, out _, out var info);
         FillUserProps(doc.UserProps, info.DynPropsDoc, info.RetrieveFieldsDoc, null);
 
         foreach (IContent cont in doc.Contents)
@@ -344,7 +342,7 @@ and p.DESC_NAME = {paramConPropName} and p.TDESC_VALUE = {paramPropValue}";
       }
       public IDocument TryUnshelve(EID eid)
       {
-        using (var sw = NorneniaStopWatch.Create(traceSwLog, "TryUnshelved with {0}", eid.Prefix()))
+        using (var sw = NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "TryUnshelved with {0}", eid.Prefix()))
         {
           return TryUnshelve_(eid);
         }
@@ -352,19 +350,19 @@ and p.DESC_NAME = {paramConPropName} and p.TDESC_VALUE = {paramPropValue}";
 
       public IDocumentDescription RetrieveDesc(EID eid, int version)
       {
-        using var access_ = new ArchiveLockExclusive(accessRights, lockTimeout);
-        using (var sw = NorneniaStopWatch.Create(traceSwLog, "Document version retrieve with {0} Version = {1}", eid.Prefix(), version))
+        using var access_ = new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36);
+        using (var sw = NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "Document version retrieve with {0} Version = {1}", eid.Prefix(), version))
         {
-          using (var docEx = new DocumentAccess(eid, this))
+          using (var docEx = new Transaction(eid, this))
           {
-            if (docEx.archive_.archiveSettings.auditInfo.DocumentRead)
+            if (docEx.Connection.DocumentType.AuditLogParameters.LogDocumentRead)
             {
-              this.Audit(docEx.archive_, ArchiveAuditEvents.DocumentRead, eid, version);
+              this.LogDoc(docEx.Connection, ArchiveAuditEvents.DocumentRead, eid, version);
             }
-            InternalDoc doc = docEx.RetrieveDocument(version, false);
+            InternalDoc doc = docEx.RetrieveInternalDoc(version, false);
             InternalDoc localdoc = TryUnshelve_(eid, doc, true);
 
-            docEx.archive_.RevokeDocCheckOut = true;
+            docEx.Connection.RevokeDocCheckOut = true;
             if (version == 0 || localdoc.Version == version)
             {
               localdoc.ContentsEx = null;
@@ -381,20 +379,20 @@ and p.DESC_NAME = {paramConPropName} and p.TDESC_VALUE = {paramPropValue}";
 
       public IDocumentDescription RetrieveDesc(EID eid)
       {
-        using var access_ = new ArchiveLockExclusive(accessRights, lockTimeout);
-        using (var sw = NorneniaStopWatch.Create(traceSwLog, "Document retrieve with {0}", eid.Prefix()))
+        using var access_ = new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36);
+        using (var sw = NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "Document retrieve with {0}", eid.Prefix()))
         {
-          using (var docEx = new DocumentAccess(eid, this))
+          using (var docEx = new Transaction(eid, this))
           {
-            if (docEx.archive_.archiveSettings.auditInfo.DocumentRead)
+            if (docEx.Connection.DocumentType.AuditLogParameters.LogDocumentRead)
             {
-              this.Audit(docEx.archive_, ArchiveAuditEvents.DocumentRead, eid);
+              this.LogDoc(docEx.Connection, ArchiveAuditEvents.DocumentRead, eid);
             }
-            InternalDoc doc = docEx.RetrieveDocument(0, false);
+            InternalDoc doc = docEx.RetrieveInternalDoc(0, false);
             InternalDoc localdoc = TryUnshelve_(eid, doc, true);
 
             localdoc.ContentsEx = null;
-            docEx.archive_.RevokeDocCheckOut = true;
+            docEx.Connection.RevokeDocCheckOut = true;
             return localdoc;
           }
         }

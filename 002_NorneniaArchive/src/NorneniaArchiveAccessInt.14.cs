@@ -8,10 +8,7 @@ namespace Nornenia.Archive {
 
   using Nornenia.Match;
   using Nornenia.Archive.API;
-  using Nornenia.AfaMatch;
-  using Nornenia.NorneniaStopWatch;
   using Nornenia.Utils;
-  using Nornenia.HsmTime;
   using Nornenia.Audit;
   using Nornenia.Archive.Audit;
   using Nornenia.Plugins;
@@ -32,8 +29,8 @@ namespace Nornenia.Archive {
         using(Transaction tr=new Transaction(eid, this, context)) {
           // The audit entry is written before the document is read, so a read attempt is recorded
           // even if the retrieval throws.
-          if (tr.Connection.Binding.Plugins.MatchPluginPresent) {
-            Audit(tr.Connection, ArchiveAuditEvents.DocumentRead, eid);
+          if (tr.Connection.DocumentType.AuditLogParameters.LogDocumentRead) {
+            LogDoc(tr.Connection, ArchiveAuditEvents.DocumentRead, eid);
           }
 
           // Version 0 asks the transaction for the current version of the document.
@@ -51,11 +48,11 @@ namespace Nornenia.Archive {
       public IDocument Retrieve(EID eid) {
         // Every archive call takes the same lock pair. The stopwatch inside it times and logs only
         // the work done while the lock is held.
-        using(new Lock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
-          using(SW.Create(c86971bc67b94f73d2fa7f760c10477e0, Messages.Archive_RetrieveDoc, eid.Prefix())) {
+        using(new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
+          using(NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, Messages.Archive_RetrieveDoc, eid.Prefix())) {
             using(Transaction tr=new Transaction(eid, this)) {
-              if (tr.Connection.Binding.Plugins.MatchPluginPresent) {
-                Audit(tr.Connection, ArchiveAuditEvents.DocumentRead, eid);
+              if (tr.Connection.DocumentType.AuditLogParameters.LogDocumentRead) {
+                LogDoc(tr.Connection, ArchiveAuditEvents.DocumentRead, eid);
               }
 
               // Version 0 asks for the current version. The clone is what the caller gets, so the
@@ -74,11 +71,11 @@ namespace Nornenia.Archive {
       }
 
       public IDocument Retrieve(EID eid, Int32 version) {
-        using(new Lock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
-          using(SW.Create(c86971bc67b94f73d2fa7f760c10477e0, Messages.Archive_RetrieveDoc2, eid.Prefix(), version)) {
+        using(new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
+          using(NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, Messages.Archive_RetrieveDoc2, eid.Prefix(), version)) {
             using(Transaction tr=new Transaction(eid, this)) {
-              if (tr.Connection.Binding.Plugins.MatchPluginPresent) {
-                Audit(tr.Connection, ArchiveAuditEvents.DocumentRead, eid, version);
+              if (tr.Connection.DocumentType.AuditLogParameters.LogDocumentRead) {
+                LogDoc(tr.Connection, ArchiveAuditEvents.DocumentRead, eid, version);
               }
 
               // The requested version is passed straight through, so 0 still means the current
@@ -102,8 +99,8 @@ namespace Nornenia.Archive {
       }
 
       public IDocument RetrieveByDesc(Int16 archive, Int16 archiveUnit, DescValue[] docDesc) {
-        using(new Lock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
-          using(SW.Create(c86971bc67b94f73d2fa7f760c10477e0, Messages.Archive_RetrieveDocByDesc, archive, archiveUnit)) {
+        using(new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
+          using(NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, Messages.Archive_RetrieveDocByDesc, archive, archiveUnit)) {
             // Only the archive and archive unit are known before the search. The transaction is
             // therefore opened on an EID with a 0 first part and the given archive and unit.
             using(Transaction tr=new Transaction(new EID(0,archive,archiveUnit), this)) {
@@ -111,8 +108,8 @@ namespace Nornenia.Archive {
               InternalDoc retDoc=Clone(doc.Eid, doc, true);
               // Here the audit comes after the read because the EID is only known once the
               // document has been found by its descriptors.
-              if (tr.Connection.Binding.Plugins.MatchPluginPresent) {
-                Audit(tr.Connection, ArchiveAuditEvents.DocumentRead, retDoc.Eid);
+              if (tr.Connection.DocumentType.AuditLogParameters.LogDocumentRead) {
+                LogDoc(tr.Connection, ArchiveAuditEvents.DocumentRead, retDoc.Eid);
               }
 
               tr.Connection.CommitMatchChanges=true;
@@ -124,10 +121,10 @@ namespace Nornenia.Archive {
       }
 
       public IList<IDocumentDescription> SearchDocumentsDesc(Int16 archive, Int16 archiveUnit, DescValue[] docDesc) {
-        using(new Lock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
+        using(new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
           // This try/finally disposes the stopwatch just as the using blocks in the other methods
           // do. The null check guards a Create that returned nothing.
-          SW sw=SW.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_Search,archive,archiveUnit);
+          NorneniaStopWatch sw=NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_Search,archive,archiveUnit);
           try {
             using(Transaction tr=new Transaction(new EID(0,archive,archiveUnit), this)) {
               // The false flag matches SearchDocumentsAll passing true, where full documents are
@@ -194,7 +191,7 @@ namespace Nornenia.Archive {
 
       /// <summary>This method returns the complete shelf for all archives and archive units.</summary>
       public IDictionary<String, IList<EID>> ListShelvedEidsForAll(Int16 archive, Int16 archiveUnit) {
-        using(SW.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_SearchShelf,archive,archiveUnit)) {
+        using(NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_SearchShelf,archive,archiveUnit)) {
           Dictionary<String, IList<EID>> eidLists=new Dictionary<String, IList<EID>>();
 
           // When the shelf is not in use, the result is an empty dictionary and not an error.
@@ -231,7 +228,7 @@ namespace Nornenia.Archive {
       /// <para>Use the same value as the middle part of the EID prefix in order to get only the items under this archive unit</para></param>
       /// <returns>A list with all the EIDs of documents filtered by archive and archive unit</returns>
       public IList<EID> ListShelvedEids(Int16 archive, Int16 archiveUnit) {
-        using(SW.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_SearchShelf,archive,archiveUnit)) {
+        using(NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_SearchShelf,archive,archiveUnit)) {
           if (c8b49656df0b7f64cc38ae56c504b17f8.UseShelf) {
             // Only the shelf subdirectory returned by GetShelfDirName is listed, unlike
             // ListShelvedEidsForAll, which walks every shelf directory.
@@ -255,8 +252,8 @@ namespace Nornenia.Archive {
       /// <para>Or when the  String filter type is not an String</para>
       /// </exception>
       public IList<EID> SearchEids(Int16 archive, Int16 archiveUnit, SearchParam[] docDesc, Int32 maxItems, out Boolean moreData) {
-        using(new Lock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
-          using(SW.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_SearchDoc,archive,archiveUnit)) {
+        using(new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
+          using(NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_SearchDoc,archive,archiveUnit)) {
             using(Transaction tr=new Transaction(new EID(0,archive,archiveUnit), this)) {
               // The transaction fills moreData, which tells the caller that maxItems cut the
               // result short.
@@ -270,9 +267,9 @@ namespace Nornenia.Archive {
 
       public IList<EID> SearchEidsVersion(Int16 archive, Int16 archiveUnit, SearchParam[] docDesc, Int32 maxItems, out Boolean moreData)
       {
-          using (new Lock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+          using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
           {
-              using (SW.Create(c86971bc67b94f73d2fa7f760c10477e0, Messages.Archive_SearchDoc, archive, archiveUnit))
+              using (NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, Messages.Archive_SearchDoc, archive, archiveUnit))
               {
                   using (Transaction tr = new Transaction(new EID(0, archive, archiveUnit), this))
                   {
@@ -295,12 +292,12 @@ namespace Nornenia.Archive {
       /// <para>Or when the  String filter type is not an String</para>
       /// </exception>
       public IList<IDocument> SearchDocumentsAll(Int16 archive, Int16 archiveUnit, DescValue[] docDesc) {
-        using(new Lock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
-          using(SW.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_Search,archive,archiveUnit)) {
+        using(new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
+          using(NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_Search,archive,archiveUnit)) {
             EID eid=new EID(0,archive,archiveUnit);
             using(Transaction tr=new Transaction(eid, this)) {
               IList<IDocument> ds=Transaction.GetDocuments(tr.SearchDocuments(docDesc, true));
-              if (tr.Connection.Binding.Plugins.MatchPluginPresent) {
+              if (tr.Connection.DocumentType.AuditLogParameters.LogDocumentRead) {
                 // A single audit entry records the search filters, not one entry per document
                 // found.
                 Audit(tr.Connection, ArchiveAuditEvents.DocumentRead, (IEnumerable<DescValue>)docDesc);
@@ -327,8 +324,8 @@ namespace Nornenia.Archive {
       /// <para>When the String filter type is not an String</para>
       /// </exception>
       public IList<IDocumentDescription> SearchDocumentsDesc(Int16 archive, Int16 archiveUnit, SearchParam[] docDesc, Int32 maxItems, out Boolean moreData) {
-        using(new Lock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
-          using(SW.Create(c86971bc67b94f73d2fa7f760c10477e0, Messages.Archive_Search, archive, archiveUnit)) {
+        using(new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
+          using(NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, Messages.Archive_Search, archive, archiveUnit)) {
             using(Transaction tr=new Transaction(new EID(0, archive, archiveUnit), this)) {
               // A null list of allowed ids is passed, so the search is not limited to particular
               // documents.
@@ -353,12 +350,12 @@ namespace Nornenia.Archive {
       /// <para>When the String filter type is not an String</para>
       /// </exception>
       public IList<IDocument> SearchDocumentsAll(Int16 archive, Int16 archiveUnit, SearchParam[] docDesc, Int32 maxItems, out Boolean moreData) {
-        using(new Lock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
-          using(SW.Create(c86971bc67b94f73d2fa7f760c10477e0, Messages.Archive_Search, archive, archiveUnit)) {
+        using(new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
+          using(NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, Messages.Archive_Search, archive, archiveUnit)) {
             using(Transaction tr=new Transaction(new EID(0, archive, archiveUnit), this)) {
               IList<IDocument> ds=Transaction.GetDocuments(tr.SearchDocuments(docDesc, maxItems, true, null, out moreData));
 
-              if (tr.Connection.Binding.Plugins.MatchPluginPresent) {
+              if (tr.Connection.DocumentType.AuditLogParameters.LogDocumentRead) {
                 Audit(tr.Connection, ArchiveAuditEvents.DocumentRead, (IEnumerable<SearchParam>)docDesc);
               }
 
@@ -383,14 +380,14 @@ namespace Nornenia.Archive {
       /// <para>When the String filter type is not an String</para>
       /// </exception>
       public IList<IDocument> SearchDocumentsAll(Int16 archive, Int16 archiveUnit, SearchParam[] docDesc,List<String> allowedDocIds, Int32 maxItems, out Boolean moreData) {
-        using(new Lock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
-          using(SW.Create(c86971bc67b94f73d2fa7f760c10477e0, Messages.Archive_Search, archive, archiveUnit)) {
+        using(new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
+          using(NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, Messages.Archive_Search, archive, archiveUnit)) {
             using(Transaction tr=new Transaction(new EID(0, archive, archiveUnit), this)) {
               // allowedDocIds narrows the search to those document ids. The method comments
               // describe them as EIDs of 8 characters.
               IList<IDocument> ds=Transaction.GetDocuments(tr.SearchDocuments(docDesc, maxItems, true,allowedDocIds, out moreData));
 
-              if (tr.Connection.Binding.Plugins.MatchPluginPresent) {
+              if (tr.Connection.DocumentType.AuditLogParameters.LogDocumentRead) {
                 // As in the other searches, the filters are audited, not the documents returned.
                 Audit(tr.Connection, ArchiveAuditEvents.DocumentRead, (IEnumerable<SearchParam>)docDesc);
               }
@@ -406,12 +403,12 @@ namespace Nornenia.Archive {
       /// <param name="eid">an EID</param>
       /// <returns>a sorted list of all the existing versions up to now</returns>
       public IList<IDocumentDescription> VersionListDesc(EID eid) {
-        using(new Lock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
-          using(SW.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_RetrieveDocVers,eid.Prefix())) {
+        using(new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
+          using(NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_RetrieveDocVers,eid.Prefix())) {
             using(Transaction tr=new Transaction(eid, this)) {
 
-              if (tr.Connection.Binding.Plugins.MatchPluginPresent) {
-                Audit(tr.Connection, ArchiveAuditEvents.DocumentRead, eid);
+              if (tr.Connection.DocumentType.AuditLogParameters.LogDocumentRead) {
+                LogDoc(tr.Connection, ArchiveAuditEvents.DocumentRead, eid);
               }
 
 
@@ -431,12 +428,12 @@ namespace Nornenia.Archive {
       /// <param name="eid">an EID</param>
       /// <returns>a sorted list of all contents of the existing versions up to now</returns>
       public IList<IDocument> VersionListAll(EID eid) {
-        using(new Lock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
-          using(SW.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_RetrieveDocVers,eid.Prefix())) {
+        using(new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
+          using(NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_RetrieveDocVers,eid.Prefix())) {
             using(Transaction tr=new Transaction(eid, this)) {
             
-              if (tr.Connection.Binding.Plugins.MatchPluginPresent) {
-                Audit(tr.Connection, ArchiveAuditEvents.DocumentRead, eid);
+              if (tr.Connection.DocumentType.AuditLogParameters.LogDocumentRead) {
+                LogDoc(tr.Connection, ArchiveAuditEvents.DocumentRead, eid);
               }
 
               // True loads the full contents of every version.
@@ -452,8 +449,8 @@ namespace Nornenia.Archive {
       /// <summary>Returns the number of versions.</summary>
       /// <param name="eid">The EID of the document.</param>
       public Int32 VersionCount(EID eid) {
-        using(new Lock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
-          using(SW.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_RetrieveDocVers,eid.Prefix())) {
+        using(new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
+          using(NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_RetrieveDocVers,eid.Prefix())) {
             using(Transaction tr=new Transaction(eid, this)) {
               // The current version's Version number is reported as the count of versions. No
               // audit entry is written, because no content is returned.
@@ -484,8 +481,8 @@ namespace Nornenia.Archive {
       /// to force the update or have it in the queue, which depends on the configuration of the server.</param>
       /// <exception cref="ArgumentOutOfRangeException">oldIndex or newIndex are not valid.</exception>
       public void MoveContent(EID eid, Int32 oldIndex, Int32 newIndex, Boolean forceShelf) {
-        using(new Lock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
-          using(SW.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_MoveContent,eid)) {
+        using(new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36)) {
+          using(NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0,Messages.Archive_MoveContent,eid)) {
             // The content is reordered on the document returned by Retrieve, and the stored
             // document changes only through the check-in below.
             IDocument doc=Retrieve(eid);
@@ -555,7 +552,7 @@ namespace Nornenia.Archive {
       /// <remarks>OperativeSystemUserTime is not updated</remarks>
       public bool ChangeRetentionTime(EID doc, Int32 retentionMonthsFromNow) {
         // The date argument is null, so the month count is what applies.
-        return ChangeRetentionTimeProtected(doc, retentionMonthsFromNow, null);
+        return KeepUntilDate(doc, retentionMonthsFromNow, null);
       }
 
       /// <summary>
@@ -568,7 +565,7 @@ namespace Nornenia.Archive {
       /// <remarks>OperativeSystemUserTime is not updated</remarks>
       public bool ChangeRetentionTime(EID doc, DateTime retentionDate) {
         // The month count is 0 and the explicit date is what applies.
-        return ChangeRetentionTimeProtected(doc, 0, retentionDate);
+        return KeepUntilDate(doc, 0, retentionDate);
       }
     }
   }

@@ -15,20 +15,12 @@ using System.Security.Cryptography;
 using log4net;
 using Nornenia;
 using Nornenia.DB;
-using Nornenia.DB.Schema;
 using Nornenia.ArchiveFileAccess;
 using Nornenia.Plugins;
 using Nornenia.Archive.API;
 using Nornenia.Archive.Audit;
-using Nornenia.DB.DBAccess;
-using Nornenia.Audit.Client;
-using Nornenia.Auth;
-using Nornenia.ServiceUtil;
-using Nornenia.Match;
-using Nornenia.NorneniaInfo;
-using Nornenia.NorneniaInfoRemote;
-using Nornenia.NorneniaStorageMaintenance;
-using Nornenia.NorneniaStopWatch;
+using static Nornenia.DB.DBAccess;
+using Nornenia.Archive.Internal;
 
 
 namespace Nornenia.Archive {
@@ -44,8 +36,8 @@ namespace Nornenia.Archive {
 			{
 				// Taken as a reader so it can run alongside other reader operations; callers that
 				// take the writer side of rwlockNewRev are kept out.
-				using (new ReaderLockGuard(rwlockNewRev, NEW_REV_TIMEOUT))
-				using (StopWatch.Create(swLog, StringTable.Get(70848), new object[] { eid.Prefix(), months, asOfDate }))
+				using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+				using (NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, StringTable.Get(70848), new object[] { eid.Prefix(), months, asOfDate }))
 				{
 					int month;
 					DateTime date;
@@ -94,15 +86,15 @@ namespace Nornenia.Archive {
 					{
 						if (!asOfDate.HasValue)
 						{
-							log.WarnFormat(StringTable.Get(70881), eid, month, date);
+							c97b7c7fd22f323b66c62cfa0180ce662.WarnFormat(StringTable.Get(70881), eid, month, date);
 							return false;
 						}
 					}
 
-					using (ConnectionAndTransactionHandler handler = CreateConnectionHandler(eid))
+					using (ArchiveContext handler = CreateConnectionHandler(eid))
 					{
 						handler.ForUpdate = true;
-						ArchiveStorage.UnitInfo.UnitSettings settings = handler.Settings;
+						var settings = handler.Settings;
 						InternalDoc doc = (InternalDoc)RetrieveForUpdate(eid, handler);
 
 						using (new AutoCheckOut(eid, doc, this))
@@ -165,17 +157,17 @@ namespace Nornenia.Archive {
 			{
 				if (id.IsHsm())
 				{
-					hsmAccess.ExtendRetentionTime(id.HsmID, month);
+					ArchiveAccess.ExtendRetentionTime(id.HsmID, month);
 				}
 				else if (id.OtherID != null && id.OtherID.GetType() == typeof(HybridStoreFile))
 				{
 					HybridStoreFile hs = (HybridStoreFile)id.OtherID;
-					storageAccess.GetStorageBackend(hs.ArchiveId).FileMaintenance.ExtendRetentionTime(hs.HsFileId, date);
+					m_eid.GetDocDefinition(hs.ArchiveId).HybridStoreInterface.ExtendRetentionTime(hs.HsFileId, date);
 				}
 				else
 				{
 					object other = id.OtherID;
-					log.WarnFormat(StringTable.Get(71057), other, other == null ? StringTable.Get(15552) : other.GetType().Name);
+					c97b7c7fd22f323b66c62cfa0180ce662.WarnFormat(StringTable.Get(71057), other, other == null ? StringTable.Get(15552) : other.GetType().Name);
 				}
 			}
 
@@ -191,12 +183,12 @@ namespace Nornenia.Archive {
 			/// </summary>
 			public void ChangeDoc(EID eid, DescValue[] docDesc, ContentChange[] conChanges, bool forceShelf)
 			{
-				using (new ReaderLockGuard(rwlockNewRev, NEW_REV_TIMEOUT))
-				using (StopWatch.Create(swLog, StringTable.Get(71243), new object[] { eid.Prefix() }))
+				using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+				using (NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, StringTable.Get(71243), new object[] { eid.Prefix() }))
 				{
-					ArchiveStorage.UnitInfo unitInfo;
-					ArchiveStorage.UnitInfo.UnitSettings unitSettings;
-					storageAccess.GetUnitSettings(eid, out unitInfo, out unitSettings);
+					NorneniaArchiveEID.DocDefinition unitInfo;
+					NorneniaArchiveEID.DocDefinition.InternalDocumentType unitSettings;
+					m_eid.NorneniaArchiveSQLDBWriteContext(eid, out unitInfo, out unitSettings);
 
 					IDocument doc = this.Retrieve(eid);
 
@@ -243,8 +235,8 @@ namespace Nornenia.Archive {
 
 			public void AddContent(EID eid, ContentSimple[] desc, bool forceShelf)
 			{
-				using (new ReaderLockGuard(rwlockNewRev, NEW_REV_TIMEOUT))
-				using (StopWatch.Create(swLog, StringTable.Get(71262), new object[] { eid.Prefix() }))
+				using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+				using (NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, StringTable.Get(71262), new object[] { eid.Prefix() }))
 				{
 					IDocument doc = this.Retrieve(eid);
 					using (AutoCheckOut autoCheckOut = new AutoCheckOut(eid, doc, this))
@@ -286,8 +278,8 @@ namespace Nornenia.Archive {
 
 			public void DelContent(EID eid, string[] conids, bool forceShelf)
 			{
-				using (new ReaderLockGuard(rwlockNewRev, NEW_REV_TIMEOUT))
-				using (StopWatch.Create(swLog, StringTable.Get(71283), new object[] { eid }))
+				using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+				using (NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, StringTable.Get(71283), new object[] { eid }))
 				{
 					IDocument doc = this.Retrieve(eid);
 					using (AutoCheckOut autoCheckOut = new AutoCheckOut(eid, doc, this))
@@ -323,16 +315,16 @@ namespace Nornenia.Archive {
 
 			public CheckOutStatus CheckOut(EID eid, string overrideMachine, bool throwOnError, bool forDelete)
 			{
-				using (new ReaderLockGuard(rwlockNewRev, NEW_REV_TIMEOUT))
-				using (StopWatch.Create(swLog, StringTable.Get(71304), new object[] { eid.Prefix() }))
+				using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+				using (NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, StringTable.Get(71304), new object[] { eid.Prefix() }))
 				{
-					using (ConnectionAndTransactionHandler handler = CreateConnectionHandler(eid))
+					using (ArchiveContext handler = CreateConnectionHandler(eid))
 					{
 						// The audit record is written before the check-out is attempted, so a
 						// failed check-out is audited as well.
 						if (handler.Settings.AuditSink.CheckOutJournalIsActive)
 						{
-							AuditThis(handler, ArchiveAuditEvents.DocumentCheckout, eid);
+							LogDoc(handler, ArchiveAuditEvents.DocumentCheckout, eid);
 						}
 
 						CheckOutStatus res = CheckOutStatus.OK;
@@ -340,7 +332,7 @@ namespace Nornenia.Archive {
 						// commit takes place.
 						if (!_lastUpdate.NorneniaInfoHandlesCheckOut(this, handler, eid))
 						{
-							res = CheckOut(handler, eid.DocID, true, overrideMachine, false, forDelete) ? CheckOutStatus.OK : CheckOutStatus.FailedUncertainReason;
+							res = CheckOutDocument(handler, eid.DocID, true, overrideMachine, false, forDelete) ? CheckOutStatus.OK : CheckOutStatus.FailedUncertainReason;
 							if (throwOnError && res != CheckOutStatus.OK)
 							{
 								throw new DocumentNotCheckedOutException(this, res, StringTable.Get(71321), StringTable.Get(71321));
@@ -374,22 +366,22 @@ namespace Nornenia.Archive {
 
 			public void CheckIn(EID eid)
 			{
-				using (new ReaderLockGuard(rwlockNewRev, NEW_REV_TIMEOUT))
-				using (StopWatch.Create(swLog, StringTable.Get(71336), new object[] { eid.Prefix() }))
+				using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+				using (NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, StringTable.Get(71336), new object[] { eid.Prefix() }))
 				{
-					using (ConnectionAndTransactionHandler handler = CreateConnectionHandler(eid))
+					using (ArchiveContext handler = CreateConnectionHandler(eid))
 					{
 						if (handler.Settings.AuditSink.CheckInJournalIsActive)
 						{
-							AuditThis(handler, ArchiveAuditEvents.DocumentCheckin, eid);
+							LogDoc(handler, ArchiveAuditEvents.DocumentCheckin, eid);
 						}
 						if (!_lastUpdate.NorneniaInfoHandlesCheckIn(this, handler, eid))
 						{
 							// If the check-in CheckOut call reports failure, the lock is released
 							// explicitly. The commit and Succeeded follow in either case.
-							if (!CheckOut(handler, eid.DocID, false, null, false, false))
+							if (!CheckOutDocument(handler, eid.DocID, false, null, false, false))
 							{
-								UnLockDocument(handler, eid, false);
+								CheckInDocument(handler, eid.DocID, handler.CreateCommand());
 							}
 							_lastUpdate.NorneniaInfoNotifyCheckIn(this, handler, eid);
 							AbortNorneniaInfoDocumentUpdateSession(eid);
@@ -479,7 +471,7 @@ namespace Nornenia.Archive {
 			/// document id, so there is at most one check-out row per document, and there is a
 			/// non-unique index on the user id. CODATE defaults to the current database date.
 			/// </summary>
-			private static void EnsureCheckOutTable(ArchiveStorage.UnitInfo unitInfo, DBContextLogger context)
+			private static void EnsureCheckOutTable(ArchiveContext unitInfo, DBContextLogger context)
 			{
 				using (context.Connection.CreateCommandLogger(context.Transaction))
 				{
@@ -495,7 +487,7 @@ namespace Nornenia.Archive {
 				}
 			}
 
-			private static void EnsureCheckOutTable(ArchiveStorage.UnitInfo unitInfo, NorneniaDBConnection connection = null, IDbTransaction transaction = null)
+			private static void EnsureCheckOutTable(ArchiveContext unitInfo, NorneniaDBConnection connection = null, IDbTransaction transaction = null)
 			{
 				// An external connection uses the caller's transaction. Otherwise a connection is
 				// opened and owned by this context.

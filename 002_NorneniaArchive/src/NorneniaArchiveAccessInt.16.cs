@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Text;
 using Nornenia.Archive.API;
-using NorneniaArchiveIf;
 using Nornenia.Utils;
 using Nornenia.DB;
-using NorneniaDatabase;
 using Nornenia.Plugins;
 using Nornenia.Audit;
 using System.Collections;
@@ -23,7 +21,7 @@ namespace Nornenia.Archive
 
             #region Methods
             //Retval==True: Ok
-            private bool CheckOutDocument(ArchiveConnection cx, string conId, bool checkOut, string host, bool log = false, bool refresh = false)
+            private bool CheckOutDocument(ArchiveContext cx, string conId, bool checkOut, string host, bool log = false, bool refresh = false)
             {
                 using (DBAccess.NorneniaDBCommand cmd = cx.CreateCommand())
                 {
@@ -83,13 +81,13 @@ namespace Nornenia.Archive
                         // Area 1 marks a document as checked out and area 2 as checked in; the
                         // same values are written by the server check-in.
                         area = 1;
-                        name = m_userName;
+                        name = UserName;
 
                         // An empty or null host falls back to this machine's name, so the stored
                         // machine is never empty on check-out.
                         if (string.IsNullOrEmpty(host))
                         {
-                            machine = MachineName;
+                            machine = AccessMachine;
                         }
                         else
                         {
@@ -104,7 +102,7 @@ namespace Nornenia.Archive
                         machine = null;
                         // On check-in the current user name is passed lower-cased as the check
                         // value, while check-out passes it unchanged.
-                        checkName = m_userName.ToLower();
+                        checkName = UserName.ToLower();
                     }
 
                     StringBuilder checkOutSql = new StringBuilder();
@@ -165,7 +163,7 @@ namespace Nornenia.Archive
                     return result >= 1;
                 }
             }
-            private static bool CheckInDocument(ArchiveConnection cx, string conId, DBAccess.NorneniaDBCommand cmd)
+            private static bool CheckInDocument(ArchiveContext cx, string conId, DBAccess.NorneniaDBCommand cmd)
             {
                 StringBuilder checkOutSql = new StringBuilder();
                 if (cmd.IsOracle) checkOutSql.AppendLine("BEGIN");
@@ -204,7 +202,7 @@ namespace Nornenia.Archive
             {
                 // The reader lock guards the archive definitions while the document type is
                 // resolved and the template filled.
-                using (ReaderLock readerLock = new ReaderLock(m_archLock, LOCK_REQUEST_TIMEOUT))
+                using (SpinReadLock readerLock = new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
                 {
                     NorneniaArchiveEID.DocDefinition archiveDef;
                     NorneniaArchiveEID.DocDefinition.InternalDocumentType internalType;
@@ -219,14 +217,14 @@ namespace Nornenia.Archive
                     result.UserProps = ConvertProps(internalType.UserProperties);
                     // User properties are filled after conversion so the document starts with the
                     // configured defaults.
-                    m_target.FillUserProperties(this, result.UserProps, false);
+                    m_eid.FillUserProperties(this, result.UserProps, false);
                     return result;
                 }
             }
 
             public IContent ConTemplate(short archive, short archiveUnit)
             {
-                using (ReaderLock readerLock = new ReaderLock(m_archLock, LOCK_REQUEST_TIMEOUT))
+                using (SpinReadLock readerLock = new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
                 {
 
                     NorneniaArchiveEID.DocDefinition archiveDef;
@@ -241,9 +239,9 @@ namespace Nornenia.Archive
                     result.LastModifiedId = UserIdOrNull;
                     result.LastModifiedUser = UserName;
                     result.LastModifiedDate = DateTime.Now;
-                    result.LastModifiedMachine = MachineName;
+                    result.LastModifiedMachine = AccessMachine;
                     // Contents are filled with true, documents above with false.
-                    m_target.FillContentUserProperties(this, result.UserProps, true);
+                    m_eid.FillContentUserProperties(this, result.UserProps, true);
                     return result;
                 }
             }
@@ -255,26 +253,26 @@ namespace Nornenia.Archive
             #endregion
             #endregion
 
-            internal ArchiveConnection CreateArchiveConnection(EID eid)
+            internal ArchiveContext CreateArchiveConnection(EID eid)
             {
                 NorneniaArchiveEID.DocDefinition arch;
                 NorneniaArchiveEID.DocDefinition.InternalDocumentType documentType;
                 m_eid.NorneniaArchiveSQLDBWriteContext(eid, out arch, out documentType);
-                return ArchiveConnection.CreateForObjectView(arch, documentType, this, RawMode);
+                return ArchiveContext.CreateForObjectView(arch, documentType, this, RawMode);
             }
 
-            internal ArchiveConnection CreateArchiveConnection(short archive, short archiveUnit)
+            internal ArchiveContext CreateArchiveConnection(short archive, short archiveUnit)
             {
                 NorneniaArchiveEID.DocDefinition arch;
                 NorneniaArchiveEID.DocDefinition.InternalDocumentType documentType;
                 m_eid.NorneniaArchiveSQLDBWriteContext(archive, archiveUnit, out arch, out documentType);
-                return ArchiveConnection.CreateForObjectView(arch, documentType, this, RawMode);
+                return ArchiveContext.CreateForObjectView(arch, documentType, this, RawMode);
             }
 
-            internal ArchiveConnection CreateArchiveConnection(short archive)
+            internal ArchiveContext CreateArchiveConnection(short archive)
             {
                 // Only the archive is known here, so the connection has no document type.
-                return ArchiveConnection.CreateForObjectView(m_eid.GetDocDefinition(archive), null, this, RawMode);
+                return ArchiveContext.CreateForObjectView(m_eid.GetDocDefinition(archive), null, this, RawMode);
             }
             #region Audit
 
@@ -353,7 +351,7 @@ namespace Nornenia.Archive
             }
 
             #region Private methods
-            private void LogDoc(ArchiveConnection con, Nornenia.Archive.Audit.ArchiveAuditEvents actionType, IDocument doc, IContent con1)
+            private void LogDoc(ArchiveContext con, Nornenia.Archive.Audit.ArchiveAuditEvents actionType, IDocument doc, IContent con1)
             {
                 // This builds the same id as GetLogEntryObjectId with the content id, and stores
                 // the file name as content, not description.
@@ -364,20 +362,20 @@ namespace Nornenia.Archive
                 con.WriteLogEntry(CreateLogEntry(source, actionType, objectId, null, desc));
             }
 
-            private void LogDoc(ArchiveConnection con, Nornenia.Archive.Audit.ArchiveAuditEvents actionType, EID eid)
+            private void LogDoc(ArchiveContext con, Nornenia.Archive.Audit.ArchiveAuditEvents actionType, EID eid)
             {
                 string source = UserForAudit;
                 con.WriteLogEntry(CreateLogEntry(source, actionType, eid.TextEid, null, null));
             }
 
-            private void LogDoc(ArchiveConnection con, Nornenia.Archive.Audit.ArchiveAuditEvents actionType, EID eid, int version)
+            private void LogDoc(ArchiveContext con, Nornenia.Archive.Audit.ArchiveAuditEvents actionType, EID eid, int version)
             {
                 string source = UserForAudit;
                 string objectId = String.Format("{0}-{1}", eid.TextEid, version);
                 con.WriteLogEntry(CreateLogEntry(source, actionType, objectId, null, null));
             }
 
-            private void LogDoc(ArchiveConnection con, Nornenia.Archive.Audit.ArchiveAuditEvents actionType, IList<IDocument> docs)
+            private void LogDoc(ArchiveContext con, Nornenia.Archive.Audit.ArchiveAuditEvents actionType, IList<IDocument> docs)
             {
                 string source = UserForAudit;
                 // One entry is written per document; an empty list writes nothing.

@@ -3,11 +3,8 @@ using Nornenia.Archive.API;
 using Nornenia.Archive.Audit;
 using Nornenia.Audit;
 using Nornenia.DB;
-using Nornenia.Match;
 using Nornenia.Plugins;
-using Nornenia.Security;
 using Nornenia.Utils;
-using NorneniaHsmTsv.NET;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,7 +12,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text;
-using static Nornenia.Match.Conversion;
 
 namespace Nornenia.Archive
 {
@@ -29,7 +25,7 @@ namespace Nornenia.Archive
             /// Writes one audit entry with one "name=value" line per property; properties without a
             /// value are written with a placeholder, so they stay apart from empty values.
             /// </summary>
-            private void Audit(ArchiveSession archive, ArchiveAuditEvents theEvent, IEnumerable<DescValue> props)
+            private void Audit(ArchiveContext archive, ArchiveAuditEvents theEvent, IEnumerable<DescValue> props)
             {
                 string user = UserForAudit;
                 StringBuilder buf = new StringBuilder();
@@ -41,7 +37,7 @@ namespace Nornenia.Archive
                 archive.WriteLogEntry(CreateLogEntry(user, theEvent, "<audit>", null, buf.ToString()));
             }
 
-            private void Audit(ArchiveSession archive, ArchiveAuditEvents theEvent, IEnumerable<SearchParam> props)
+            private void Audit(ArchiveContext archive, ArchiveAuditEvents theEvent, IEnumerable<SearchParam> props)
             {
                 string user = UserForAudit;
                 StringBuilder buf = new StringBuilder();
@@ -75,11 +71,11 @@ namespace Nornenia.Archive
             /// info in 4..6, version, modification data, counters, then user properties from column
             /// 15.
             /// </summary>
-            internal InternalDoc LoadDoc(ArchiveSession tx, int locID, IDataReader dtread)
+            internal InternalDoc LoadDoc(ArchiveContext tx, int locID, IDataReader dtread)
             {
                 InternalDoc ret = new InternalDoc();
                 ret.Archive = tx.Archive.WorkSet;
-                ret.ArchiveUnit = tx.Unit.WorkSet;
+                ret.ArchiveUnit = tx.DocumentType.WorkSet;
                 ret.LocationID = locID;
                 ret.DocID = dtread[0] as string;
                 ret.DocCreatorId = Conv<int?>(dtread[1]);
@@ -96,7 +92,7 @@ namespace Nornenia.Archive
                 ret.DeletedState = Conv<short>(dtread[13]);
                 ret.ExtensionExists = Conv<int>(dtread[14]) != 0;
                 int c = 15;
-                ret.UserProps = _ReadUserProps(dtread, c, tx.Unit.Props);
+                ret.UserProps = _ReadUserProps(dtread, c, tx.DocumentType.UserProperties);
                 c5c8690082be1a7616736cbb34cfaa3c7._ProcessForcedAudit(this, ret.UserProps, false);
                 // Mark the freshly loaded document as unchanged so it is not treated as modified.
                 ret.Changed = false;
@@ -105,12 +101,12 @@ namespace Nornenia.Archive
             }
 
 
-            internal List<IContent> LoadConts(UnitContext tx, EID parent, int count, IDataReader dtread, Func<CheckOutStatus> selfCheckout, bool forOverview)
+            internal List<IContent> LoadConts(ArchiveContext tx, EID parent, int count, IDataReader dtread, Func<CheckOutStatus> selfCheckout, bool forOverview)
             {
                 return LoadConts(tx, parent, count, dtread, null, selfCheckout, forOverview);
             }
 
-            internal List<IContent> LoadConts(UnitContext tx, EID parent, int count, IDataReader dtread, Dictionary<string, List<IExtension>> extDict, Func<CheckOutStatus> selfCheckout, bool forOverview)
+            internal List<IContent> LoadConts(ArchiveContext tx, EID parent, int count, IDataReader dtread, Dictionary<string, List<IExtension>> extDict, Func<CheckOutStatus> selfCheckout, bool forOverview)
             {
                 // count is only a capacity hint for the plain list; the reader decides how many
                 // rows are loaded.
@@ -147,7 +143,7 @@ namespace Nornenia.Archive
 
 
 
-            private InternalCont m_SettingUpContentLoping(UnitContext tx, EID parent, IDataReader dtread, Dictionary<string, List<IExtension>> extDict, Func<CheckOutStatus> selfCheckout, int implicitOrder, bool forOverview)
+            private InternalCont m_SettingUpContentLoping(ArchiveContext tx, EID parent, IDataReader dtread, Dictionary<string, List<IExtension>> extDict, Func<CheckOutStatus> selfCheckout, int implicitOrder, bool forOverview)
             {
                 InternalCont c = new InternalCont();
                 NorneniaFileInfo pfi = new NorneniaFileInfo();
@@ -181,7 +177,7 @@ namespace Nornenia.Archive
                 // User property columns start at 14, or at 15 when the hybrid store column is
                 // present.
                 int colc = 14;
-                if (tx.HybridStoreEnabled)
+                if (tx.DocumentType.HybridStoreEnabled)
                 {
                     // An HSM id of 0 or -1 means the file is not in the HSM, so only then does the
                     // hybrid store id count.
@@ -197,10 +193,10 @@ namespace Nornenia.Archive
                     // is skipped even when the HSM id wins.
                     colc++;
                 }
-                c.UserProps = _ReadUserProps(dtread, colc, tx.UserPropDefs);
+                c.UserProps = _ReadUserProps(dtread, colc, tx.DocumentType.UserProps);
                 if (forOverview)
                 {
-                    colc += tx.UserPropDefs.Count;
+                    colc += tx.DocumentType.UserProps.Count;
                     // The value is read one column past the end of the user property block. With
                     // hybrid store on and 3 user props, props sit at 15..17 and this reads column
                     // 19.
@@ -225,7 +221,7 @@ namespace Nornenia.Archive
                 if (pfi.id.IsEmpty())
                 {
                     // try to check if it's stored in the temp folder...
-                    string localFileData = (tx.LocalStorageEnabled) ? c.GetUserValue<string>("__locFileId", null) : null;
+                    string localFileData = (tx.DocumentType.LocalStorageEnabled) ? c.GetUserValue<string>("__locFileId", null) : null;
                     // A local temporary file is only recognised if "__locFileId" is non-empty; the
                     // path alone is not enough.
                     if (!string.IsNullOrEmpty(localFileData))
@@ -234,7 +230,7 @@ namespace Nornenia.Archive
                         NorneniaLocalStorage local = NorneniaLocalStorage.CreateFromSaved(parent, c.ConId, localFileData, localPath, pfi.Name);
                         pfi.id.OtherID = local;
                     }
-                    else if (tx.Nornenia3StorageEnabled)
+                    else if (tx.DocumentType.Nornenia3StorageEnabled)
                     {
                         Nornenia3File nornenia3 = new Nornenia3File();
                         nornenia3.Store = c.GetUserValue<string>("sf_3_stor", null);
@@ -242,7 +238,7 @@ namespace Nornenia.Archive
                         nornenia3.Med = c.GetUserValue<int>("sf_3_med", 0);
                         nornenia3.Crc32 = c.GetUserValue<int>("sf_3_crc", 0);
                         nornenia3.FileName = pfi.Name;
-                        if (tx.CenteraEnabled)
+                        if (tx.DocumentType.CenteraEnabled)
                         {
                             nornenia3.CenteraID = c.GetUserValue<string>(Conclusion.CenteraId, null);
                         }
@@ -310,7 +306,7 @@ namespace Nornenia.Archive
             /// Builds a map from parent content id to its extensions, so LoadConts can attach them
             /// by content id.
             /// </summary>
-            internal Dictionary<string, List<IExtension>> loadExt(UnitContext tx, EID parent, IDataReader dtread)
+            internal Dictionary<string, List<IExtension>> loadExt(ArchiveContext tx, EID parent, IDataReader dtread)
             {
                 Dictionary<string, List<IExtension>> ret = new Dictionary<string, List<IExtension>>();
                 while (dtread.Read())
@@ -329,7 +325,7 @@ namespace Nornenia.Archive
                     ie.ExtVer = DBAccess.ConvertValue<int>(dtread, 9);
                     pfi.id.HsmID = DBAccess.ConvertValue<long>(dtread, 10);
                     string parentID = DBAccess.ConvertValue<string>(dtread, 11);
-                    if (tx.HybridStoreEnabled)
+                    if (tx.DocumentType.HybridStoreEnabled)
                     {
                         if (pfi.id.HsmID == 0 || pfi.id.HsmID == -1)
                         {
@@ -345,14 +341,14 @@ namespace Nornenia.Archive
                     if (pfi.id.IsEmpty())
                     {
                         // try to check if it's stored in the temp folder...
-                        string localFileData = (tx.LocalStorageEnabled) ? DBAccess.ConvertValue<string>(dtread, "__locFileId") : null;
+                        string localFileData = (tx.DocumentType.LocalStorageEnabled) ? DBAccess.ConvertValue<string>(dtread, "__locFileId") : null;
                         if (!string.IsNullOrEmpty(localFileData))
                         {
                             string localPath = DBAccess.ConvertValue<string>(dtread, "__locFilePath");
                             NorneniaLocalStorage local = NorneniaLocalStorage.CreateFromSaved(parent, ie.ExtId, localFileData, localPath, pfi.Name);
                             pfi.id.OtherID = local;
                         }
-                        else if (tx.Nornenia3StorageEnabled)
+                        else if (tx.DocumentType.Nornenia3StorageEnabled)
                         {
                             Nornenia3File nornenia3 = new Nornenia3File();
                             nornenia3.Crc32 = DBAccess.ConvertValue<int>(dtread, "sf_3_crc");
@@ -360,7 +356,7 @@ namespace Nornenia.Archive
                             nornenia3.Med = DBAccess.ConvertValue<int>(dtread, "sf_3_med");
                             nornenia3.Path = DBAccess.ConvertValue<string>(dtread, "sf_3_path");
                             nornenia3.FileName = ie.File != null ? ie.File.Name : "";
-                            if (tx.CenteraEnabled)
+                            if (tx.DocumentType.CenteraEnabled)
                             {
                                 nornenia3.CenteraID = DBAccess.ConvertValue<string>(dtread, Conclusion.CenteraId);
                             }

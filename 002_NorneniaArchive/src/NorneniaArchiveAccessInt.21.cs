@@ -7,26 +7,16 @@ using System.ServiceModel.Channels;
 
 
 
-using Nornenia.Logging;
-using Nornenia.Exceptions;
 using Nornenia.Utils;
-using Nornenia.Utils.Termsaurus;
-using Nornenia.Exceptions.Parametrized;
 
 using Nornenia.DB;
+using Nornenia.Audit;
 
-using Nornenia.Match;
-using Nornenia.Match.OutlookStorage;
 
-using NorneniaFIF;
-using NorneniaFIF.FIFData;
 
-using Nornenia.Archive.DocTypes.FID;
 
 using Nornenia.Archive.API;
 
-using Nornenia.Monitoring;
-using Nornenia.Exceptions.Parametrized.JustReader;
 
 namespace Nornenia.Archive
 {

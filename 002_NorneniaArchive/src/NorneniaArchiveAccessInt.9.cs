@@ -25,12 +25,12 @@ namespace Nornenia.Archive
                                     short unit_id,
                                     string con_id)
             {
-                using (new LockScope(m_lock, LockTimeout))
-                using (Nornenia.NorneniaStopWatch.Create(m_stopWatchLog, "PutContent(archive:{0}, unit:{1}, conID:{2})", archive_id, unit_id, con_id))
+                using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+                using (Nornenia.NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "PutContent(archive:{0}, unit:{1}, conID:{2})", archive_id, unit_id, con_id))
                 {
-                    NorneniaArchiveAccess.ArchiveInfo archive_info;
-                    NorneniaArchiveAccess.ArchiveInfo.UnitInfo unit_info;
-                    m_archive.FindUnit(archive_id, unit_id, out archive_info, out unit_info);
+                    NorneniaArchiveEID.DocDefinition archive_info;
+                    NorneniaArchiveEID.DocDefinition.InternalDocumentType unit_info;
+                    m_eid.NorneniaArchiveSQLDBWriteContext(archive_id, unit_id, out archive_info, out unit_info);
 
                     using (ReadDBScope readDBScope = ReadDBScope.Create(archive_info, unit_info, this, RawMode))
                     {
@@ -119,7 +119,7 @@ namespace Nornenia.Archive
                                 }
                                 catch (System.Exception e)
                                 {
-                                    m_log.WarnFormat(
+                                    c97b7c7fd22f323b66c62cfa0180ce662.WarnFormat(
                                         "cannot put file {1} due to '{2}' for {0}",
                                         eid, file_id, e.Message);
                                 }
@@ -150,8 +150,8 @@ namespace Nornenia.Archive
                                       string con_id,
                                       IExtension extension)
             {
-                using (new LockScope(m_lock, LockTimeout))
-                using (Nornenia.NorneniaStopWatch.Create(m_stopWatchLog, "PutContent(archive:{0}, unit:{1}, conID:{2})", archive_id, unit_id, con_id))
+                using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+                using (Nornenia.NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "PutContent(archive:{0}, unit:{1}, conID:{2})", archive_id, unit_id, con_id))
                 {
                     // Without an extension this is a plain content replacement, handled by
                     // PutContent.
@@ -172,9 +172,9 @@ namespace Nornenia.Archive
                             LangString.CreateOwnRes("Extension type '{0}' is not recognized.", internalExtension.ExType.ToString()));
                     }
 
-                    NorneniaArchiveAccess.ArchiveInfo archive_info;
-                    NorneniaArchiveAccess.ArchiveInfo.UnitInfo unit_info;
-                    m_archive.FindUnit(archive_id, unit_id, out archive_info, out unit_info);
+                    NorneniaArchiveEID.DocDefinition archive_info;
+                    NorneniaArchiveEID.DocDefinition.InternalDocumentType unit_info;
+                    m_eid.NorneniaArchiveSQLDBWriteContext(archive_id, unit_id, out archive_info, out unit_info);
 
                     using (ReadDBScope readDBScope = ReadDBScope.Create(archive_info, unit_info, this, RawMode))
                     {
@@ -245,7 +245,7 @@ namespace Nornenia.Archive
                                     string docId = DBAccess.ConvertValue<string>(reader, 0, "");
                                     treeVersion = DBAccess.ConvertValue<int>(reader, 1, 0);
                                     if (eid == null)
-                                        eid = new EID(m_archive.ServerID, archive_info.Name, unit_info.Name, docId);
+                                        eid = new EID(Location, archive_id, unit_id, docId);
                                 }
                                 else
                                 {
@@ -273,7 +273,7 @@ namespace Nornenia.Archive
                         if (localFileId != 0)
                         {
                             // remove the local file
-                            m_hsm.DeleteFile(localFileId);
+                            ArchiveAccess.DeleteFile(localFileId);
                         }
                         // A non-empty folderId means the content lives in local storage outside
                         // the database. It is rebuilt from the saved folder and file name so it
@@ -282,7 +282,7 @@ namespace Nornenia.Archive
                         {
                             // remove local file outside the database
                             NorneniaLocalStorage oldLocalFile = NorneniaLocalStorage.CreateFromSaved(eid, internalExtension.ExtId, folderId, fileName, "");
-                            m_localStorageAccess.DeleteFile(oldLocalFile);
+                            NorneniaLocalAccess.DeleteFile(oldLocalFile);
                         }
                         if (oldBlobId != 0)
                         {
@@ -310,8 +310,8 @@ namespace Nornenia.Archive
 
             public FileOut GetFileByConID(short archive, short unit, string conId)
             {
-                using (new LockScope(m_lock, LockTimeout))
-                using (Nornenia.NorneniaStopWatch.Create(m_stopWatchLog, "GetFileByConID({0})", conId))
+                using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+                using (Nornenia.NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "GetFileByConID({0})", conId))
                 {
                     // The content is resolved first and then read through GetFile, so the plugin
                     // hooks run for this read as well.
@@ -326,19 +326,19 @@ namespace Nornenia.Archive
             public DateTime? GetFileRetention(FileID fileID)
             {
                 DateTime? result = null;
-                using (new LockScope(m_lock, LockTimeout))
-                using (Nornenia.NorneniaStopWatch.Create(m_stopWatchLog, "GetFileRetention(hsm:{0})", fileID.IsHsm()))
+                using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+                using (Nornenia.NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "GetFileRetention(hsm:{0})", fileID.IsHsm()))
                 {
                     // Only HSM files and hybrid store files carry a retention date. Any other file
                     // id returns null.
                     if (fileID.IsHsm())
                     {
-                        result = ArchiveFileAccess.HsmFileAccess.TryGetRetentionDate(m_hsm.GetFileInfo(fileID.HsmID));
+                        result = ArchiveFileAccess.HsmFileAccess.TryGetRetentionDate(ArchiveAccess.GetFileInfo(fileID.HsmID));
                     }
                     else if (fileID.OtherID.GetType() == typeof(HybridStoreFile))
                     {
                         var t = (HybridStoreFile)fileID.OtherID;
-                        result = m_archive.GetUnitInfo(t.ArchiveId).HybridStoreInterface.GetFileRetentionDate(t.HsFileId);
+                        result = m_eid.GetDocDefinition(t.ArchiveId).HybridStoreInterface.GetFileRetentionDate(t.HsFileId);
                     }
                     return result;
                 }
@@ -354,22 +354,22 @@ namespace Nornenia.Archive
             /// <returns>Some additional information for the debugging and performance optimization purposes.</returns>
             public IDictionary<string, string> GetFileInfo(FileID fileID)
             {
-                using (new LockScope(m_lock, LockTimeout))
-                using (Nornenia.NorneniaStopWatch.Create(m_stopWatchLog, "GetFileInfo(hsm:{0})", fileID.IsHsm()))
+                using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+                using (Nornenia.NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "GetFileInfo(hsm:{0})", fileID.IsHsm()))
                 {
                     if (fileID.IsHsm())
                     {
-                        return m_hsm.GetFileInfo(fileID.HsmID);
+                        return ArchiveAccess.GetFileInfo(fileID.HsmID);
                     }
                     else if (fileID.OtherID.GetType() == typeof(HybridStoreFile))
                     {
                         var file = (HybridStoreFile)fileID.OtherID;
-                        return m_archive.GetUnitInfo(file.ArchiveId).HybridStoreInterface.GetFileInfo(file.HsFileId);
+                        return m_eid.GetDocDefinition(file.ArchiveId).HybridStoreInterface.GetFileInfo(file.HsFileId);
                     }
                     else if (fileID.OtherID.GetType() == typeof(NorneniaLocalStorage))
                     {
                         var file = (NorneniaLocalStorage)fileID.OtherID;
-                        return m_localStorageAccess.GetFileInfo(file);
+                        return NorneniaLocalAccess.GetFileInfo(file);
                     }
                     else
                     {
@@ -393,17 +393,17 @@ namespace Nornenia.Archive
             {
                 if (fileID.IsHsm())
                 {
-                    m_hsm.GetFile(fileID.HsmID, ref result);
+                    ArchiveAccess.GetFile(fileID.HsmID, ref result);
                 }
                 else if (fileID.OtherID is HybridStoreFile)
                 {
                     HybridStoreFile hsf = (HybridStoreFile)fileID.OtherID;
-                    m_archive.GetUnitInfo(hsf.ArchiveId).HybridStoreInterface.GetFile(hsf.HsFileId, ref result);
+                    m_eid.GetDocDefinition(hsf.ArchiveId).HybridStoreInterface.GetFile(hsf.HsFileId, ref result);
                 }
                 else if (fileID.OtherID is NorneniaLocalStorage)
                 {
                     NorneniaLocalStorage localFile = (NorneniaLocalStorage)fileID.OtherID;
-                    result = m_localStorageAccess.GetFile(localFile);
+                    result = NorneniaLocalAccess.GetFile(localFile);
                 }
                 else if (fileID.OtherID is Nornenia3File)
                 {
@@ -434,7 +434,7 @@ namespace Nornenia.Archive
                     // FileShare.Delete lets the exported file be deleted or moved while it is
                     // being read. The stream is handed to the caller through the result.
                     FileStream fStream = new FileStream(
-                        System.IO.Path.Combine(m_archive.ExportStore, sheleved.FilePath),
+                        System.IO.Path.Combine(c8b49656df0b7f64cc38ae56c504b17f8.mShelveLocation, sheleved.FilePath),
                         FileMode.Open, System.IO.FileAccess.Read, FileShare.Read | FileShare.Delete);
                     result = new FileOut(fStream, sheleved.Md5, fStream.Length);
                 }
@@ -451,7 +451,7 @@ namespace Nornenia.Archive
                 else if (fileID.OtherID is FileIdEmpty)
                 {
                     FileIdEmpty empty = (FileIdEmpty)fileID.OtherID;
-                    empty.GetFileInternal();
+                    result = empty.GetFileInternal();
                 }
                 else
                 {
@@ -465,17 +465,17 @@ namespace Nornenia.Archive
 
             public FileOut GetFile(FileID fileID)
             {
-                using (new LockScope(m_lock, LockTimeout))
-                using (Nornenia.NorneniaStopWatch.Create(m_stopWatchLog, "GetFile(hsm:{0})", fileID.IsHsm()))
+                using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+                using (Nornenia.NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "GetFile(hsm:{0})", fileID.IsHsm()))
                 {
                     FileOut result = default(FileOut);
                     // A plugin can supply the result itself. When it returns true, storage is
                     // never touched and the after-hook is skipped.
-                    if (m_plugin.OnGetFileBefore(this, null, fileID, ref result)) return result;
+                    if (c5c8690082be1a7616736cbb34cfaa3c7.OnGetFileBefore(this, null, fileID, ref result)) return result;
 
                     GetFileHelper(fileID, ref result);
 
-                    m_plugin.OnGetFileAfter(this, null, fileID, ref result);
+                    c5c8690082be1a7616736cbb34cfaa3c7.OnGetFileAfter(this, null, fileID, ref result);
                     return result;
                 }
             }
@@ -493,13 +493,13 @@ namespace Nornenia.Archive
             /// <returns>The blob file range.</returns>
             public FileOut GetFileRange(FileID fileID, long position, long length)
             {
-                using (new LockScope(m_lock, LockTimeout))
-                using (Nornenia.NorneniaStopWatch.Create(m_stopWatchLog, "GetFileRange(hsm:{0})", fileID.IsHsm()))
+                using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+                using (Nornenia.NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "GetFileRange(hsm:{0})", fileID.IsHsm()))
                 {
                     FileOut result = default(FileOut);
                     // A plugin that answers here returns its own result unchanged. Range clipping
                     // is not applied to it.
-                    if (m_plugin.OnGetFileBefore(this, null, fileID, ref result)) return result;
+                    if (c5c8690082be1a7616736cbb34cfaa3c7.OnGetFileBefore(this, null, fileID, ref result)) return result;
 
                     // Only the hybrid store reads a range natively. Every other back-end opens the
                     // whole file through GetFileHelper, and the result is then wrapped in a
@@ -507,7 +507,7 @@ namespace Nornenia.Archive
                     if (fileID.OtherID is HybridStoreFile)
                     {
                         HybridStoreFile hsf = (HybridStoreFile)fileID.OtherID;
-                        m_archive.GetUnitInfo(hsf.ArchiveId).HybridStoreInterface.GetFileRange(hsf.HsFileId, position, length, ref result);
+                        m_eid.GetDocDefinition(hsf.ArchiveId).HybridStoreInterface.GetFileRange(hsf.HsFileId, position, length, ref result);
                     }
                     else
                     {
@@ -521,7 +521,7 @@ namespace Nornenia.Archive
                         result.FileSize = newLength;
                     }
 
-                    m_plugin.OnGetFileAfter(this, null, fileID, ref result);
+                    c5c8690082be1a7616736cbb34cfaa3c7.OnGetFileAfter(this, null, fileID, ref result);
                     return result;
                 }
             }
@@ -536,7 +536,7 @@ namespace Nornenia.Archive
             /// </summary>
             public FileOut[] GetFile(FileID[] fileID)
             {
-                using (new LockScope(m_lock, LockTimeout))
+                using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
                 {
                     FileOut[] res = new FileOut[fileID.Length];
                     for (int i = 0; i < res.Length; ++i)
@@ -563,14 +563,14 @@ namespace Nornenia.Archive
 
             public int Purge(EID eid, Func<PurgeFileInfo, bool> callback, DateTime? lastModified)
             {
-                using (new LockScope(m_lock, LockTimeout))
-                using (Nornenia.NorneniaStopWatch.Create(m_stopWatchLog, "Purge({0})", eid.Prefix()))
+                using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+                using (Nornenia.NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "Purge({0})", eid.Prefix()))
                 {
                     using (NorneniaArchiveAccessInt.ReadDBScope scope = CreateReadDBScope(eid))
                     {
                         // The purge is committed only if PurgeContent returns without throwing.
                         // The number of removed items is returned after the commit.
-                        int removed = PurgeContent(eid, callback, lastModified, scope);
+                        int removed = DocumentPurge(eid, callback, lastModified, scope);
                         scope.CommitContext();
                         return removed;
                     }

@@ -3,11 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading;
-using Nornenia.A;
 using Nornenia.Audit;
-using Nornenia.DB.DBAccess;
+using static Nornenia.DB.DBAccess;
 using Nornenia.Plugins;
-using NorneniaK;
 using log4net;
 using Nornenia.Archive.API;
 
@@ -31,7 +29,7 @@ namespace Nornenia.Archive
       /// <returns>die eid des archivierten Dokuments</returns>
       public EID Archive(IDocument docIn)
       {
-        using(new DLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+        using(new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
         {
           using(NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0,"Archive :( log:{0}",docIn.Eid.Prefix()))
           {
@@ -139,7 +137,7 @@ namespace Nornenia.Archive
       /// <returns>der neue Archiv-EID des Dokuments</returns>
       public EID CopyDocument(EID old, short archive, short unit, IEnumerable<DescValue> additionalDesc, DocumentArchiveOptions options)
       {
-        using (new DLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+        using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
         {
           using (NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "CopyDocument(old={0}, archive={1}, unit={2})", old.Prefix(), archive, unit))
           {
@@ -232,7 +230,7 @@ namespace Nornenia.Archive
       /// <returns>der neue Content</returns>
       public IContent CopyContent(IContent oldCont, short archive, short unit, bool includeExtensions)
       {
-        using (new DLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
+        using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
         {
           using (NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, "CopyContent(oldCont.ConId={0}, archive={1}, unit={2})", oldCont.ConId, archive, unit))
           {
@@ -511,13 +509,13 @@ namespace Nornenia.Archive
       }
       #endregion
 
-      #region private void CheckFileFilter(DocDescList docDescList, IDocument doc)
+      #region private void CheckFileFilter(ArchiveContext docDescList, IDocument doc)
       /// <summary>
       /// prüft, ob die neuen Dateien des Dokuments im Archiv erlaubt sind
       /// </summary>
       /// <param name="docDescList">die Beschreibung des Archivs</param>
       /// <param name="doc">das Dokument</param>
-      private void CheckFileFilter(DocDescList docDescList, IDocument doc)
+      private void CheckFileFilter(ArchiveContext docDescList, IDocument doc)
       {
         // Without a file filter the archive accepts any file.
         if (docDescList.FileFilter == null)

@@ -90,3 +90,9 @@ namespace Nornenia.Archive
     [Flags]
     internal enum DeleteAction { None = 0, DeleteFileBackward = 1, DeleteFileForward = 2 }
 }
+
+namespace Nornenia.Archive
+{
+    /// <summary>The tables of a unit that a lookup reads.</summary>
+    internal enum TableKind { Document, Content, Extension }
+}

@@ -195,7 +195,7 @@ namespace Nornenia.Archive
         public int LocationID { get; set; }
         public EID Eid
         {
-            get => DocID == null ? null : new EID(LocationID, Archive, ArchiveUnit, DocID);
+            get => DocID == null ? new EID(LocationID, Archive, ArchiveUnit) : new EID(LocationID, Archive, ArchiveUnit, DocID);
             set { LocationID = value.Location; Archive = value.Archive; ArchiveUnit = value.ArchiveUnit; DocID = value.DocID; }
         }
         public int Version { get; set; }
@@ -223,6 +223,13 @@ namespace Nornenia.Archive
         {
             get => _changed || ContentsEx.ListChanged || ContentsEx.Any(c => c.Changed) || UserProps.Values.Any(v => v != null && v.Changed);
             set => _changed = value;
+        }
+
+        /// <summary>The contents read must be as many as the document row counts.</summary>
+        public void VerifyIntegrity()
+        {
+            if (ContentCount != ContentsEx.Count)
+                throw new InvalidOperationException($"Document {Eid}: {ContentsEx.Count} contents found, {ContentCount} expected");
         }
 
         public IContent GetContentByID(string conId) => ContentsEx.FirstOrDefault(c => c.ConId == conId);
