@@ -9,16 +9,11 @@ using System.Linq;
 using System.ServiceModel;
 using System.Text;
 using System.Xml.Serialization;
-using Nornenia.DB.DBAccess;
-using Nornenia.Authorization;
+using static Nornenia.DB.DBAccess;
+using Nornenia.DB;
 using log4net;
 using Nornenia.Archive.API;
-using Nornenia.Match.API;
 using Nornenia.Plugins;
-using Nornenia.Plugin.API;
-using Nornenia.API;
-using Nornenia.Audit.API;
-using PIPEServer;
 using Nornenia.Archive.HybridStore;
 
 namespace Nornenia.Archive
@@ -43,9 +38,9 @@ namespace Nornenia.Archive
 
                 TableNames tableNames = GetTableName(eid.Archive, eid.ArchiveUnit);
 
-                using (new NorneniaArchiveExternalCallBarrier(_theLock, DefaultOperationTimeoutInMilliseconds))
+                using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
                 {
-                    using (NorneniaStopWatch.Create(PerformanceLog, Nornenia.NorneniaArchiveLog.StopWatchFormat620, eid.Prefix()))
+                    using (NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, Nornenia.NorneniaArchiveLog.StopWatchFormat620, eid.Prefix()))
                     {
                         using (var it = GetIt(eid))
                         {
@@ -58,7 +53,7 @@ namespace Nornenia.Archive
                                         using (var updateContFile2 = UpdateDescValFile.Create(it, eid, tableNames.Cont, "DOCID", "CONVER"))
                                         {
                                             {
-                                                using (var insert = new NorneniaDBCommandBuilder.Insert(it.StmtCache, it.TableNamesCache, tableNames.Cont))
+                                                using (var insert = new NorneniaDBCommandBuilder.Insert(it.Connection, it.Transaction, tableNames.Cont))
                                                 {
                                                     // create command object
                                                     using (var cmd = it.CreateCommand())
@@ -113,27 +108,27 @@ namespace Nornenia.Archive
                                                                     throw new NotSupportedException(Nornenia.NorneniaArchiveLog.StopWatchFormat259525);
                                                                 }
 
-                                                                // Both lists are ordered ascending, so docsToKeep
-                                                                // and docsToDelete below come out in ascending
-                                                                // version order too.
+                                                                // The versions are ordered newest first, so docsToKeep
+                                                                // and docsToDelete below come out newest first
+                                                                // too.
                                                                 keepVersions.Sort();
-                                                                existingVersions.Sort((x, y) => x.Version.CompareTo(y.Version));
+                                                                existingVersions.Sort((x, y) => y.Version.CompareTo(x.Version));
 
                                                                 List<InternalDoc> docsToKeep = new List<InternalDoc>();
                                                                 List<InternalDoc> docsToDelete = new List<InternalDoc>();
 
-                                                                if (Logger.IsDebugEnabled)
+                                                                if (c97b7c7fd22f323b66c62cfa0180ce662.IsDebugEnabled)
                                                                 {
                                                                     string existingVersionsString = GetDocVersionsString(existingVersions);
-                                                                    Logger.DebugFormat("Existing versions: \r\n{0}", existingVersionsString);
+                                                                    c97b7c7fd22f323b66c62cfa0180ce662.DebugFormat("Existing versions: \r\n{0}", existingVersionsString);
                                                                 }
 
                                                                 foreach (var doc in existingVersions)
                                                                 {
                                                                     bool keep = keepVersions.Contains(doc.Version);
-                                                                    if (Logger.IsDebugEnabled)
+                                                                    if (c97b7c7fd22f323b66c62cfa0180ce662.IsDebugEnabled)
                                                                     {
-                                                                        Logger.Debug(string.Format("Document {0}: version {1}: {2}", eid, doc.Version, keep ? "keep version" : "will be deleted"));
+                                                                        c97b7c7fd22f323b66c62cfa0180ce662.Debug(string.Format("Document {0}: version {1}: {2}", eid, doc.Version, keep ? "keep version" : "will be deleted"));
                                                                     }
 
                                                                     if (keep)
@@ -151,7 +146,7 @@ namespace Nornenia.Archive
                                                                 // ignored without error.
                                                                 if (docsToDelete.Count == 0)
                                                                 {
-                                                                    Logger.DebugFormat("Document {0}: CleanVersion has no versions to delete.", eid);
+                                                                    c97b7c7fd22f323b66c62cfa0180ce662.DebugFormat("Document {0}: CleanVersion has no versions to delete.", eid);
                                                                     return;
                                                                 }
 
@@ -160,7 +155,7 @@ namespace Nornenia.Archive
                                                                 if (docsToKeep.Count == 0)
                                                                 {
                                                                     string message = string.Format("Document {0}: all {1} versions are marked for delete and could not be kept.", eid, string.Join(", ", docsToKeep));
-                                                                    Logger.ErrorFormat("File NorneniaArchive_Int.dll; " + message);
+                                                                    c97b7c7fd22f323b66c62cfa0180ce662.ErrorFormat("File NorneniaArchive_Int.dll; " + message);
                                                                     throw new ArgumentException(message);
                                                                 }
 
@@ -171,13 +166,13 @@ namespace Nornenia.Archive
                                                                 // sanitize the top level container and contents attached to it for all versions.
                                                                 // for dead documents it's not needed, but it does no harm either.
                                                                 InternalDoc latestDocVersion    = existingVersions[0];
-                                                                // docsToKeep is ascending, so this is the lowest
+                                                                // docsToKeep is newest first, so this is the highest
                                                                 // kept version.
                                                                 InternalDoc firstDocVersionToKeep = docsToKeep[0];
 
-                                                                // existingVersions[0] is the lowest existing version
-                                                                // after the sort. When it is also the lowest kept
-                                                                // version, the top-layer rework below is skipped.
+                                                                // existingVersions[0] is the latest version after the
+                                                                // sort. When it is also the highest kept version,
+                                                                // the top-layer rework below is skipped.
                                                                 bool topLayerIsAffectedByVersionClean = latestDocVersion.Version != firstDocVersionToKeep.Version;
                                                                 if (topLayerIsAffectedByVersionClean)
                                                                 {
@@ -188,8 +183,8 @@ namespace Nornenia.Archive
                                                                 }
 
                                                                 {
-                                                                    // Runs from the highest version to delete down to
-                                                                    // the lowest. lastValidVersion records each version
+                                                                    // Runs from the lowest version to delete up to
+                                                                    // the highest. lastValidVersion records each version
                                                                     // for the error log.
                                                                     for (int index = docsToDelete.Count - 1; index >= 0; index--)
                                                                     {
@@ -205,7 +200,7 @@ namespace Nornenia.Archive
                                                                             // version. The flags decide whether its stored file
                                                                             // and its value row are still shared with a kept
                                                                             // version and must survive.
-                                                                            DeleteAction deleteAction = ShouldDeleteVersions(docsToKeep, -1, internalCont, out existingCont);
+                                                                            FileFlags deleteAction = FindFileIndex(docsToKeep, -1, internalCont, out existingCont);
 
                                                                             // Containers with extensions cannot be rewritten.
                                                                             // Hitting one throws partway through, after earlier
@@ -222,19 +217,19 @@ namespace Nornenia.Archive
                                                                             }
 
                                                                             // delete HSFile
-                                                                            if (!deleteAction.HasFlag(DeleteAction.DeleteFileBackward))
+                                                                            if (!deleteAction.HasFlag(FileFlags.SameFile))
                                                                             {
                                                                                 DeleteHSFile(it, doc, internalCont.File);
                                                                             }
 
                                                                             // The value row is touched only when no kept version
                                                                             // continues it forward.
-                                                                            if (!deleteAction.HasFlag(DeleteAction.DeleteFileForward))
+                                                                            if (!deleteAction.HasFlag(FileFlags.SameContent))
                                                                             {
                                                                                 InternalCont topLayerContainer = latestDocVersion.GetInternalContentByID(internalCont.ConId);
                                                                                 // The container is also the one the top layer
                                                                                 // currently points at. Its top-layer row is dropped
-                                                                                // only if the lowest kept version does not hold this
+                                                                                // only if the highest kept version does not hold this
                                                                                 // container at all.
                                                                                 if (topLayerContainer != null && topLayerContainer.Version == internalCont.Version)
                                                                                 {
@@ -264,7 +259,7 @@ namespace Nornenia.Archive
                                                                                 if (lastKeptDoc != null)
                                                                                 {
                                                                                     IContent veryLatestCon = lastKeptDoc.GetContentByID(internalCont.ConId);
-                                                                                    cmd.SetParamValue("DOCID",      veryLatestCon.ConId);
+                                                                                    cmd.SetParamValue("DOCID",      lastKeptDoc.DocID);
                                                                                     cmd.SetParamValue("CONVER",     veryLatestCon.Version);
                                                                                     cmd.SetParamValue("DOCVER",     lastKeptDoc.Version);
                                                                                     int numRows = cmd.ExecuteNonQuery();
@@ -272,7 +267,7 @@ namespace Nornenia.Archive
                                                                             }
                                                                         }
 
-                                                                        // Removing the top-layer version moves the lowest
+                                                                        // Removing the top-layer version moves the highest
                                                                         // kept version's description into the top layer, and
                                                                         // that version's value row is deleted first.
                                                                         if (doc.Version == latestDocVersion.Version)
@@ -286,7 +281,7 @@ namespace Nornenia.Archive
                                                                         }
                                                                     }
 
-                                                                    // The lowest kept version's containers are rewritten
+                                                                    // The highest kept version's containers are rewritten
                                                                     // under the top layer. Containers missing from the
                                                                     // top layer are inserted fresh, and the rest are
                                                                     // updated in place.
@@ -304,15 +299,15 @@ namespace Nornenia.Archive
 
                                                                                 // The container is attributed to the kept version
                                                                                 // that first holds it at its highest version. If
-                                                                                // none is found, the lowest kept version is used.
-                                                                                InternalDoc originDoc = FindFirstHighestOwner(docsToKeep, cont) ?? firstDocVersionToKeep;
+                                                                                // none is found, the highest kept version is used.
+                                                                                InternalDoc originDoc = FindInternalDoc(docsToKeep, cont) ?? firstDocVersionToKeep;
                                                                                 InsertCont(insert, it, originDoc, cont);
                                                                             }
                                                                             else
                                                                             {
                                                                                 if (latestDocVersion.Version != firstDocVersionToKeep.Version)
                                                                                 {
-                                                                                    InternalDoc originDoc = FindFirstHighestOwner(docsToKeep, cont) ?? firstDocVersionToKeep;
+                                                                                    InternalDoc originDoc = FindInternalDoc(docsToKeep, cont) ?? firstDocVersionToKeep;
                                                                                     updateContValFile1.DeleteOneOldVersionDesc(cont.ConId, cont.Version);
                                                                                     UpdateContent(it, originDoc, cont, false,true);
                                                                                 }
@@ -320,13 +315,13 @@ namespace Nornenia.Archive
                                                                         }
                                                                     }
 
-                                                                    if (Logger.IsDebugEnabled)
+                                                                    if (c97b7c7fd22f323b66c62cfa0180ce662.IsDebugEnabled)
                                                                     {
                                                                         // This re-reads the document after the changes, so
                                                                         // the debug log shows the stored state rather than
                                                                         // the in-memory lists.
                                                                         string updatedExistingVersions = GetDocVersionsString(fetchInternalDocHelper2.Fetch(true));
-                                                                        Logger.DebugFormat("Doc Versions after pruning:\r\n{0}", updatedExistingVersions);
+                                                                        c97b7c7fd22f323b66c62cfa0180ce662.DebugFormat("Doc Versions after pruning:\r\n{0}", updatedExistingVersions);
                                                                     }
                                                                 }
                                                             }
@@ -335,7 +330,7 @@ namespace Nornenia.Archive
                                                         {
                                                             // The exception is logged and rethrown unchanged.
                                                             // Cleanup still runs in finally.
-                                                            Logger.Error($"Document {eid}: Version={lastValidVersion}: {e}");
+                                                            c97b7c7fd22f323b66c62cfa0180ce662.Error($"Document {eid}: Version={lastValidVersion}: {e}");
                                                             throw;
                                                         }
                                                         finally
@@ -439,9 +434,9 @@ namespace Nornenia.Archive
             /// </summary>
             public EID RewriteDocument(EID eid, List<int> keepVersions, int? explicitRetention, int explicitScheme, IList<DescValue> additionalDesc)
             {
-                using (new NorneniaArchiveExternalCallBarrier(_theLock, DefaultOperationTimeoutInMilliseconds))
+                using (new SpinReadLock(c664e32a204b8ae4ecbf29ee282695256, caeb32ce2195ab099feaed5995f3a3e36))
                 {
-                    using (NorneniaStopWatch.Create(PerformanceLog, Nornenia.NorneniaArchiveLog.StopWatchFormat261002, eid.Prefix()))
+                    using (NorneniaStopWatch.Create(c86971bc67b94f73d2fa7f760c10477e0, Nornenia.NorneniaArchiveLog.StopWatchFormat261002, eid.Prefix()))
                     {
                         using (var it = GetIt(eid))
                         {
@@ -522,7 +517,7 @@ namespace Nornenia.Archive
                                                 }
 
                                                 InternalDoc origPart = fetchInternalDocHelper1.CreateEmptyDoc(v, true);
-                                                CollectDocumentData(origPart, firstOfParts);
+                                                CheckMetadataForChangesDoc(origPart, firstOfParts);
                                                 firstOfParts.CheckOutStatus = CheckOutStatus.SelfBlocked;
                                                 // Containers of the working document not matched by
                                                 // this version are removed after the loop. The
@@ -555,7 +550,7 @@ namespace Nornenia.Archive
                                                     }
                                                     else
                                                     {
-                                                        CopyContExceptID((InternalCont)origCont, resultCont);
+                                                        CheckMetadataForChangesContent((InternalCont)origCont, resultCont);
                                                         CopyFile(origCont.File, resultCont.File);
                                                     }
                                                 }
@@ -587,7 +582,7 @@ namespace Nornenia.Archive
                                             if (additionalDesc != null && additionalDesc.Count > 0)
                                             {
                                                 firstOfParts.LastModifiedDate    = DateTime.Now;
-                                                firstOfParts.LastModifiedMachine = MachineName;
+                                                firstOfParts.LastModifiedMachine = AccessMachine;
                                                 firstOfParts.LastModifiedUser    = UserName;
                                                 firstOfParts.Version++;
 
@@ -609,7 +604,7 @@ namespace Nornenia.Archive
                                     }
                                     catch (Exception ex)
                                     {
-                                        Logger.ErrorFormat("Rewrite of document {0} failed: {1}", eid, ex.Message);
+                                        c97b7c7fd22f323b66c62cfa0180ce662.ErrorFormat("Rewrite of document {0} failed: {1}", eid, ex.Message);
                                         throw;
                                     }
                                 }

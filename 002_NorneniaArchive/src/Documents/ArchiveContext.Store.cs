@@ -141,7 +141,7 @@ namespace Nornenia.Archive
                     var doc = _session.LoadDoc(this, _session.Location, reader);
                     int tail = 15 + DocumentType.UserProperties.Count;
                     doc.CheckOutStatus = _session.CheckOutStatusOf(ConvertValue<int>(reader, tail, 0), doc.CheckOutUser, doc.CheckOutMachine);
-                    doc.ExplicitRetentionTimeMonths = ConvertValue<int>(reader, tail + 1, -1);
+                    doc.ExplicitRetentionTimeMonths = ConvertValue<int?>(reader, tail + 1, null);
                     doc.Changed = false;
                     return doc;
                 }
@@ -241,27 +241,40 @@ namespace Nornenia.Archive
                 /// </summary>
                 internal void WriteDocument(InternalDoc doc)
                 {
-                    foreach (string table in new[] { Tables.Ext, Tables.Cont, Tables.Desc })
-                        using (var cmd = CreateCommand())
-                        {
-                            cmd.CommandText = "DELETE FROM " + table + " WHERE DOCID = " + cmd.AddParameterIn("DOCID", DbType.AnsiString, doc.DocID);
-                            cmd.ExecuteNonQuery();
-                        }
-                    InsertDocRow(doc, Tables.Desc);
+                    WriteTopLayer(doc);
                     InsertDocRow(doc, Tables.DescV);
                     var contVersions = CloseVersionRows(Tables.ContV, "CON_ID", "CONVER", doc, doc.Contents.Select(c => (c.ConId, c.Version)));
                     var extVersions = CloseVersionRows(Tables.ExtV, "EXTID", "EXTVER", doc, doc.Contents.SelectMany(c => c.Extensions).Select(e => (e.ExtId, e.ExtVer)));
                     foreach (InternalCont cont in doc.Contents)
                     {
-                        InsertContRow(doc, cont, Tables.Cont);
                         if (!contVersions.Contains((cont.ConId, cont.Version)))
                             InsertContRow(doc, cont, Tables.ContV);
                         foreach (InternalExtension ext in cont.Extensions)
-                        {
-                            InsertExtRow(doc, cont, ext, Tables.Ext);
                             if (!extVersions.Contains((ext.ExtId, ext.ExtVer)))
                                 InsertExtRow(doc, cont, ext, Tables.ExtV);
-                        }
+                    }
+                }
+
+                /// <summary>Replaces the current rows of the document (Desc, Cont, Ext) with the given version.</summary>
+                internal void WriteTopLayer(InternalDoc doc)
+                {
+                    foreach (string table in new[] { Tables.Ext, Tables.Cont, Tables.Desc })
+                        DeleteRows(table, doc.DocID);
+                    InsertDocRow(doc, Tables.Desc);
+                    foreach (InternalCont cont in doc.Contents)
+                    {
+                        InsertContRow(doc, cont, Tables.Cont);
+                        foreach (InternalExtension ext in cont.Extensions)
+                            InsertExtRow(doc, cont, ext, Tables.Ext);
+                    }
+                }
+
+                internal void DeleteRows(string table, string docId)
+                {
+                    using (var cmd = CreateCommand())
+                    {
+                        cmd.CommandText = "DELETE FROM " + table + " WHERE DOCID = " + cmd.AddParameterIn("DOCID", DbType.AnsiString, docId);
+                        cmd.ExecuteNonQuery();
                     }
                 }
 
@@ -310,7 +323,7 @@ namespace Nornenia.Archive
                             yield return (def, value.Value);
                 }
 
-                void InsertDocRow(InternalDoc doc, string table)
+                internal void InsertDocRow(InternalDoc doc, string table)
                 {
                     var values = new List<(string, object)>
                     {
@@ -323,7 +336,7 @@ namespace Nornenia.Archive
                     Insert(table, values.Concat(Props(doc.UserProps, DocumentType.UserProperties)));
                 }
 
-                void InsertContRow(InternalDoc doc, InternalCont cont, string table)
+                internal void InsertContRow(InternalDoc doc, InternalCont cont, string table)
                 {
                     var values = new List<(string, object)>
                     {

@@ -214,7 +214,7 @@ namespace Nornenia.Archive
         public short DeletedState { get; set; }
         public bool IsShelvedVersion { get; set; }
         public DateTime? ExplicitRetentionDate { get; set; }
-        public int ExplicitRetentionTimeMonths { get; set; } = -1;
+        public int? ExplicitRetentionTimeMonths { get; set; }
         public ListWithDelete<IContent> ContentsEx { get; set; } = new ListWithDelete<IContent>();
         public IList<IContent> Contents => ContentsEx;
         public IDictionary<string, IDescValue> UserProps { get; set; } = new NameCollection<IDescValue>();
@@ -230,6 +230,15 @@ namespace Nornenia.Archive
         {
             if (ContentCount != ContentsEx.Count)
                 throw new InvalidOperationException($"Document {Eid}: {ContentsEx.Count} contents found, {ContentCount} expected");
+        }
+
+        public int ExplicitStorageSchemeId { get; set; }
+
+        public void DeleteContentByID(string conId)
+        {
+            int i = ContentsEx.FindIndex(c => c.ConId == conId);
+            if (i >= 0)
+                ContentsEx.RemoveAt(i);
         }
 
         public IContent GetContentByID(string conId) => ContentsEx.FirstOrDefault(c => c.ConId == conId);

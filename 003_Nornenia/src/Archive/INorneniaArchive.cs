@@ -80,6 +80,8 @@ namespace Nornenia.Archive
 		System.Collections.Generic.IDictionary<string, string> GetFileInfo(FileID fileID);
 		System.DateTime? GetFileRetention(FileID fileID);
 		void Purge(EID eid);
+		void CleanVersion(EID eid, System.Collections.Generic.List<int> keepVersions);
+		EID RewriteDocument(EID eid, System.Collections.Generic.List<int> keepVersions, int? explicitRetention, int explicitScheme, System.Collections.Generic.IList<DescValue> additionalDesc);
 		int Purge(EID eid, System.Func<PurgeFileInfo, bool> callback, System.DateTime? lastModified);
 		DB.DBAccess.NorneniaDBConnection GetDbConnection(short archive);
 		TableNames GetTableName(short archive, short archiveUnit);
