@@ -53,7 +53,9 @@ namespace Nornenia.Tests
 
         private static RetentionDefinition ByDocType(bool mustBeFound)
         {
-            return new RetentionDefinition { Column = "EXPIRES", Command = "SELECT MONTHS FROM RETENTION WHERE DOCTYPE = :DOCTYPE", Parameters = new[] { "DOCTYPE" }, Default = 6, MustBeFound = mustBeFound };
+            var definition = new RetentionDefinition { Column = "EXPIRES", Command = "SELECT MONTHS FROM RETENTION WHERE DOCTYPE = ?", Parameters = new[] { "DOCTYPE" }, Default = 6, MustBeFound = mustBeFound };
+            definition.PrepareForExecute(DatabaseType.ORACLE);
+            return definition;
         }
 
         [Fact]
@@ -74,6 +76,12 @@ namespace Nornenia.Tests
             never.UserProps["EXPIRES"].Value = DateTime.Now;
             Assert.Equal(-1, Estimate(ByDocType(false), never));
             Assert.Null(never.UserProps["EXPIRES"].Value);
+        }
+
+        [Fact]
+        public void RetentionDefinition_QueryWithoutRowFailsWhenItMustBeFound()
+        {
+            Assert.Throws<RetentionDefinitionNotFound>(() => Estimate(ByDocType(true), Document("LETTER")));
         }
 
         [Fact]
