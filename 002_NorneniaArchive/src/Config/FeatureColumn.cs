@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Nornenia.DB;
 
 namespace Nornenia.Archive.Config
 {
