@@ -88,8 +88,12 @@ namespace Nornenia.ArchiveFileAccess
                 File.WriteAllText(PathOf(id) + ".ret", date.ToString("o", CultureInfo.InvariantCulture));
         }
 
+        /// <summary>Deletes a file; one whose retention date lies ahead is refused, as the HSM refuses it.</summary>
         public void DeleteFile(long id)
         {
+            DateTime? retention = TryGetRetentionDate(GetFileInfo(id));
+            if (retention > DateTime.UtcNow)
+                throw new Nornenia.Archive.HybridStore.HsmException(Nornenia.Archive.HybridStore.HsmException.FileIsProtected, "HSM file " + id + " is protected until " + retention);
             File.Delete(PathOf(id));
             File.Delete(PathOf(id) + ".ret");
         }

@@ -77,7 +77,7 @@ namespace Nornenia.Archive
         public FileID id = new FileID(0L);
         public string name;
         public long size;
-        [NonSerialized] public Stream file;
+        public Stream file;
         public Md5Value md5;
         public bool clientChanges;
 

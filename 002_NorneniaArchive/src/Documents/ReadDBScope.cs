@@ -61,8 +61,8 @@ namespace Nornenia.Archive
             public const string FileDocInfo = "SELECT DOCLASTMODIFIEDDATE FROM {0} WHERE DOCID = {1}";
             public const string SelectProtectTime = "SELECT MAX({0}) FROM {1} WHERE DOCID = {2}";
             public const string DocumentFileToDelete =
-                "SELECT FILE_ID, __LOCFILEID || '/' || __LOCFILEPATH, 0, FILE_NAME, FILE_SIZE, CONLASTMODIFIEDDATE FROM {0} WHERE DOCID = {2}{4} " +
-                "UNION SELECT FILE_ID, __LOCFILEID || '/' || __LOCFILEPATH, 2, FILE_NAME, EXTSIZE, EXTLASTMODIFIEDDATE FROM {1} WHERE DOCID = {3}{4}";
+                "SELECT FILE_ID, CON_ID, 0, FILE_NAME, FILE_SIZE, CONLASTMODIFIEDDATE, CONVER FROM {0} WHERE DOCID = {2}{4} " +
+                "UNION SELECT FILE_ID, EXTID, 2, FILE_NAME, EXTSIZE, EXTLASTMODIFIEDDATE, EXTVER FROM {1} WHERE DOCID = {3}{4}";
             public const string CondHybridStore = " AND FILE_ID <> 0";
             public const string DeleteFromCont = "DELETE FROM {0} WHERE CON_ID IN (SELECT CON_ID FROM {1} WHERE DOCID = {2})";
             public const string DeleteFromFile = "DELETE FROM {0} WHERE DOCID = {1}";
@@ -189,13 +189,26 @@ namespace Nornenia.Archive
                 return true;
             }
 
-            /// <summary>The local storage id of a file given as "folder/name".</summary>
-            FileID ParseFilePath(ReadDBScope server, EID document, string path, IDataReader reader, int column)
+            /// <summary>
+            /// The local storage id of a content or extension version (id in column 1, kind in column 2: 0 content,
+            /// else extension, version in column 6), read on a connection of its own while the purge reader is open.
+            /// </summary>
+            FileID ParseFilePath(ReadDBScope server, EID document, string id, IDataReader reader, int column)
             {
-                if (string.IsNullOrEmpty(path) || path == "/")
+                if (!server.unit_info.LocalStorageEnabled)
                     return new FileID(0L);
-                int split = path.LastIndexOf('/');
-                return new FileID(NorneniaLocalStorage.CreateFromSaved(document, "", path.Substring(0, split), path.Substring(split + 1), ConvertValue<string>(reader, 3, null)));
+                bool content = ConvertValue<int>(reader, 2, 0) == 0;
+                using (var connection = server.Context.OpenConnection())
+                using (var cmd = connection.CreateCommand(null))
+                {
+                    cmd.CommandText = $"SELECT {NorneniaArchiveEID.LocalFileId}, {NorneniaArchiveEID.LocalFilePath} FROM {(content ? server.Tables.ContV : server.Tables.ExtV)} WHERE {(content ? "CON_ID" : "EXTID")} = {cmd.AddParameterInValue("ID", id)} AND {(content ? "CONVER" : "EXTVER")} = {cmd.AddParameterIn("VER", DbType.Int32, ConvertValue<int>(reader, 6, 0))}";
+                    using (var local = cmd.ExecuteReader())
+                    {
+                        if (!local.Read() || local.IsDBNull(0))
+                            return new FileID(0L);
+                        return new FileID(NorneniaLocalStorage.CreateFromSaved(document, id, local.GetString(0), ConvertValue<string>(local, 1, null), ConvertValue<string>(reader, 3, null)));
+                    }
+                }
             }
 
             void AddAuditLogRecord(ReadDBScope args, Nornenia.Archive.Audit.ArchiveAuditEvents auditEvent, EID eid)
