@@ -122,6 +122,42 @@ namespace Nornenia.Tests
         }
 
         [Fact]
+        public void ContentsAreAddedWithAnnotationsMovedAndDeleted()
+        {
+            var session = Connect();
+            var eid = StoreDocument(session, "contents", "a");
+            session.AddContent(eid, new[] { new ContentSimple { ContentFile = new NorneniaFileInfoSimple { File = Text("b"), FileName = "b.txt", Size = 1 } } });
+            var b = session.Retrieve(eid).Contents[1].ConId;
+            session.ChangeDoc(eid, null, new[] { new ContentChange { Type = ContentChange.ChangeType.Update, Conid = b, Content = new ContentSimple { ContentFile = new NorneniaFileInfoSimple { File = Text("b2"), Size = 2 } }, Annotations = new[] { new NorneniaFileInfoSimple { File = Text("note"), FileName = "note.xml", Size = 4 } } } });
+            // Only Xml contents may be moved; these are plain.
+            Assert.Throws<NorneniaArgumentException>(() => session.MoveContent(eid, 1, 0));
+
+            var doc = session.Retrieve(eid);
+            Assert.Equal(new[] { "a", "b2" }, doc.Contents.Select(c => Read(session.GetFile(c.File.Id))));
+            var annotation = Assert.Single(doc.Contents[1].Extensions);
+            Assert.Equal(ExtensionType.Annotation, annotation.ExType);
+            Assert.Equal("note", Read(session.GetFile(annotation.File.Id)));
+
+            session.DelContent(eid, new[] { b });
+            Assert.Equal(new[] { "a" }, session.Retrieve(eid).Contents.Select(c => Read(session.GetFile(c.File.Id))));
+            Assert.Equal(2, session.Retrieve(eid, 3).Contents.Count);
+        }
+
+        [Fact]
+        public void CopyDocumentMakesADocumentWithCopiesOfTheFiles()
+        {
+            var session = Connect();
+            var eid = StoreDocument(session, "original", "copied text");
+
+            var copy = session.CopyDocument(eid, 1, 1, new[] { new DescValue("TITLE", "copy") });
+            Assert.NotEqual(eid, copy);
+            var doc = session.Retrieve(copy);
+            Assert.Equal("copy", doc.UserProps["TITLE"].Value);
+            Assert.NotEqual(session.Retrieve(eid).Contents[0].File.Id, doc.Contents[0].File.Id);
+            Assert.Equal("copied text", Read(session.GetFile(doc.Contents[0].File.Id)));
+        }
+
+        [Fact]
         public void CheckOutShowsInTheStatusUntilCheckIn()
         {
             var session = Connect();
