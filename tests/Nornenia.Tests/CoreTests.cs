@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.Remoting;
 using System.Runtime.Serialization.Formatters.Binary;
 using Nornenia.Archive;
 using Nornenia.Archive.API;
@@ -111,6 +112,56 @@ namespace Nornenia.Tests
 
             Assert.Null(new NorneniaConfigLoader<ArchiveSvSection>().Load(Path.Combine(dir, "missing.config")));
             Assert.Throws<ArgumentException>(() => NorneniaConfigLoader<ArchiveSvSection>.LoadFromFile(Path.Combine(dir, "missing.config")));
+        }
+
+        [Fact]
+        public void ArchiveClient_ConnectsThroughTheConfiguredTcpChannel()
+        {
+            // Below 5000: the client listens on the next free port from there (Helper.PortFindFree).
+            int port = Nornenia.Utils.Helper.PortFindFree(4000);
+            var channel = new System.Runtime.Remoting.Channels.Tcp.TcpServerChannel("core-test-" + port, port);
+            System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(channel, false);
+            var server = new UserDirectory();
+            RemotingServices.Marshal(server, "NorneniaArchiveAccess");
+            try
+            {
+                var section = NorneniaConfigLoader<ArchiveSvSection>.LoadFromFile(WriteArchiveConfig(NewDir(), port));
+                NorneniaArchiveAccess access = ArchiveClient.CreateFromConfig(section).Connect();
+                Assert.Equal("remote", access.FindUserByName("remote").Name);
+                Assert.Equal(Environment.MachineName, access.ServerName);
+            }
+            finally
+            {
+                RemotingServices.Disconnect(server);
+                System.Runtime.Remoting.Channels.ChannelServices.UnregisterChannel(channel);
+            }
+        }
+
+        [Fact]
+        public void ArchiveClient_RefusesASectionWithoutChannel()
+        {
+            Assert.Throws<NorneniaArgumentException>(() => ArchiveClient.CreateFromConfig((ArchiveSvSection)null));
+        }
+
+        /// <summary>Server object of the client test: answers user look-ups only.</summary>
+        class UserDirectory : NorneniaArchiveAccess
+        {
+            public override PAUser FindUserByName(string userName) => new PAUser(5, userName, 0);
+            public override PAUser FindUserById(int userId) => throw new NotSupportedException();
+            public override INorneniaArchive Connect(string userName, string userMachine) => throw new NotSupportedException();
+            public override INorneniaArchive Connect(string userName, string userMachine, int location) => throw new NotSupportedException();
+            public override INorneniaArchive Connect(string userName, int userId, string userMachine) => throw new NotSupportedException();
+            public override INorneniaArchive Connect(string userName, int userId, string userMachine, int location) => throw new NotSupportedException();
+            public override INorneniaArchive Connect(string userName, int userId, int tenantId, string userMachine) => throw new NotSupportedException();
+            public override INorneniaArchive Connect(string userName, int userId, int tenantId, string userMachine, int location) => throw new NotSupportedException();
+            public override INorneniaArchive Connect(PAUser paUser, string userMachine, int location = 0) => throw new NotSupportedException();
+            public override INorneniaArchive ConnectRaw(string userName, string userMachine) => throw new NotSupportedException();
+            public override INorneniaArchive ConnectRaw(string userName, string userMachine, int location) => throw new NotSupportedException();
+            public override INorneniaArchive ConnectRaw(string userName, int userId, string userMachine) => throw new NotSupportedException();
+            public override INorneniaArchive ConnectRaw(string userName, int userId, string userMachine, int location) => throw new NotSupportedException();
+            public override INorneniaArchive ConnectRaw(string userName, int userId, int tenantId, string userMachine) => throw new NotSupportedException();
+            public override INorneniaArchive ConnectRaw(string userName, int userId, int tenantId, string userMachine, int location) => throw new NotSupportedException();
+            public override INorneniaArchive ConnectRaw(PAUser paUser, string userMachine, int location = 0) => throw new NotSupportedException();
         }
     }
 }
