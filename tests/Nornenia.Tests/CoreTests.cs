@@ -9,6 +9,7 @@ using Xunit;
 
 namespace Nornenia.Tests
 {
+    [Collection("ArchiveServer")] // the client test publishes at "NorneniaArchiveAccess", as the server tests do
     public class CoreTests
     {
         [Fact]
