@@ -65,6 +65,37 @@ namespace Nornenia.Tests
         }
 
         [Fact]
+        public void ClientInAnotherProcessGetsSessionOverTcp()
+        {
+            var config = WriteConfig($@"<ArchiveSvSection><TcpChannel ServerName=""localhost"" Port=""{Nornenia.Utils.Helper.PortFindFree(4100)}"" Secure=""false"" /></ArchiveSvSection>");
+            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Bravetra.Preisanpassung.Server.Access.exe");
+            using (var server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" \"{config}\"") { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                try
+                {
+                    Assert.StartsWith("Archive server listening on tcp://", server.StandardOutput.ReadLine());
+                    var access = ArchiveClient.CreateFromConfig(config).Connect();
+                    var user = access.FindUserByName("alice");
+                    Assert.Equal(7, user.Id);
+                    Assert.NotNull(access.Connect(user, "box"));
+                }
+                finally
+                {
+                    if (!server.HasExited)
+                        server.Kill();
+                }
+            }
+        }
+
+        [Fact]
+        public void ConfigWithArchiveSectionAndNoChannelStartsServerInProcess()
+        {
+            var config = WriteConfig("");
+            Assert.Same(NorneniaArchiveAccessInt.Single, ArchiveClient.CreateFromConfig(config).Connect());
+            Assert.Equal(Path.GetFullPath(config), NorneniaArchiveAccessInt.Single.ConfigFile);
+        }
+
+        [Fact]
         public void AnnotationRightsForUserAreAllowedLessDenied()
         {
             NorneniaArchiveAccessInt.ResetConfiguration(WriteConfig(""), false);
