@@ -114,7 +114,7 @@ namespace Nornenia.Archive
             void SerializePacket(InternalDoc doc, string packetFile)
             {
                 using (var writer = XmlWriter.Create(packetFile, new XmlWriterSettings { Indent = true }))
-                    new DataContractSerializer(typeof(InternalDoc)).WriteObject(writer, doc);
+                    new NetDataContractSerializer().WriteObject(writer, doc);
             }
 
             /// <summary>

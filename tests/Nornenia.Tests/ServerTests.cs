@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Nornenia.Archive;
 using Nornenia.Archive.API;
 using Xunit;
@@ -14,6 +15,7 @@ namespace Nornenia.Tests
     [Collection("ArchiveServer")]
     public class ServerTests
     {
+        static readonly string Shelf = Path.Combine(Path.GetTempPath(), "nornenia-shelf-" + Guid.NewGuid().ToString("N"));
         static readonly string Schema = CreateSchema();
 
         static string CreateSchema()
@@ -32,6 +34,11 @@ namespace Nornenia.Tests
                 Execute(connection, "INSERT INTO annotation_gruppe (group_id, id) VALUES (1, 7)");
                 // FLineItem (101): Read|Write|Print|Export (15) less Write (2).
                 Execute(connection, "INSERT INTO annotation_permissions (group_id, archive, archivalunit, annotationtype, allwrite, denywrite) VALUES (1, 1, 1, 101, 15, 2)");
+                Execute(connection, "INSERT INTO stempel (stampid, displayname) VALUES (1, 'Approved')");
+                Execute(connection, "INSERT INTO stempel (stampid, displayname) VALUES (2, 'Rejected')");
+                Execute(connection, "INSERT INTO stempel_gruppe (group_id, id) VALUES (1, 7)");
+                // Stamp 2: Read only, so not offered to the user.
+                Execute(connection, "INSERT INTO stempel_permissions (group_id, archive, archivalunit, stampid, allwrite, denywrite) VALUES (1, 1, 1, 2, 1, 0)");
             }
             return schema;
         }
@@ -56,7 +63,7 @@ namespace Nornenia.Tests
     <section name=""archive"" type=""Nornenia.Archive.NorneniaConfigSection, Nornenia.Archive"" />
     {declaration}
   </configSections>
-  <archive defaultArchive=""1"" LocationID=""0"">
+  <archive defaultArchive=""1"" LocationID=""0"" shelveLocation=""{Shelf}"">
     <archives><add id=""1"" name=""Archive"" dbType=""ORACLE"" connectionString=""{MariaDb.ConnectionString(Schema)}"" /></archives>
   </archive>
   {channel}
@@ -104,6 +111,34 @@ namespace Nornenia.Tests
             // No row: internal notes get no rights, every other type all of them.
             Assert.Equal(Permissions.None, rights.NoteInternItem);
             Assert.Equal(Permissions.Read | Permissions.Write | Permissions.Print | Permissions.Export, rights.LineItem);
+        }
+
+        [Fact]
+        public void StampsForUserAreThoseWithWriteRights()
+        {
+            NorneniaArchiveAccessInt.ResetConfiguration(WriteConfig(""), false);
+            var session = NorneniaArchiveAccessInt.Single.Connect(new PAUser(7, "alice", 0), "box");
+            Assert.Equal(new[] { 1, 2 }, session.AvailableStampsForAll(1, 1).Select(stamp => stamp.Stampid));
+            Assert.Equal(new[] { 1 }, session.AvailableStampsForUser(1, 1).Select(stamp => stamp.Stampid));
+        }
+
+        [Fact]
+        public void ShelvedDocumentIsAPacketUntilUndone()
+        {
+            var config = WriteConfig("");
+            new Nornenia.Archive.Config.UnitConfigurator(config, 1).Create(1, "Docs", Nornenia.Archive.Config.UnitCreationOptions.normal, null).Save();
+            NorneniaArchiveAccessInt.ResetConfiguration(config, false);
+            var session = NorneniaArchiveAccessInt.Single.Connect(new PAUser(7, "alice", 0), "box");
+            var doc = session.DocTemplate(1, 1);
+            var content = session.ConTemplate(1, 1);
+            content.File.SetClientFile(new MemoryStream(new byte[] { 1, 2, 3 }), "a.bin", 3, Md5Value.CreateMD5(new byte[] { 1, 2, 3 }));
+            doc.Contents.Add(content);
+            var eid = session.Shelve(doc);
+            var packet = Directory.GetDirectories(Shelf).Single();
+            Assert.True(File.Exists(Path.Combine(packet, "packet.xml")));
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(packet, content.ConId + "_1")));
+            session.UndoShelve(eid);
+            Assert.Empty(Directory.GetDirectories(Shelf));
         }
 
         [Fact]
