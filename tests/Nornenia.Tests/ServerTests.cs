@@ -141,6 +141,33 @@ namespace Nornenia.Tests
             Assert.Empty(Directory.GetDirectories(Shelf));
         }
 
+        public class ProbePlugIn : IPlugIn
+        {
+            public static NorneniaArchiveAccessInt StartedWith;
+
+            public void Start(NorneniaArchiveAccessInt server) => StartedWith = server;
+
+            public void Stop() => StartedWith = null;
+        }
+
+        [Fact]
+        public void PluginOfTheDatabaseIsLoadedAndStarted()
+        {
+            NorneniaArchiveAccessInt.ResetConfiguration(WriteConfig(""), false);
+            var context = new Nornenia.Plugins.PluginContext(MariaDb.ConnectionString(Schema), Nornenia.Plugins.Id_System.Id_NorneniaPlugins.HostId, Path.GetTempPath());
+            using (var db = MariaDb.Connect(Schema))
+            {
+                var plugin = new Nornenia.Plugins.Plugin(context) { Name = "Probe", Active = true };
+                plugin.Files.Add(new Nornenia.Plugins.PluginFile(plugin, typeof(ProbePlugIn).Assembly.Location, Nornenia.Plugins.FileType.Managed));
+                plugin.Save(db, context, null);
+            }
+            NorneniaArchiveAccessInt.RestartPlugins();
+            var info = NorneniaArchiveAccessInt.Single.Connect(new PAUser(7, "alice", 0), "box").GetLoadedPlugInInfo();
+            Assert.StartsWith("Probe:", Assert.Single(info));
+            Assert.Contains(typeof(ProbePlugIn).FullName, info[0]);
+            Assert.Same(NorneniaArchiveAccessInt.Single, ProbePlugIn.StartedWith);
+        }
+
         [Fact]
         public void ResetConfigurationPicksUpChangedFile()
         {
