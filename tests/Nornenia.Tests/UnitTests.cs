@@ -13,6 +13,7 @@ namespace Nornenia.Tests
 	/// Archive units on the MariaDB stand-in: UnitConfigurator opened on a configuration file (the way an admin tool
 	/// opens it), creating, editing and deleting units.
 	/// </summary>
+	[Collection("ArchiveServer")]
 	public class UnitTests
 	{
 		private static readonly Lazy<string> schema = new Lazy<string>(MariaDb.NewSchema);
