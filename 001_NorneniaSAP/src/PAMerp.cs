@@ -1208,9 +1208,9 @@ namespace Nornenia.SAP
                                             if (ci.LenType == LenType.none)
                                                 cmdIns.AddValue(col.name, col.dbType, col.GetData(values));
                                             else if (ci.LenType == LenType.precAndScale)
-                                                cmdIns.AddValue(col.name, col.dbType, col.GetData(values), (byte)ci.Len2, (byte)ci.Len1);
+                                                cmdIns.AddValue(col.name, col.dbType, col.GetData(values), (byte)ci.Len1, (byte)ci.Len2);
                                             else
-                                                cmdIns.AddValue(col.name, col.dbType, col.GetData(values), (byte)0, (byte)ci.Len1);
+                                                cmdIns.AddValue(col.name, col.dbType, col.GetData(values), (byte)ci.Len1, (byte)0);
 
                                             log.Debug(string.Format("Column Name: {0}, Type: {1}, LenType: {2}, Prec: {3}, Scale: {4}.", col.name, col.dbType.ToString(), ci.LenType.ToString(), ci.Len1.ToString(), ci.Len2.ToString()));
                                         }
