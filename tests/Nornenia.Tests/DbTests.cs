@@ -61,7 +61,7 @@ namespace Nornenia.Tests
                     Assert.True(r.Read() && !r.Read());
 
                 Assert.Equal(1, db.ExecuteDelete(null, schema, "DOCS", "ID", 2));
-                Assert.Equal(1, db.ExecuteTypedDelete(null, table, "Name", DbType.AnsiString, "one"));
+                Assert.Equal(1, db.ExecuteNonQuery(null, "DELETE " + table + " WHERE Name = 'one'"));
                 Assert.True(db.TableIsEmptyEx(null, table));
             }
         }
@@ -78,12 +78,19 @@ namespace Nornenia.Tests
                 Assert.True(db.TableExists(schema + ".", "units", null));
                 Assert.True(db.TableExists(table, "the units", null));
                 Assert.Equal(new[] { "ID" }, db.TablePrimaryKeyColumnsEx(null, schema, "UNITS"));
+                Assert.Equal(new[] { "ID" }, db.TablePrimaryKeyColumnsEx(null, null, "UNITS"));
 
                 var more = Columns();
                 more.Add(new ColumnInfo("Size", DbType.Int64, "NUMBER", LenType.prec, 19));
                 Assert.True(db.EnsureTable(null, table, more, "ID", true));
                 Assert.False(db.EnsureTable(null, table, more, "ID", true));
                 Assert.Contains(db.ReadTableColums(null, table), c => c.Name == "SIZE" && c.DataType == DbType.Decimal && c.Len1 == 19);
+
+                var extra = new ColumnInfo("Extra", DbType.AnsiString, "VARCHAR2", LenType.len, 10) { DefaultValue = "'x'" };
+                Assert.True(db.EnsureTableColum(null, table, extra));
+                Assert.False(db.EnsureTableColum(null, table, extra));
+                db.RemoveTableColumn(null, table, "Extra");
+                Assert.False(db.CheckTableColumn(null, table, "EXTRA"));
 
                 db.AddTableIndex(null, table, "Name");
                 Assert.True(db.IndexExists(schema, "UNITS", "idx_UNITS_Name", null));
@@ -160,6 +167,7 @@ namespace Nornenia.Tests
         public void Placeholder_FollowsTheDialect()
         {
             Assert.Equal("@DOBID0_BETWEEN_0", new NorneniaDBConnection("Server=none", DatabaseType.SQLSERVER).BuildParamName("DOBID0.BETWEEN.0"));
+            Assert.Equal(":a", DBAccess.BuildParamName("@a", false, DatabaseType.ORA_ORACLE));
             using (var db = MariaDb.Connect(schema))
             using (var cmd = db.CreateCommand(null))
             {
