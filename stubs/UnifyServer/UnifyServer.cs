@@ -36,6 +36,9 @@ public class UnifyServer : IUnifyWcf
         var host = new ServiceHost(server, new Uri(url));
         host.AddServiceEndpoint(typeof(IUnifyWcf), new BasicHttpBinding(), "");
         host.Open();
+        // Mono's ServiceHost.Open leaves an ambient transaction on the calling thread; database connections opened
+        // there later would enlist in it.
+        System.Transactions.Transaction.Current = null;
         return host;
     }
 
