@@ -169,6 +169,20 @@ namespace Nornenia.Tests
         }
 
         [Fact]
+        public void MergeFileToFileCopiesTheArchiveSection()
+        {
+            var from = WriteConfig("");
+            var into = Path.Combine(Path.GetTempPath(), "nornenia-client-" + Guid.NewGuid().ToString("N") + ".exe");
+            File.Move(from, from + ".exe.config");
+            File.WriteAllText(from + ".exe", "");
+            File.WriteAllText(into, "");
+            File.WriteAllText(into + ".config", @"<?xml version=""1.0"" encoding=""utf-8""?><configuration />");
+            NorneniaArchiveAccessInt.ConfigurationMergeFileToFile(into, from + ".exe");
+            var merged = new NorneniaConfigLoader().Load(into + ".config");
+            Assert.Equal(MariaDb.ConnectionString(Schema), merged.archives.FindById(1).connectionString);
+        }
+
+        [Fact]
         public void ResetConfigurationPicksUpChangedFile()
         {
             var config = WriteConfig("");
