@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Text.RegularExpressions;
 using MySqlConnector;
@@ -161,6 +162,7 @@ namespace Oracle.ManagedDataAccess.Client
     }
 
     /// <summary>A server error under Oracle's number where one matches: missing table 942, lock timeout 54.</summary>
+    [Serializable]
     public sealed class OracleException : DbException
     {
         internal OracleException(MySqlException ex)
@@ -169,7 +171,18 @@ namespace Oracle.ManagedDataAccess.Client
             Number = Map(ex.Number);
         }
 
+        private OracleException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            Number = info.GetInt32(nameof(Number));
+        }
+
         public int Number { get; }
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue(nameof(Number), Number);
+        }
 
         private static int Map(int number) => number == 1146 ? 942 : number == 1205 ? 54 : number;
     }

@@ -187,6 +187,11 @@ namespace Nornenia.Tests
                 var ex = Assert.Throws<NorneniaDBException>(() => cmd.ExecuteScalar());
                 Assert.True(ex.IsObjectNotFoundException());
                 Assert.Contains("ORA-00942", ex.Message);
+                var stream = new MemoryStream();
+                var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                formatter.Serialize(stream, ex);
+                stream.Position = 0;
+                Assert.True(((NorneniaDBException)formatter.Deserialize(stream)).IsObjectNotFoundException());
                 Assert.Null(cmd.ExecuteScalarIgnoreNoObject());
                 Assert.False(Assert.Throws<NorneniaDBException>(() => db.ExecuteNonQuery(null, "CREATE TABLE " + schema + ".X (")).IsObjectNotFoundException());
             }
@@ -227,7 +232,7 @@ namespace Nornenia.Tests
                 }
                 logger.ExecuteNonQuery(null, "DELETE FROM " + schema + ".LOGGED");
             }
-            string text = File.ReadAllText(Directory.GetFiles(root, "InitialScript.1.*.ExplizitStatement.sql")[0]);
+            string text = File.ReadAllText(Directory.GetFiles(root, "InitialScript.*.ExplizitStatement.sql").Single());
             Assert.Contains("CREATE TABLE " + schema + ".LOGGED", text);
             Assert.Contains("-- ID = 5", text);
             Assert.DoesNotContain("DELETE", text);

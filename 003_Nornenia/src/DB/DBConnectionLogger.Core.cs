@@ -12,7 +12,8 @@ namespace Nornenia.DB
 		/// and writes the script to a file when it is committed or fails.</summary>
 		public partial class DBConnectionLogger
 		{
-			private int scriptCount;
+			/// <summary>Numbers the scripts of the process.</summary>
+			private static int scriptCount;
 
 			public DBConnectionLogger(string name, string connectionString, DatabaseType typeOfDb, string scheme)
 				: base(connectionString, typeOfDb)
@@ -41,7 +42,7 @@ namespace Nornenia.DB
 
 			internal void Record(NorneniaDBCommand command) => CurrentScript?.Record(command.ToScriptText());
 
-			internal int NextScriptId() => ++scriptCount;
+			internal int NextScriptId() => System.Threading.Interlocked.Increment(ref scriptCount);
 
 			public DBCommandLogger CreateCommandLogger(IDbTransaction transaction) => CreateCommandLogger(transaction, null);
 
@@ -124,16 +125,29 @@ namespace Nornenia.DB
 				Write("-- FAILED: " + errorMessage + (stackTrace == null ? "" : Environment.NewLine + "-- " + stackTrace));
 			}
 
-			/// <summary>Writes the recorded statements under the script's file name, below the connection's ScriptRootPath.</summary>
+			/// <summary>Writes the recorded statements under the script's file name, below the connection's ScriptRootPath;
+			/// a number another process took already is passed over.</summary>
 			private void Write(string header)
 			{
-				int id = connectionLogger.NextScriptId();
 				string root = connectionLogger.ScriptRootPath;
-				var info = customFileName == null
-					? new ScriptFullInfo(id, SetupVersion, ScriptType, root, statements.ToString())
-					: new ScriptFullInfo(id, SetupVersion, CustomScriptTypeName, customFileName, root, statements.ToString());
 				Directory.CreateDirectory(root);
-				File.WriteAllText(Path.Combine(root, info.ScriptFileName), header + Environment.NewLine + info.SqlStatements);
+				while (true)
+				{
+					int id = connectionLogger.NextScriptId();
+					var info = customFileName == null
+						? new ScriptFullInfo(id, SetupVersion, ScriptType, root, statements.ToString())
+						: new ScriptFullInfo(id, SetupVersion, CustomScriptTypeName, customFileName, root, statements.ToString());
+					string path = Path.Combine(root, info.ScriptFileName);
+					try
+					{
+						using (var writer = new StreamWriter(new FileStream(path, FileMode.CreateNew)))
+							writer.Write(header + Environment.NewLine + info.SqlStatements);
+						return;
+					}
+					catch (IOException) when (File.Exists(path))
+					{
+					}
+				}
 			}
 
 			public void Dispose()

@@ -11,7 +11,7 @@ namespace Nornenia.DB
 		public static partial class NorneniaDBCommandBuilder
 		{
 			/// <summary>The command and table a builder works on; DbType -1 takes the type from the value.</summary>
-			public abstract class Builder : IDisposable
+			public abstract class Builder : MarshalByRefObject, IDisposable
 			{
 				protected readonly NorneniaDBCommand cmd;
 				protected readonly string table;
