@@ -332,7 +332,9 @@ namespace Nornenia.Archive
                 // The loader may resolve the name to a different effective file. If Load returns
                 // null, the name becomes empty. If it throws, the full path from above is kept and
                 // the reset below still runs.
-                configFile = new NorneniaConfigLoader().Load(configFile, false)?.CurrentConfiguration?.FilePath ?? string.Empty;  
+                // The loader's FilePath is the section's file: Mono has no ConfigurationElement.CurrentConfiguration.
+                var loader = new NorneniaConfigLoader();
+                configFile = loader.Load(configFile, false) != null ? loader.FilePath : string.Empty;
                 if (string.Equals(currentFile, configFile, StringComparison.OrdinalIgnoreCase))
                     return Single;
             }

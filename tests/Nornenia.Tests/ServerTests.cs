@@ -183,6 +183,15 @@ namespace Nornenia.Tests
         }
 
         [Fact]
+        public void ConnectConfigurationLoadsAnotherFile()
+        {
+            NorneniaArchiveAccessInt.ResetConfiguration(WriteConfig(""), false);
+            var config = WriteConfig("");
+            Assert.Same(NorneniaArchiveAccessInt.Single, NorneniaArchiveAccessInt.ConnectConfiguration(config));
+            Assert.Equal(Path.GetFullPath(config), NorneniaArchiveAccessInt.Single.ConfigFile);
+        }
+
+        [Fact]
         public void ResetConfigurationPicksUpChangedFile()
         {
             var config = WriteConfig("");
