@@ -264,6 +264,42 @@ namespace Nornenia.Tests
         }
 
         [Fact]
+        public void StartTabInsertTabEndTab_CopyTheImportedRowsIntoTheTargetTable_WhileTheTableIsLocked()
+        {
+            sap.Scalar("CREATE TABLE ZMAT_TMP (MATNR VARCHAR2(18), MENGE NUMBER(10,2), BUDAT DATE)");
+            sap.Scalar("CREATE TABLE ZMAT (MATNR VARCHAR2(18), MENGE NUMBER(10,2), BUDAT DATE)");
+            string id = (string)sap.Call("StartTab", SapService.E("TableTab", "ZMAT_TMP")).Element(Ns + "StartTabResult");
+            Assert.NotNull(id);
+            Assert.Null(sap.Call("StartTab", SapService.E("TableTab", "ZMAT_TMP")).Element(Ns + "StartTabResult"));
+
+            XElement inserted = sap.Call("InsertTab", SapService.E("id", id), SapService.E("tabNameTemp", "ZMAT_TMP"),
+                NameType("MATNR", "STRING"), NameType("MENGE", "NUMBER"), NameType("BUDAT", "DATE"), NameType("BUDAT", "TIME"),
+                SapService.E("RowTab", SapService.E("Columns", SapService.E("string", "M-1"), SapService.E("string", "12.5"), SapService.E("string", "20240131"), SapService.E("string", "134500"))),
+                SapService.E("RowTab", SapService.E("Columns", SapService.E("string", "M-2"), SapService.E("string", "3"), SapService.E("string", "20240201"), SapService.E("string", "000000"))));
+            Assert.Equal("2", (string)inserted.Element(Ns + "InsertTabResult"));
+            sap.Call("EndTab", SapService.E("id", id), SapService.E("clearFirst", true), SapService.E("TableImportTab",
+                SapService.E("TabNameTemp", "ZMAT_TMP"), SapService.E("TabName", "ZMAT"), SapService.E("TabFieldsTemp", "MATNR,MENGE,BUDAT"), SapService.E("TabFields", "MATNR,MENGE,BUDAT")));
+
+            Assert.Equal(12.5m, Convert.ToDecimal(sap.Scalar("SELECT MENGE FROM ZMAT WHERE MATNR = 'M-1'")));
+            Assert.Equal(new DateTime(2024, 1, 31, 13, 45, 0), Convert.ToDateTime(sap.Scalar("SELECT BUDAT FROM ZMAT WHERE MATNR = 'M-1'")));
+            Assert.Equal(0m, Convert.ToDecimal(sap.Scalar("SELECT COUNT(*) FROM ZMAT_TMP")));
+            Assert.NotNull(sap.Call("StartTab", SapService.E("TableTab", "ZMAT_TMP")).Element(Ns + "StartTabResult"));
+        }
+
+        [Fact]
+        public void EndCancelTab_EmptiesTheImportTablesAndReleasesTheirLock()
+        {
+            sap.Scalar("CREATE TABLE ZCANCEL_TMP (MATNR VARCHAR2(18))");
+            string id = (string)sap.Call("StartTab", SapService.E("TableTab", "ZCANCEL_TMP")).Element(Ns + "StartTabResult");
+            sap.Call("InsertTab", SapService.E("id", id), SapService.E("tabNameTemp", "ZCANCEL_TMP"), NameType("MATNR", "STRING"),
+                SapService.E("RowTab", SapService.E("Columns", SapService.E("string", "M-9"))));
+
+            Assert.Equal("1", (string)sap.Call("EndCancelTab", SapService.E("id", id)).Element(Ns + "EndCancelTabResult"));
+            Assert.Equal(0m, Convert.ToDecimal(sap.Scalar("SELECT COUNT(*) FROM ZCANCEL_TMP")));
+            Assert.Equal(0m, Convert.ToDecimal(sap.Scalar($"SELECT COUNT(*) FROM NORNENIA_ERP_TABLE_IMPORT WHERE LOCKID = '{id}'")));
+        }
+
+        [Fact]
         public void UnknownRepositoryAndEmptyFilter_AreRefused()
         {
             Assert.Contains("NOPE", sap.Fault("GetFields", SapService.E("repository", "NOPE")));
