@@ -185,6 +185,14 @@ namespace Nornenia.Tests
         }
 
         [Fact]
+        public void Wsdl_DescribesTheThirteenWebMethods()
+        {
+            XNamespace wsdl = "http://schemas.xmlsoap.org/wsdl/";
+            XDocument description = XDocument.Load(sap.Url + "?wsdl");
+            Assert.Equal(13, description.Root.Element(wsdl + "portType").Elements(wsdl + "operation").Count());
+        }
+
+        [Fact]
         public void EncryptUrl_ReplacesTheQueryByItsCipherText()
         {
             string url = "http://viewer.example/show.aspx?doc=4711&user=sap";
