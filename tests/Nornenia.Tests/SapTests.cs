@@ -19,7 +19,7 @@ namespace Nornenia.Tests
     /// <summary>
     /// PAMerp served by the ASMX host stand-in from a copy of 001_NorneniaSAP, with the Unify stand-in beside it and
     /// the archive server (its start program) on a database of its own: archive 1 with a unit holding the SAP columns,
-    /// repository A1.
+    /// repository Sap1 (named in mixed case, as SAP calls it in any case).
     /// </summary>
     public class SapService : IDisposable
     {
