@@ -235,6 +235,20 @@ namespace Nornenia.Tests
         static XElement NameType(string name, string type) => SapService.E("NameTypeTab", SapService.E("Name", name), SapService.E("Type", type));
 
         [Fact]
+        public void GetFields_ListsTheUnitsPropertiesUnderTheirSapNames()
+        {
+            XElement reply = sap.Call("GetFields", SapService.E("repository", "SAP1"));
+
+            var fields = reply.Elements(Ns + "AUFieldTab").Select(f => (string)f.Element(Ns + "Name") + ":" + (string)f.Element(Ns + "Type")).ToList();
+            Assert.Contains("MANDT:STRING", fields);
+            Assert.Contains("ARC_DOC_ID:STRING", fields);
+            Assert.Contains("SAP_P2E_STAT:NUMBER", fields);
+            Assert.Contains("BUDAT:DATE", fields);
+            Assert.Contains("BUDAT:TIME", fields);
+            Assert.Equal("EX:RetentionTimeMonths:NUMBER", fields.Last());
+        }
+
+        [Fact]
         public void UpdateDocs_ChangesThePropertyOfTheDocumentWithThatSapDocId()
         {
             NorneniaArchiveAccessInt.ResetConfiguration(sap.ArchiveConfig, false);

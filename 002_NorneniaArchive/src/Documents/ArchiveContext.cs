@@ -42,7 +42,7 @@ namespace Nornenia.Archive
                 internal void FillUserProperties(NorneniaArchiveConnection session, IDictionary<string, IDescValue> props, bool content)
                 {
                     foreach (var name in props.Keys.ToList())
-                        if (props[name] == null && _lastTypes.TryGetValue(name, out var type))
+                        if ((props[name] == null || props[name].Type == null) && _lastTypes.TryGetValue(name, out var type))
                             props[name] = new DescValue(name, type);
                 }
 
