@@ -272,7 +272,8 @@ namespace Nornenia.Tests
             foreach (var (docId, mandant) in new[] { ("P2E-1", "100"), ("P2E-2", "100"), ("P2E-3", "200") })
                 sap.Scalar($"INSERT INTO {sap.Tables.Desc} (DOCID, DOCVER, DOCCREATIONDATE, SAPMANDANT, SAPDOCTYPE, SAPOBJECT, SAPDOCID, SAPOBJECTID, SAPTECHTYPE, SAP_P2E_STAT, BELNR) " +
                     $"VALUES ('{docId}', 1, TIMESTAMP '2024-01-31 13:45:00', '{mandant}', 'ZINV', 'BKPF', '{docId}', 'OBJ', 'PDF', 0, 'B{docId}')");
-            XElement filter = Nvt("MANDT", "100", "STRING");
+            // ARCHIV_ID is a well-known SAP name that the unit has no column for: the filter skips it.
+            XElement[] filter = { Nvt("ARCHIV_ID", "Sap1", "STRING"), Nvt("MANDT", "100", "STRING") };
 
             Assert.Equal("2", (string)sap.Call("StartGet", SapService.E("repository", "Sap1"), filter).Element(Ns + "StartGetResult"));
             XElement docs = sap.Call("GetNewDocs", SapService.E("repository", "Sap1"), SapService.E("rows", 10), filter, NameType("BELNR", "STRING"));
