@@ -249,7 +249,7 @@ namespace Nornenia.Tests
         }
 
         [Fact]
-        public void UpdateDocs_ChangesThePropertyOfTheDocumentWithThatSapDocId()
+        public void UpdateDocs_ChangesThePropertyAndRetentionOfTheDocumentWithThatSapDocId()
         {
             NorneniaArchiveAccessInt.ResetConfiguration(sap.ArchiveConfig, false);
             INorneniaArchive session = NorneniaArchiveAccessInt.Single.Connect(new PAUser(1, "syscontentserver@ip", 0), "box");
@@ -259,11 +259,13 @@ namespace Nornenia.Tests
             session.Archive(doc);
 
             XElement reply = sap.Call("UpdateDocs", SapService.E("repository", "Sap1"),
-                SapService.E("UpdateDocTab", SapService.E("Sapdocid", "UPD-1"), Nvt("BELNR", "4711", "STRING")),
+                SapService.E("UpdateDocTab", SapService.E("Sapdocid", "UPD-1"), Nvt("BELNR", "4711", "STRING"), Nvt("EX:RetentionTimeMonths", "24", "NUMBER")),
                 SapService.E("UpdateDocTab", SapService.E("Sapdocid", "UPD-NONE"), Nvt("BELNR", "1", "STRING")));
 
             Assert.Equal("UPD-NONE", (string)Assert.Single(reply.Elements(Ns + "UpdateResultTab")).Element(Ns + "Sapdocid"));
-            Assert.Equal("4711", session.RetrieveByDesc(1, sap.UnitId, new[] { new DescValue("SAPDOCID", "UPD-1") }).UserProps["BELNR"].Value);
+            IDocument changed = session.RetrieveByDesc(1, sap.UnitId, new[] { new DescValue("SAPDOCID", "UPD-1") });
+            Assert.Equal("4711", changed.UserProps["BELNR"].Value);
+            Assert.Equal(24, ((InternalDoc)changed).ExplicitRetentionTimeMonths);
         }
 
         [Fact]
