@@ -12,6 +12,7 @@ using Xunit;
 
 namespace Nornenia.Tests
 {
+    [Collection("ArchiveServer")]
     public class AuditTests
     {
         public class RecordingAction : RuleActionBase
@@ -32,11 +33,12 @@ namespace Nornenia.Tests
 
         private const string Action = "Nornenia.Tests.AuditTests+RecordingAction, Nornenia.Tests";
 
-        private static readonly string ConfigFile = WriteConfig("audit.config",
+        internal static readonly string ConfigFile = WriteConfig("audit.config",
             "<configSections><section name=\"Nornenia.Audit\" type=\"Nornenia.Audit.Config.NorneniaAuditConfiguration, Nornenia.AuditRules\"/></configSections>" +
             "<Nornenia.Audit numberOfWorkerThreads=\"2\" batchSize=\"3\" flushTimer=\"2\"><ruleBooks>" +
             "<add name=\"all\"><actions><add name=\"first\" type=\"" + Action + "\"/><add name=\"second\" type=\"" + Action + "\"/></actions></add>" +
             "<add name=\"print\" match=\"Print, Save\"><actions><add name=\"printed\" type=\"" + Action + "\"/></actions></add>" +
+            "<add name=\"read\" match=\"DocumentRead\"><actions><add name=\"read\" type=\"" + Action + "\"/></actions></add>" +
             "</ruleBooks></Nornenia.Audit>");
 
         static AuditTests()
@@ -57,13 +59,13 @@ namespace Nornenia.Tests
         }
 
         /// <summary>Batches handed to the named action that hold one of the given object ids.</summary>
-        private static List<string[]> Received(string action, params string[] objectIds)
+        internal static List<string[]> Received(string action, params string[] objectIds)
         {
             var wanted = new HashSet<string>(objectIds.Select(id => action + ":" + id));
             return RecordingAction.Batches.Where(b => b.Any(wanted.Contains)).ToList();
         }
 
-        private static void WaitFor(Func<bool> condition)
+        internal static void WaitFor(Func<bool> condition)
         {
             for (int i = 0; i < 500 && !condition(); i++)
                 Thread.Sleep(20);

@@ -254,6 +254,39 @@ namespace Nornenia.Tests
         }
 
         [Fact]
+        public void ReadOfADocumentOfAnAuditedUnitReachesTheAuditRuleAction()
+        {
+            var section = NorneniaConfigSection.OpenFile(ConfigFile, out var configuration);
+            var unit = new UnitConfigurator(section, configuration, 1).Create(3, "Audited", UnitCreationOptions.NorneniaLocalStorage, null);
+            unit.AddNorneniaColumn(TableType.Description, "TITLE", "VARCHAR2(100)", true);
+            section.archives.FindById(1).units.FindById(3).audit = true;
+            unit.Save();
+            Nornenia.Audit.Rules.Manager.LoadConfiguration(AuditTests.ConfigFile);
+
+            var session = Connect();
+            var eid = StoreDocument(session, 3, "audited", "a");
+            session.Retrieve(eid);
+            AuditTests.WaitFor(() => AuditTests.Received("read", eid.TextEid).Count > 0);
+            Assert.Equal(new[] { "read:" + eid.TextEid }, AuditTests.Received("read", eid.TextEid).Single());
+        }
+
+        [Fact]
+        public void RewriteDocumentRebuildsTheChosenVersionUnderItsIdAndMovesTheOldRowsToTheReturnedId()
+        {
+            var session = Connect();
+            var eid = StoreDocument(session, "v1", "text 1");
+            session.ChangeDoc(eid, new[] { new DescValue("TITLE", "v2") }, new[] { new ContentChange { Type = ContentChange.ChangeType.Update, Conid = session.Retrieve(eid).Contents[0].ConId, Content = new ContentSimple { ContentFile = new NorneniaFileInfoSimple { File = Text("text 2"), Size = 6 } } } });
+
+            var moved = session.RewriteDocument(eid, new System.Collections.Generic.List<int> { 1 }, null, 0, new[] { new DescValue("TITLE", "rewritten") });
+            Assert.NotEqual(eid.DocID, moved.DocID);
+            Assert.Equal("v2", session.Retrieve(moved).UserProps["TITLE"].Value);
+            var doc = session.Retrieve(eid);
+            Assert.Equal("rewritten", doc.UserProps["TITLE"].Value);
+            Assert.Equal("text 1", Read(session.GetFile(doc.Contents[0].File.Id)));
+            Assert.Equal("v1", session.Retrieve(eid, doc.Version - 1).UserProps["TITLE"].Value);
+        }
+
+        [Fact]
         public void RetrieveOfAMissingDocumentThrows()
         {
             Assert.Throws<DocumentNotFoundException>(() => Connect().Retrieve(new EID(0, 1, 1, "NO-SUCH-DOC")));

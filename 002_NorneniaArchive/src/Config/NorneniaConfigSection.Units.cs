@@ -40,6 +40,10 @@ namespace Nornenia.Archive
 				[ConfigurationProperty("status", DefaultValue = default(ComponentStatus))]
 				public ComponentStatus Status { get => (ComponentStatus)this["status"]; set => this["status"] = value; }
 
+				/// <summary>The unit's reads, check-outs/ins, purges and client events go to the audit log (Nornenia.Audit).</summary>
+				[ConfigurationProperty("audit", DefaultValue = false)]
+				public bool audit { get => (bool)this["audit"]; set => this["audit"] = value; }
+
 				/// <summary>No definition (null) is kept as an empty element.</summary>
 				[ConfigurationProperty("retentionTimes")]
 				public RetentionDefinition RetentionTimes { get => (RetentionDefinition)this["retentionTimes"]; set => this["retentionTimes"] = value ?? new RetentionDefinition(); }

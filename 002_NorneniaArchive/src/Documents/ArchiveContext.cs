@@ -73,7 +73,8 @@ namespace Nornenia.Archive
                                 connection.Open();
                                 var tables = TableNames.Read(connection, null, archiveDef.Info.ShellDbPrefix.TrimEnd('.'), unit)
                                     ?? throw new NorneniaArgumentException("archiveUnit", LangString.CreateOwnRes("Unit {0} of archive {1} does not exist.", unit, archive));
-                                documentType = new DocDefinition.InternalDocumentType { Id = unit, Tables = tables };
+                                _session.c8b49656df0b7f64cc38ae56c504b17f8.GetArchitecture(archive, unit, out var unitConfig, out _);
+                                documentType = new DocDefinition.InternalDocumentType { Id = unit, Tables = tables, AuditLogParameters = new DocDefinition.AuditLogParameterSet(unitConfig?.audit == true) };
                                 documentType.UserProperties = ReadUserColumns(connection, documentType.Tables.Desc, DocColumns.Concat(DocTail), out _);
                                 documentType.UserProps = ReadUserColumns(connection, documentType.Tables.Cont, ContColumns.Concat(ContTail), out var contColumns);
                                 documentType.LocalStorageEnabled = _session.NorneniaLocalAccess != null && contColumns.Contains(LocalFileId);
@@ -177,6 +178,9 @@ namespace Nornenia.Archive
                     internal sealed class AuditLogParameterSet
                     {
                         public bool LogDocumentRead, LogDocumentSend, LogDocumentSave, LogDocumentInsert, LogDocumentRemoveFromItem, LogDocumentRemoveFromTask, LogDocumentPrint, CheckOutJournalIsActive, CheckInJournalIsActive;
+
+                        /// <summary>A unit configured with audit="true" logs every event.</summary>
+                        public AuditLogParameterSet(bool all = false) => LogDocumentRead = LogDocumentSend = LogDocumentSave = LogDocumentInsert = LogDocumentRemoveFromItem = LogDocumentRemoveFromTask = LogDocumentPrint = CheckOutJournalIsActive = CheckInJournalIsActive = all;
                     }
                 }
             }
