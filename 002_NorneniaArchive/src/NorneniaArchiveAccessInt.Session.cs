@@ -6,6 +6,7 @@ using System.Xml.Xsl;
 using log4net;
 using Nornenia.Archive.API;
 using Nornenia.Plugins;
+using Nornenia.Utils;
 using static Nornenia.DB.DBAccess;
 
 namespace Nornenia.Archive

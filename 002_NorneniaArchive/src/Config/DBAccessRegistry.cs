@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Nornenia.DB;
+using Nornenia.Utils;
 using static Nornenia.DB.DBAccess;
 
 namespace Nornenia.Archive.Config

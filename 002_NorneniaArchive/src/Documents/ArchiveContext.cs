@@ -119,7 +119,6 @@ namespace Nornenia.Archive
                     public short WorkSet => Id;
                     public string ConIdDesc = "DOCID";
                     public AdditionalHeaderParameter.TableConInfo.ArchiveTableConInfo Info;
-                    public short Name => Id;
                     HybridStore.HybridStoreInterface _hybridStore;
                     public HybridStore.HybridStoreInterface HybridStoreInterface => _hybridStore ?? (_hybridStore = new HybridStore.HybridStoreInterface(Id));
 
@@ -145,7 +144,6 @@ namespace Nornenia.Archive
                         public bool HybridStoreEnabled, LocalStorageEnabled, Nornenia3StorageEnabled, CenteraEnabled;
                         public AuditLogParameterSet AuditLogParameters = new AuditLogParameterSet();
                         public AuditLogParameterSet AuditSink => AuditLogParameters;
-                        public short Name => Id;
                         public bool DatabaseModified, Compressed;
                         public TableNames extensionTable => Tables;
                         public Dictionary<string, string> DBConfiguration = new Dictionary<string, string>();

@@ -85,10 +85,6 @@ namespace Nornenia.Archive
     /// <summary>How a content of a version relates to the versions kept (version clean-up, purge).</summary>
     [Flags]
     internal enum FileFlags { None = 0, SameContent = 1, SameFile = 2 }
-
-    /// <summary>Which stored files of a removed version must stay because a kept version still uses them.</summary>
-    [Flags]
-    internal enum DeleteAction { None = 0, DeleteFileBackward = 1, DeleteFileForward = 2 }
 }
 
 namespace Nornenia.Archive
