@@ -34,7 +34,6 @@ namespace Nornenia.Archive
 			public string PortName
 			{
 				get { return (string)this["PortName"]; }
-				set { this["PortName"] = value; }
 			}
 
 			[ConfigurationProperty("AllowedUser")]
@@ -49,21 +48,18 @@ namespace Nornenia.Archive
 			public string ServerName
 			{
 				get { return (string)this["ServerName"]; }
-				set { this["ServerName"] = value; }
 			}
 
 			[ConfigurationProperty("Port", DefaultValue = 0)]
 			public int Port
 			{
 				get { return (int)this["Port"]; }
-				set { this["Port"] = value; }
 			}
 
 			[ConfigurationProperty("Secure", DefaultValue = true)]
 			public bool Secure
 			{
 				get { return (bool)this["Secure"]; }
-				set { this["Secure"] = value; }
 			}
 
 			[ConfigurationProperty("AllowedServer")]

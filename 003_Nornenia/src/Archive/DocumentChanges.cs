@@ -58,7 +58,6 @@ namespace Nornenia.Archive
     {
         public DocumentNotFoundException(SerializationInfo info, StreamingContext context) : base(info, context) { }
         public DocumentNotFoundException(object thrower, string eid) : base(thrower, MakeArgs(eid)) { }
-        public string Eid => args[0] as string;
     }
 
     [Serializable]
@@ -66,7 +65,6 @@ namespace Nornenia.Archive
     {
         public DocumentLockedException(SerializationInfo info, StreamingContext context) : base(info, context) { }
         public DocumentLockedException(object thrower, string eid) : base(thrower, MakeArgs(eid)) { }
-        public string Eid => args[0] as string;
     }
 
     [Serializable]
@@ -74,7 +72,6 @@ namespace Nornenia.Archive
     {
         public DocumentNotCheckedOutException(SerializationInfo info, StreamingContext context) : base(info, context) { }
         public DocumentNotCheckedOutException(object thrower, CheckOutStatus status, string user, string machine) : base(thrower, MakeArgs(status, user, machine)) { }
-        public CheckOutStatus Status => (CheckOutStatus)args[0];
     }
 
     [Serializable]

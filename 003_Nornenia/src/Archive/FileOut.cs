@@ -9,10 +9,6 @@ namespace Nornenia.Archive
 	[Serializable]
 	public class FileOut : IDisposable
 	{
-		public FileOut()
-		{
-		}
-
 		public FileOut(Stream file, Md5Value md5, long fileSize)
 		{
 			File = file;

@@ -18,13 +18,9 @@ namespace Nornenia.DB
 			public DBConnectionLogger(string name, string connectionString, DatabaseType typeOfDb, string scheme)
 				: base(connectionString, typeOfDb)
 			{
-				Name = name;
-				Scheme = scheme;
 				Factory = new LoggerFactory(this);
 			}
 
-			public string Name { get; }
-			public string Scheme { get; }
 			public LoggerFactory Factory { get; }
 			public SetupVersion SetupVersion { get; set; } = new SetupVersion(typeof(DBAccess).Assembly.GetName().Version.ToString());
 			/// <summary>The folder the scripts are written to.</summary>

@@ -55,7 +55,6 @@ namespace Nornenia.DB
 		public NorneniaDBException(DBAccess.NorneniaDBCommand command, Exception innerException, string commandText, string info, DatabaseType typeOfDb)
 			: base(info, innerException.Message + " [" + commandText + "]", innerException)
 		{
-			CommandText = commandText;
 			TypeOfDb = typeOfDb;
 		}
 
@@ -63,8 +62,6 @@ namespace Nornenia.DB
 			: base(info, context)
 		{
 		}
-
-		public string CommandText { get; }
 
 		public DatabaseType TypeOfDb { get; }
 

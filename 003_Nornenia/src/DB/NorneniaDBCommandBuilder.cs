@@ -23,13 +23,10 @@ namespace Nornenia.DB
 					this.table = table;
 				}
 
-				public NorneniaDBCommand Command => cmd;
-
 				protected string AddParameter(string name, DbType type, object value, int size = -1) =>
 					(int)type == -1 ? cmd.AddParameterInValue(name, value) : cmd.AddParameterIn(name, type, value, size);
 
 				public void SetParamValue(string name, object value) => cmd.SetParamValue(name, value);
-				public void SetParamValue(int index, object value) => cmd.SetParamValue(index, value);
 
 				/// <summary>The prefix of a condition's parameter name, where a column may also be set.</summary>
 				protected virtual string ConditionPrefix => "";
