@@ -8,21 +8,18 @@ namespace Nornenia.Plugins
 	{
 		public PluginContext(string sqlConnection, int hostId, string pluginDirectory)
 		{
-			SqlConnection = sqlConnection;
 			HostId = hostId;
 			PluginDirectory = pluginDirectory;
 		}
 
-		public string SqlConnection { get; }
-
 		public int HostId { get; }
 
-		public string PluginDirectory { get; set; }
+		public string PluginDirectory { get; }
 
 		/// <summary>
 		/// Prefix of the internal id (a C# name space of at most 30 characters) of a new plugin.
 		/// </summary>
-		public string NameSpace { get; set; } = "NorneniaPlugin";
+		public string NameSpace { get; } = "NorneniaPlugin";
 	}
 
 	/// <summary>

@@ -28,7 +28,6 @@ namespace Oracle.ManagedDataAccess.Client
     {
         internal readonly MySqlConnection Inner = new MySqlConnection();
 
-        public OracleConnection() { }
         public OracleConnection(string connectionString) { ConnectionString = connectionString; }
 
         public override string ConnectionString { get => Inner.ConnectionString; set => Inner.ConnectionString = value; }
@@ -66,7 +65,6 @@ namespace Oracle.ManagedDataAccess.Client
         public override UpdateRowSource UpdatedRowSource { get; set; }
         /// <summary>Oracle fetches LONG columns in pieces; MariaDB hands the whole text, so the size is only kept.</summary>
         public int InitialLONGFetchSize { get; set; }
-        public new OracleParameterCollection Parameters => parameters;
         protected override DbParameterCollection DbParameterCollection => parameters;
         protected override DbConnection DbConnection
         {
@@ -168,21 +166,9 @@ namespace Oracle.ManagedDataAccess.Client
         internal OracleException(MySqlException ex)
             : base(string.Format("ORA-{0:D5}: {1}", Map(ex.Number), ex.Message), ex)
         {
-            Number = Map(ex.Number);
         }
 
-        private OracleException(SerializationInfo info, StreamingContext context) : base(info, context)
-        {
-            Number = info.GetInt32(nameof(Number));
-        }
-
-        public int Number { get; }
-
-        public override void GetObjectData(SerializationInfo info, StreamingContext context)
-        {
-            base.GetObjectData(info, context);
-            info.AddValue(nameof(Number), Number);
-        }
+        private OracleException(SerializationInfo info, StreamingContext context) : base(info, context) { }
 
         private static int Map(int number) => number == 1146 ? 942 : number == 1205 ? 54 : number;
     }
@@ -192,9 +178,6 @@ namespace Oracle.ManagedDataAccess.Client
         private DbType dbType = DbType.String;
         private OracleDbType oracleDbType = OracleDbType.NVarchar2;
         internal bool DbTypeSet;
-
-        public OracleParameter() { }
-        public OracleParameter(string name, object value) { ParameterName = name; Value = value; }
 
         public override DbType DbType
         {
