@@ -35,7 +35,6 @@ namespace Oracle.ManagedDataAccess.Client
         public override string DataSource => Inner.DataSource;
         public override string ServerVersion => Inner.ServerVersion;
         public override ConnectionState State => Inner.State;
-        public override int ConnectionTimeout => Inner.ConnectionTimeout;
         public override void ChangeDatabase(string databaseName) => Inner.ChangeDatabase(databaseName);
         public override void Close() => Inner.Close();
         public override void Open() => Inner.Open();
@@ -218,7 +217,6 @@ namespace Oracle.ManagedDataAccess.Client
         public override int Size { get; set; }
         public override string SourceColumn { get; set; }
         public override bool SourceColumnNullMapping { get; set; }
-        public override DataRowVersion SourceVersion { get; set; } = DataRowVersion.Current;
         public override object Value { get; set; }
         public override void ResetDbType() { dbType = DbType.String; DbTypeSet = false; }
     }
