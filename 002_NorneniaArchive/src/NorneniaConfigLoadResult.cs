@@ -60,19 +60,17 @@ namespace Nornenia.Archive
         {
             internal readonly Dictionary<int, string> _HashCode = new Dictionary<int, string>();
             internal readonly short _ActiveConfig;
-            internal readonly bool _Trace;
 
-            ArchiveServerConfig(NorneniaConfigSection section, string filePath, bool trace, ILog log) : base(section, filePath, log)
+            ArchiveServerConfig(NorneniaConfigSection section, string filePath, ILog log) : base(section, filePath, log)
             {
                 _ActiveConfig = section.defaultArchive;
-                _Trace = trace;
                 foreach (NorneniaConfigSection.Archive archive in section.archives)
                     _HashCode[archive.id] = archive.MakeConnectionString() + "|" + archive.dbType + "|" + archive.dbScheme;
             }
 
             internal static ArchiveServerConfig _Create(NorneniaConfigSection section, bool trace, ILog log)
             {
-                return new ArchiveServerConfig(section, null, trace, log);
+                return new ArchiveServerConfig(section, null, log);
             }
 
             internal string ConfigHashCode => Section.GetConfigHash();

@@ -65,7 +65,7 @@ namespace Nornenia.Archive
 
         public partial class Archive : ConfigurationElementForCollection
         {
-            public enum StorageType { HybridStore, CasStore }
+            public enum StorageType { HybridStore }
 
             [ConfigurationProperty("id", IsRequired = true, IsKey = true)]
             public short id { get => (short)this["id"]; set => this["id"] = value; }
