@@ -22,7 +22,6 @@ namespace Nornenia.DB
 
 			public NorneniaDBConnection Connection => connection;
 			public IDbTransaction Transaction => transaction;
-			public bool OwnConnection => openOwnConnection;
 
 			public static DBContext CreateExternalDBContext(NorneniaDBConnection connection, IDbTransaction transaction)
 			{
