@@ -123,7 +123,7 @@ namespace Nornenia.Archive
     }
 
     /// <summary>What the server does to a content's file before handing it out (user value "conaction").</summary>
-    public enum ConRetrieveActions { None = 0, RET_Convert = 1, RET_Transform = 2 }
+    public enum ConRetrieveActions { None = 0, RET_Convert = 1 }
 
     [Serializable]
     public class InternalExtension : IExtension
