@@ -18,22 +18,22 @@ namespace Bravetra.Preisanpassung.Server.Access
 
         /// <summary>
         /// Loads the "archive" section of <paramref name="configFile"/> (the exe's own .config when
-        /// empty); with <paramref name="watchForChanges"/> a changed file is loaded again.
+        /// empty); with <paramref name="watchForChanges"/> a changed file is loaded again. The audit
+        /// manager reads its "Nornenia.Audit" section from the same file.
         /// </summary>
         public static void Init(string configFile, bool watchForChanges)
         {
+            if (!string.IsNullOrEmpty(configFile))
+                Manager.LoadConfiguration(configFile);
             NorneniaArchiveAccessInt.ResetConfiguration(string.IsNullOrEmpty(configFile) ? null : configFile, watchForChanges);
         }
 
         /// <summary>
-        /// Serves until Ctrl+C (or the process is ended). The audit manager reads its
-        /// "Nornenia.Audit" section from the same file.
+        /// Serves until Ctrl+C (or the process is ended).
         /// </summary>
         public static void Main(string[] args)
         {
             var configFile = args.Length > 0 ? args[0] : null;
-            if (configFile != null)
-                Manager.LoadConfiguration(configFile);
             Init(configFile, true);
             RemotingServices.Marshal(NorneniaArchiveAccessInt.Single, "NorneniaArchiveAccess");
             var server = new ArchiveServer();

@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using Nornenia.Archive;
 using Nornenia.Archive.API;
+using Nornenia.Archive.Config;
+using Nornenia.DB;
 using Xunit;
 
 namespace Nornenia.Tests
@@ -63,7 +65,7 @@ namespace Nornenia.Tests
     <section name=""archive"" type=""Nornenia.Archive.NorneniaConfigSection, Nornenia.Archive"" />
     {declaration}
   </configSections>
-  <archive defaultArchive=""1"" LocationID=""0"" shelveLocation=""{Shelf}"">
+  <archive defaultArchive=""1"" LocationID=""0"" shelveLocation=""{Shelf}"" localRoot=""{Shelf}-local"">
     <archives><add id=""1"" name=""Archive"" dbType=""ORACLE"" connectionString=""{MariaDb.ConnectionString(Schema)}"" /></archives>
   </archive>
   {channel}
@@ -71,20 +73,43 @@ namespace Nornenia.Tests
             return file;
         }
 
+        static EID Store(INorneniaArchive session, short unit, string title, string text)
+        {
+            var doc = session.DocTemplate(1, unit);
+            doc.UserProps["TITLE"].Value = title;
+            var content = session.ConTemplate(1, unit);
+            var bytes = System.Text.Encoding.ASCII.GetBytes(text);
+            content.File.SetClientFile(new MemoryStream(bytes), "page.txt", bytes.Length, Md5Value.CreateMD5(bytes));
+            doc.Contents.Add(content);
+            return session.Archive(doc);
+        }
+
         [Fact]
         public void ClientInAnotherProcessGetsSessionOverTcp()
         {
             var config = WriteConfig($@"<ArchiveSvSection><TcpChannel ServerName=""localhost"" Port=""{Nornenia.Utils.Helper.PortFindFree(4100)}"" Secure=""false"" /></ArchiveSvSection>");
+            var unit = new UnitConfigurator(config, 1).Create(2, "Remote", UnitCreationOptions.NorneniaLocalStorage, null);
+            unit.AddNorneniaColumn(TableType.Description, "TITLE", "VARCHAR2(100)", true);
+            unit.Save();
             var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Bravetra.Preisanpassung.Server.Access.exe");
             using (var server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" \"{config}\"") { UseShellExecute = false, RedirectStandardOutput = true }))
             {
                 try
                 {
                     Assert.StartsWith("Archive server listening on tcp://", server.StandardOutput.ReadLine());
-                    var access = ArchiveClient.CreateFromConfig(config).Connect();
+                    // The client's channel serves the content stream the server reads back while storing.
+                    var client = ArchiveClient.CreateFromConfig(config);
+                    var access = client.Connect();
                     var user = access.FindUserByName("alice");
                     Assert.Equal(7, user.Id);
-                    Assert.NotNull(access.Connect(user, "box"));
+                    var session = access.Connect(user, "box");
+                    var eid = Store(session, 2, "Invoice remote", "second page");
+
+                    Assert.Equal(new[] { eid }, session.SearchEids(1, 2, new[] { new SearchParam("TITLE", false, SearchOperator.Like, "Invoice%") }, 10, out bool more));
+                    using (var range = session.GetFileRange(session.Retrieve(eid).Contents[0].File.Id, 3, 4))
+                    using (var reader = new StreamReader(range.File))
+                        Assert.Equal("ond ", reader.ReadToEnd());
+                    GC.KeepAlive(client);
                 }
                 finally
                 {
@@ -100,6 +125,30 @@ namespace Nornenia.Tests
             var config = WriteConfig("");
             Assert.Same(NorneniaArchiveAccessInt.Single, ArchiveClient.CreateFromConfig(config).Connect());
             Assert.Equal(Path.GetFullPath(config), NorneniaArchiveAccessInt.Single.ConfigFile);
+        }
+
+        [Fact]
+        public void InProcessServerAuditsAnAuditedUnitWithTheAuditSectionOfItsConfig()
+        {
+            var config = WriteConfig("");
+            var xml = System.Xml.Linq.XDocument.Load(config);
+            var audit = System.Xml.Linq.XDocument.Load(AuditTests.ConfigFile).Root;
+            // The audit manager starts without an audit section: only the file handed to ArchiveClient holds one.
+            Nornenia.Audit.Rules.Manager.LoadConfiguration(WriteConfig(""));
+            xml.Root.Element("configSections").Add(audit.Element("configSections").Elements());
+            xml.Root.Add(audit.Element("Nornenia.Audit"));
+            xml.Save(config);
+            var section = NorneniaConfigSection.OpenFile(config, out var configuration);
+            var unit = new UnitConfigurator(section, configuration, 1).Create(3, "Audited", UnitCreationOptions.NorneniaLocalStorage, null);
+            unit.AddNorneniaColumn(TableType.Description, "TITLE", "VARCHAR2(100)", true);
+            section.archives.FindById(1).units.FindById(3).audit = true;
+            unit.Save();
+
+            var session = ArchiveClient.CreateFromConfig(config).Connect().Connect(new PAUser(7, "alice", 0), "box");
+            var eid = Store(session, 3, "audited", "a");
+            session.Retrieve(eid);
+            AuditTests.WaitFor(() => AuditTests.Received("read", eid.TextEid).Count > 0);
+            Assert.Equal(new[] { "read:" + eid.TextEid }, AuditTests.Received("read", eid.TextEid).Single());
         }
 
         [Fact]

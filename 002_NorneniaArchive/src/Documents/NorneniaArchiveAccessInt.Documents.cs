@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Nornenia.Archive.HybridStore;
 using Nornenia.Audit;
 using static Nornenia.DB.DBAccess;
@@ -37,7 +38,7 @@ namespace Nornenia.ArchiveFileAccess
             else for (long skip = position; skip > 0 && inner.ReadByte() >= 0; skip--) { }
         }
 
-        public override int Read(byte[] buffer, int offset, int count)
+        public override int Read([In, Out] byte[] buffer, int offset, int count)
         {
             int n = _inner.Read(buffer, offset, (int)Math.Min(count, _length - _position));
             _position += n;

@@ -603,6 +603,7 @@ namespace Nornenia.Archive
 	/// Value is typed object, so DataContract needs these known types to carry arrays in it. Create
 	/// with any other element type produces an array not listed here.
 	/// </summary>
+	[Serializable]
 	[DataContract]
 	[KnownType(typeof(ArrayList))]
 	[KnownType(typeof(string[]))]
