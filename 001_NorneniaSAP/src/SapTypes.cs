@@ -163,9 +163,9 @@ namespace Nornenia.SAP
 			List<NameValueType> new_props = new List<NameValueType>(props.Count);
 			for(int i = 0; i < props.Count; i++)
 			{
-				// A date followed by any time entry is merged into one DATETIME, for example
-				// "20240131" and "134500" become "20240131134500".
-				if(IsDate(props[i].Type) && props.Count > i+1 && IsTime(props[i+1].Type))
+				// A date followed by a time entry of the same name is merged into one DATETIME, for
+				// example "20240131" and "134500" become "20240131134500".
+				if(IsDate(props[i].Type) && props.Count > i+1 && IsTime(props[i+1].Type) && props[i].Name == props[i+1].Name)
 				{
 					NameValueType dt = new NameValueType(props[i].Name, props[i].Value + props[i + 1].Value, SapDateTime);
 					i++;
@@ -241,7 +241,7 @@ namespace Nornenia.SAP
 			// place.
 			for(int i = 0; i < props.Count - 1; i++)
 			{
-				if(IsDate(props[i].Type) && IsTime(props[i+1].Type))
+				if(IsDate(props[i].Type) && IsTime(props[i+1].Type) && props[i].Name == props[i+1].Name)
 				{
 					props[i].Type = SapDateTime;
 					props.RemoveAt(i + 1);
@@ -447,7 +447,7 @@ namespace Nornenia.SAP
 		{
 			decimal result = 0M;
 			decimal value = 0M;
-			NumberStyles numberStyle = NumberStyles.Number;
+			NumberStyles numberStyle = NumberStyles.Number | NumberStyles.AllowExponent;
 			// The en-US culture reads "." as decimal point and "," as group separator.
 			CultureInfo culture = CultureInfo.CreateSpecificCulture("en-US");
 			for (int i = 0; i < nvts.Count; i++)

@@ -259,12 +259,14 @@ namespace Nornenia.Tests
             session.Archive(doc);
 
             XElement reply = sap.Call("UpdateDocs", SapService.E("repository", "Sap1"),
-                SapService.E("UpdateDocTab", SapService.E("Sapdocid", "UPD-1"), Nvt("BELNR", "4711", "STRING"), Nvt("EX:RetentionTimeMonths", "24", "NUMBER")),
+                SapService.E("UpdateDocTab", SapService.E("Sapdocid", "UPD-1"), Nvt("BELNR", "4711", "STRING"), Nvt("EX:RetentionTimeMonths", "24", "NUMBER"),
+                    Nvt("SAP_P2E_STAT", "1.5e+0", "FLOAT"), Nvt("SAP_P2E_STAT", "2.5e+0", "FLOAT")),
                 SapService.E("UpdateDocTab", SapService.E("Sapdocid", "UPD-NONE"), Nvt("BELNR", "1", "STRING")));
 
             Assert.Equal("UPD-NONE", (string)Assert.Single(reply.Elements(Ns + "UpdateResultTab")).Element(Ns + "Sapdocid"));
             IDocument changed = session.RetrieveByDesc(1, sap.UnitId, new[] { new DescValue("SAPDOCID", "UPD-1") });
             Assert.Equal("4711", changed.UserProps["BELNR"].Value);
+            Assert.Equal(4m, Convert.ToDecimal(changed.UserProps["SAP_P2E_STAT"].Value));
             Assert.Equal(24, ((InternalDoc)changed).ExplicitRetentionTimeMonths);
         }
 
