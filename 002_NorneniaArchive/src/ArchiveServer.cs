@@ -286,7 +286,8 @@ namespace Nornenia.Archive
             if (security)
             {
                 tcpOptions.Add("tokenImpersonationLevel", impLevel.ToString());
-                tcpOptions.Add("secure", protLevel.ToString());
+                tcpOptions.Add("secure", "true");
+                tcpOptions.Add("protectionLevel", protLevel.ToString());
             }
 
             var binFormatter = new BinaryServerFormatterSinkProvider();
