@@ -355,12 +355,17 @@ namespace Nornenia.Archive.Config
                             cmd.CommandText = sqlCreateStr;
                             cmd.ExecuteNonQuery();
 
+                            // The extra SQL from the callback runs once, right after the create
+                            // statement and before the grants.
+                            if (!string.IsNullOrEmpty(additionalCreateSql))
+                            {
+                                cmd.CommandText = additionalCreateSql;
+                                cmd.ExecuteNonQuery();
+                            }
+
                             foreach (string xgrantSql in tableNamedGrantsSql)
                             {
-                                // The extra SQL from the callback is appended to every grant
-                                // statement, not to the create statement, so it runs once for each
-                                // grant.
-                                cmd.CommandText = xgrantSql + (string.IsNullOrEmpty(additionalCreateSql) ? "" : additionalCreateSql);
+                                cmd.CommandText = xgrantSql;
                                 int y = cmd.ExecuteNonQuery();
                             }
                         }
@@ -370,9 +375,15 @@ namespace Nornenia.Archive.Config
                             nulCmd.CommandText = sqlCreateStr;
                             int y = nulCmd.ExecuteNonQuery();
 
+                            if (!string.IsNullOrEmpty(additionalCreateSql))
+                            {
+                                nulCmd.CommandText = additionalCreateSql;
+                                nulCmd.ExecuteNonQuery();
+                            }
+
                             foreach (string xgrantSql in tableNamedGrantsSql)
                             {
-                                nulCmd.CommandText = xgrantSql + (string.IsNullOrEmpty(additionalCreateSql) ? "" : additionalCreateSql);
+                                nulCmd.CommandText = xgrantSql;
                                 nulCmd.ExecuteNonQuery();
                             }
                         }
