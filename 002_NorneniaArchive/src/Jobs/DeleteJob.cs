@@ -33,6 +33,8 @@ namespace Nornenia.Archive.Jobs
         private IJobManagerForJob jobExecuter;
         private int count_error = 0;
         private string lastDocIdSkipped;
+        private string lastDocIdSkippedVer;
+        private bool fetchedVersion;
 
         public DeleteJob()
         {
@@ -204,13 +206,15 @@ namespace Nornenia.Archive.Jobs
                 var fromDb = dbc.ReadTableColums(null, table);
 
                 var search = new List<SearchParam>(settings.Search);
+                fetchedVersion = version;
+                string lastSkipped = version ? lastDocIdSkippedVer : lastDocIdSkipped;
                 // Rows are ordered by DOBID, so skipped ids would come back at the head of every
                 // block. Starting after the last skipped id keeps excluded documents from filling
                 // later blocks.
-                if (!string.IsNullOrEmpty(lastDocIdSkipped))
+                if (!string.IsNullOrEmpty(lastSkipped))
                 {
                     // reduce result set - do not get all if I can do condition in sql
-                    search.Add(new SearchParam("DOBID", false, SearchOperator.LaterThan, lastDocIdSkipped));
+                    search.Add(new SearchParam("DOBID", false, SearchOperator.LaterThan, lastSkipped));
                 }
                 using (var cmd = NorneniaDBCommandBuilder.SelectCommand(dbc, null, new[] { "DOBID" }, "DOBID", table,
                     search.ToArray(), fromDb, 0, settings.BlockSize > 0 ? settings.BlockSize : -1))
@@ -248,9 +252,12 @@ namespace Nornenia.Archive.Jobs
                     {
                         log.InfoFormat("Skipping {0}", eid);
                         // Set only on skips, never on deletes. Because the list is ordered by
-                        // DOBID, this is the highest skipped id so far. It carries over into the
-                        // version-index fetch of the same run.
-                        lastDocIdSkipped = eid.DocID;
+                        // DOBID, this is the highest skipped id so far. Each index keeps its own
+                        // skipped id.
+                        if (fetchedVersion)
+                            lastDocIdSkippedVer = eid.DocID;
+                        else
+                            lastDocIdSkipped = eid.DocID;
                         progress.Skipped++;
                         continue;
                     }
