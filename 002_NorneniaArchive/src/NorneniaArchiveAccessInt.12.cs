@@ -104,7 +104,7 @@ namespace Nornenia.Archive
                     using (NorneniaDBCommand cmd = a.CreateCommand())
                     {
                         StringBuilder commandTextBuilder = new StringBuilder();
-                        commandTextBuilder.AppendFormat("select rb.deleted_on, rb.user_id, rb.resource_name, rb.error_code, rb.uri, rb.txt_eid, d.{0} as name, u.User_Name, systools.GetHierarchy ( 1, 'conts', rb.uri ) as breadcrumb, rb.id from dms_user_recyclebin rb left outer join users u on rb.user_id = u.User_ID left outer join {0}_docs d on rb.uri = d.d_eid", a.Tables.ExtSep);
+                        commandTextBuilder.AppendFormat("select rb.id, rb.deleted_on, rb.user_id, u.User_Name, d.{0} as name, systools.GetHierarchy ( 1, 'conts', rb.uri ) as breadcrumb, rb.uri, rb.txt_eid, rb.error_code, rb.error_text, rb.resource_name from dms_user_recyclebin rb left outer join users u on rb.user_id = u.User_ID left outer join {0}_docs d on rb.uri = d.d_eid", a.Tables.ExtSep);
 
                         // Holds " where " until the first filter is added, then " and ". With
                         // userId and tenant both 0 or less, no where clause is added and every row
@@ -216,7 +216,7 @@ namespace Nornenia.Archive
                         {
                             // The condition on u.User_Name drops rows whose user_id has no
                             // matching user, even though the join is an outer join.
-                            cmd.CommandText = string.Format("select rb.deleted_on, rb.user_id, rb.resource_name, rb.error_code, rb.uri, rb.txt_eid, d.{0} as name, u.User_Name, systools.GetHierarchy ( 1, 'conts', rb.uri ) as breadcrumb from dms_user_recyclebin rb left outer join users u on rb.user_id = u.User_ID left outer join {0}_docs d on rb.uri = d.d_eid where u.User_Name = {1}", a.Tables.ExtSep, cmd.AddParameterIn("user_name", DbType.String, userName, 255));
+                            cmd.CommandText = string.Format("select rb.id, rb.deleted_on, rb.user_id, u.User_Name, d.{0} as name, systools.GetHierarchy ( 1, 'conts', rb.uri ) as breadcrumb, rb.uri, rb.txt_eid, rb.error_code, rb.error_text, rb.resource_name from dms_user_recyclebin rb left outer join users u on rb.user_id = u.User_ID left outer join {0}_docs d on rb.uri = d.d_eid where u.User_Name = {1}", a.Tables.ExtSep, cmd.AddParameterIn("user_name", DbType.String, userName, 255));
 
                             using (IDataReader dataReader = cmd.ExecuteReaderIgnoreNoObject())
                             {
@@ -317,7 +317,7 @@ namespace Nornenia.Archive
 
                             // error_code is written as 0. RestoreLogical removes only rows with
                             // error_code 0, so rows with any other code stay after a restore.
-                            cmd.CommandText = string.Format("insert into {0}_recyclebin ( curr_cont_id, deleted_on, user_id, resource_name, error_code, text_eid, error_text, org_id ) values ( ({1}), {2}, {3}, {4}, 0, {5}, '', {6} )", archive.Tables.ExtSep, cmd.AddParameterIn("deleted_on", DbType.DateTime, DateTime.Now), cmd.AddParameterIn("user_id", DbType.Int32, UserId), cmd.AddParameterIn("user_name", DbType.String, _userName), cmd.AddParameterIn("doc_eid", DbType.String, eid.DocID), cmd.AddParameterIn("text_eid", DbType.AnsiString, eid.TextEid), cmd.AddParameterIn("org_id", DbType.Int32, TenantId));
+                            cmd.CommandText = string.Format("insert into {0}_recyclebin ( curr_cont_id, deleted_on, user_id, resource_name, error_code, text_eid, error_text, org_id ) values ( ({4}), {1}, {2}, {3}, 0, {5}, '', {6} )", archive.Tables.ExtSep, cmd.AddParameterIn("deleted_on", DbType.DateTime, DateTime.Now), cmd.AddParameterIn("user_id", DbType.Int32, UserId), cmd.AddParameterIn("user_name", DbType.String, _userName), cmd.AddParameterIn("doc_eid", DbType.String, eid.DocID), cmd.AddParameterIn("text_eid", DbType.AnsiString, eid.TextEid), cmd.AddParameterIn("org_id", DbType.Int32, TenantId));
 
                             int ret = cmd2.ExecuteNonQuery();
                             int ret2 = cmd.ExecuteNonQuery();
@@ -443,10 +443,10 @@ namespace Nornenia.Archive
                         TableNames tables = archive.NORNENIASession.TableNames;
                         string[] cmdStrArray = new string[]
                         {
-                            string.Format("delete from {0}_conts where c_eid = (select d_cont_eid from {1}_docs where d_eid = {0})", tables.ExtV, tables.Ext, tables.Cont, archive.Connection.BuildParamName("uri")),
-                            string.Format("delete from {0}_docs_v where d_eid = {1}", tables.ContV, tables.Cont, archive.Connection.BuildParamName("uri")),
-                            string.Format("delete from {0}_docs_v where d_eid = {1}", tables.DescV, tables.Desc, archive.Connection.BuildParamName("uri")),
-                            string.Format("delete from {0}_docs where d_eid = {1}", tables.Ext, tables.Cont, archive.Connection.BuildParamName("uri")),
+                            string.Format("delete from {0}_conts where c_eid = (select d_cont_eid from {1}_docs where d_eid = {3})", tables.ExtV, tables.Ext, tables.Cont, archive.Connection.BuildParamName("uri")),
+                            string.Format("delete from {0}_docs_v where d_eid = {2}", tables.ContV, tables.Cont, archive.Connection.BuildParamName("uri")),
+                            string.Format("delete from {0}_docs_v where d_eid = {2}", tables.DescV, tables.Desc, archive.Connection.BuildParamName("uri")),
+                            string.Format("delete from {0}_docs where d_eid = {2}", tables.Ext, tables.Cont, archive.Connection.BuildParamName("uri")),
                             string.Format("delete from {0}_conts where c_eid = {1}", tables.Cont, archive.Connection.BuildParamName("uri")),
                             string.Format("delete from {0}_conts where c_eid = {1}", tables.Desc, archive.Connection.BuildParamName("uri")),
                         };
@@ -480,7 +480,7 @@ namespace Nornenia.Archive
                                 // longer finds it.
                                 sb.AppendFormat("update {0}_recyclebin set text_eid = '', resource_name = {1}", archive.Tables.ExtSep, cmd2.AddParameterIn("resource_name", DbType.Int32, archive.NORNENIASession.NameId), cmd2.AddParameterIn("uri", DbType.AnsiString, eid.DocID));
                                 sb.AppendLine();
-                                sb.AppendFormat("where text_eid = {0}", archive.Tables.ExtSep, cmd2.AddParameterIn("text_eid", DbType.AnsiString, eid.TextEid));
+                                sb.AppendFormat("where text_eid = {1}", archive.Tables.ExtSep, cmd2.AddParameterIn("text_eid", DbType.AnsiString, eid.TextEid));
                                 if (cmd.IsOracle)
                                 {
                                     sb.AppendLine(";end;");
