@@ -355,7 +355,7 @@ namespace Nornenia.Archive
                             nornenia3.Store = DBAccess.ConvertValue<string>(dtread, "sf_3_stor");
                             nornenia3.Med = DBAccess.ConvertValue<int>(dtread, "sf_3_med");
                             nornenia3.Path = DBAccess.ConvertValue<string>(dtread, "sf_3_path");
-                            nornenia3.FileName = ie.File != null ? ie.File.Name : "";
+                            nornenia3.FileName = pfi.Name;
                             if (tx.DocumentType.CenteraEnabled)
                             {
                                 nornenia3.CenteraID = DBAccess.ConvertValue<string>(dtread, Conclusion.CenteraId);
