@@ -131,7 +131,7 @@ namespace Nornenia.Archive
                                 nornenia3file.Store = DBAccess.ConvertValue<string>(rdr, "nornenia3_store");
                                 nornenia3file.Med = DBAccess.ConvertValue<int>(rdr, "nornenia3_med");
                                 nornenia3file.Path = DBAccess.ConvertValue<string>(rdr, "nornenia3_path");
-                                nornenia3file.FileName = (ext.File == null) ? "" : ext.File.Name;
+                                nornenia3file.FileName = (fileInfo.Name == null) ? "" : fileInfo.Name;
 
                                 // centera_id is read only when that feature is enabled, so the
                                 // column may be absent otherwise.
@@ -268,11 +268,11 @@ namespace Nornenia.Archive
 
                         if (DB.IsMSSQL)
                         {
-                            colCmd.FormatCommandText("SELECT USER_ID( '{1}' )", colCmd.AddParameterIn("arg1", DbType.String, owner.ToUpper()), colCmd.AddParameterIn("arg2", DbType.String, tname.ToUpper()));
+                            colCmd.FormatCommandText("SELECT COLUMN_NAME FROM INFORMATION_SCHEMA.COLUMNS WHERE UPPER(TABLE_SCHEMA) = {0} AND UPPER(TABLE_NAME) = {1} ORDER BY ORDINAL_POSITION", colCmd.AddParameterIn("arg1", DbType.String, owner.ToUpper()), colCmd.AddParameterIn("arg2", DbType.String, tname.ToUpper()));
                         }
                         else if (DB.IsOracle)
                         {
-                            colCmd.FormatCommandText("SELECT USER_ID( '{1}' )", colCmd.AddParameterIn("arg1", DbType.String, owner.ToUpper()), colCmd.AddParameterIn("arg2", DbType.String, tname.ToUpper()));
+                            colCmd.FormatCommandText("SELECT COLUMN_NAME FROM ALL_TAB_COLUMNS WHERE OWNER = {0} AND TABLE_NAME = {1} ORDER BY COLUMN_ID", colCmd.AddParameterIn("arg1", DbType.String, owner.ToUpper()), colCmd.AddParameterIn("arg2", DbType.String, tname.ToUpper()));
                         }
 
                         // Each row of the first query adds one column name. These names make up
