@@ -98,11 +98,11 @@ namespace Nornenia.Archive
                         schemaListSql = string.Join(", ", schemaList);
                     }
 
-                    // With no schema rows the prefix becomes NULL, so this statement is still sent
-                    // and its failure propagates to the caller. With several owners they are
-                    // joined by commas into one prefix. The predicate "where 1= 0" returns no
-                    // rows, and with SchemaOnly only column metadata is read.
-                    schemaCmd.CommandText = @"select * from " + schemaListSql + @".[" + schemaQualifiedTableName + @"] where 1= 0";
+                    // The qualified name is used as given, and this statement is still sent when
+                    // no schema rows were found; its failure propagates to the caller. The
+                    // predicate "where 1= 0" returns no rows, and with SchemaOnly only column
+                    // metadata is read.
+                    schemaCmd.CommandText = @"select * from " + schemaQualifiedTableName + @" where 1= 0";
 
                     using (var reader = schemaCmd.ExecuteReader(CommandBehavior.SchemaOnly))
                     {
@@ -118,9 +118,9 @@ namespace Nornenia.Archive
                             if (index >= 0)
                             {
                                 // The provider type code is read from the schema table's
-                                // NumericPrecision column for the same ordinal and mapped through
+                                // ProviderType column for the same ordinal and mapped through
                                 // the command's provider to a DbType.
-                                var dbType = schemaCmd.DBTypeFromProvider(Convert.ToInt32(schema.Rows[i]["NumericPrecision"]));
+                                var dbType = schemaCmd.DBTypeFromProvider(Convert.ToInt32(schema.Rows[i]["ProviderType"]));
                                 // Add throws if the reader reports the same column name twice,
                                 // because the key is the enum value parsed from the name.
                                 result.Add((T)Enum.Parse(typeof(T), allColumns[index]), dbType);
