@@ -231,6 +231,7 @@ namespace Nornenia.Archive
                         {
                            PluginManager.UpdateTables(dbctx, myPluginContext);
 
+                           _PlugInInfoDict.Clear();
                            _LoadPluginsInternal(dbconn);
                         }
                      }
