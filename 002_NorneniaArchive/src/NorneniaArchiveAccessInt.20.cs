@@ -50,14 +50,18 @@ namespace Nornenia.Archive
 								DatabaseType.MsSqlServer)
 							{
 								where.AppendFormat(
-									"WHERE TOP (@MaxDocVersions_" + (c550afbdefcaeda81cf3062d5df3dc867 + 1).ToString() + ") NORNENIAConst. ( [{0}] [{1}] ORDER BY [DocVersion] DESC ) " ,
+									"WHERE NORNENIAConst. ( [{0}] [{1}] ) AND [DocVersion] > ({2} - 1) " ,
 									c8cc1ac30fff860e3a038dc3838adcb38 ? "DocID" : c15f9fd737ae7f4ecffa4fcae968991e7.c782a0e8ac603fee8621d06c7793b0f73.cce57215b458a7745b949fcfdfdbab657,
-									c15f9fd737ae7f4ecffa4fcae968991e7.c782a0e8ac603fee8621d06c7793b0f73.c8f4fd063d7c3f01a41f764228b40ef48.Desc);
+									c15f9fd737ae7f4ecffa4fcae968991e7.c782a0e8ac603fee8621d06c7793b0f73.c8f4fd063d7c3f01a41f764228b40ef48.Desc,
+									c450e901f6d2b22a2bd8338c7406ba7c6.AddParameterIn(
+										"MaxDocVersions_" , DbType.Int32,
+										c550afbdefcaeda81cf3062d5df3dc867 + 1)
+									);
 							}
 							else
 							{
 								where.AppendFormat(
-									"WHERE NORNENIAConst. ( [{0}] [{1}] ) AND [DocVersion] > (@MaxDocVersions_{2} - 1) " ,
+									"WHERE NORNENIAConst. ( [{0}] [{1}] ) AND [DocVersion] > ({2} - 1) " ,
 									c8cc1ac30fff860e3a038dc3838adcb38 ? "DocID" : c15f9fd737ae7f4ecffa4fcae968991e7.c782a0e8ac603fee8621d06c7793b0f73.cce57215b458a7745b949fcfdfdbab657,
 									c15f9fd737ae7f4ecffa4fcae968991e7.c782a0e8ac603fee8621d06c7793b0f73.c8f4fd063d7c3f01a41f764228b40ef48.Desc,
 									c450e901f6d2b22a2bd8338c7406ba7c6.AddParameterIn(
@@ -198,7 +202,7 @@ namespace Nornenia.Archive
 								LangString.CreateOwnRes("The value is supposed to an Array or Enumerable object, with at least two elements"));
 						}
 						where.AppendFormat(
-							"NORNENIAConst. ( [{0}] {1} BETWEEN {2} AND {3} ) " ,
+							"NORNENIAConst. ( [{1}] {0} BETWEEN {2} AND {3} ) " ,
 							not ? "NOT" : "",
 							name,
 							c450e901f6d2b22a2bd8338c7406ba7c6.AddParameterIn(
@@ -269,7 +273,7 @@ namespace Nornenia.Archive
 						c450e901f6d2b22a2bd8338c7406ba7c6.CommandText = string.Format(
 							"SELECT [{0}], [DocVersion], [{1}], [{1}V] "
 						  + "FROM [{2}] "
-						  + "WHERE [DocID] = {3} AND [DocVersion] > (@MaxDocVersions - {4}) "
+						  + "WHERE [DocID] = {3} AND [DocVersion] > ({4} - 1) "
 						  + "ORDER BY [DocVersion] DESC ",
 							c15f9fd737ae7f4ecffa4fcae968991e7.c782a0e8ac603fee8621d06c7793b0f73.cce57215b458a7745b949fcfdfdbab657,
 							c15f9fd737ae7f4ecffa4fcae968991e7.c782a0e8ac603fee8621d06c7793b0f73.c8f4fd063d7c3f01a41f764228b40ef48.Desc,
