@@ -101,6 +101,7 @@ namespace Nornenia.Archive
                     columns += ", HS_FILE_ID";
                 foreach (InternalCont content in doc.ContentsEx)
                 {
+                    extIds = null;
                     foreach (IExtension deletedExtension in content.ExtensionsEx.Deleted)
                     {
                         if (deletedExtension.ExType != ExtensionType.Annotation)
@@ -259,10 +260,10 @@ namespace Nornenia.Archive
                     insert.SetParamValue("CON_CREATOR_NAME", content.Creator);
                     insert.SetParamValue("IMP_VERSION", doc.Version);
                     insert.SetParamValue("CON_VERSION", content.Version);
-                    insert.SetParamValue("CON_LAST_MODIFIED", content.LastModifiedDate);
-                    insert.SetParamValue("CON_LAST_MODIFIED_ID", content.LastModifiedId);
-                    insert.SetParamValue("CON_LAST_MODIFIED_NAME", content.LastModifiedUser);
-                    insert.SetParamValue("CON_LAST_MODIFIED_MACHINE", content.LastModifiedMachine);
+                    insert.SetParamValue("CON_LAST_MODIFIED", lastModifiedDate);
+                    insert.SetParamValue("CON_LAST_MODIFIED_ID", (object)UserIdOrNull);
+                    insert.SetParamValue("CON_LAST_MODIFIED_NAME", cb432a89bb7bacf79d28e95ec85165acd);
+                    insert.SetParamValue("CON_LAST_MODIFIED_MACHINE", ca4ca075f446a6ad6e60ea1060e391597);
                     insert.SetParamValue("COLDFORM_FILE", NorneniaArchiveAccessInt.cc4722e8eb9cecc23a03d51d4f82401b9(content.ColdformFile));
                     insert.SetParamValue("CON_NO_EXTENSIONS", content.ExtensionCount);
                     insert.SetParamValue("HSM_ID", content.File.Id.HsmID);
