@@ -367,7 +367,7 @@ namespace Nornenia.Archive
                         {
                             newName = newName.Substring(0, newName.Length - 4);//удалить gzip
                             NorneniaFileInfo fi = cont.File as NorneniaFileInfo;
-                            if (fi != null)
+                            if (fi == null)
                             {
                                 cont.File.ChangeClientFileName(newName);
                             }
@@ -581,6 +581,10 @@ namespace Nornenia.Archive
                     MemoryStream contentData = null;
                     int attachmentCount = f_mes.Contents.Count;
 
+                    // The stored ContId starts as a single byte. For msg files, RemoveAttachments
+                    // replaces it with the attachment XML.
+                    SetUserValue(f_mes.UserProps, Attributes.ContId, new byte[] { 0x0D });
+
                     if (string.Equals(fileExtValue, ".msg"))
                     {
                         contentData = RemoveAttachments(f_mes, msgFileSource);
@@ -592,9 +596,6 @@ namespace Nornenia.Archive
                     else
                         contentData = RemoveAttachments(f_mes, msgFileSource);
 
-                    // The stored ContId starts as a single byte. For msg files, RemoveAttachments
-                    // replaces it with the attachment XML.
-                    SetUserValue(f_mes.UserProps, Attributes.ContId, new byte[] { 0x0D });
                     Md5Value cmd = Md5Value.CreateMD5(contentData, true);
                     contentData.Position = 0;
                     messagePart.File.SetClientFile(contentData, messagePart.File.Name, contentData.Length, cmd);
