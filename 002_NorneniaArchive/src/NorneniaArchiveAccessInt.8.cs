@@ -290,6 +290,8 @@ namespace Nornenia.Archive
                             xsltArgumentList.AddParam("RetreiveID", "", retrieveActionFile.FileID.hsmID);
                             xsltArgumentList.AddParam("NMAX", "", fileSettings.STYLESHEETNMAX);
                             xslCompiledTransform.Transform(reader, xsltArgumentList, writerFinal);
+                            writerFinal.Flush();
+                            tmpOutStream.Position = 0;
                             oFileOut.File = tmpOutStream;
                             oFileOut.Md5 = Helper.CreateMD5(tmpOutStream);
                             oFileOut.FileSize = tmpOutStream.Length;
