@@ -465,7 +465,8 @@ namespace Nornenia.Archive
             foreach (var key in d1.Keys)
             {
                 var ov1 = d1[key];
-                var ov2 = d2[key];
+                if (!d2.TryGetValue(key, out var ov2))
+                    return false;
                 if (ov1.Type != ov2.Type)
                     return false;
                 // Two null values count as equal and exactly one null counts as different.
