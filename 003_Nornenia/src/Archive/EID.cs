@@ -485,7 +485,7 @@ namespace Nornenia.Archive
 			hash += ArchiveUnit;
 
 			if (!string.IsNullOrEmpty(DocID))
-				hash += DocID.GetHashCode();
+				hash += StringComparer.CurrentCultureIgnoreCase.GetHashCode(DocID);
 
 			return hash;
 		}
@@ -701,7 +701,7 @@ namespace Nornenia.Archive
 
 		public string GetOrderByClause()
 		{
-			if (this.Order == null)
+			if (this.Order == null || this.Order.Count == 0)
 				return string.Empty;
 
 			foreach (SearchOrder o in this.Order)
