@@ -90,6 +90,8 @@ namespace Nornenia.Archive
                 // seekable. Detection runs before hashing so that the hash still covers every byte
                 // from the start.
                 Encoding fileEncoding = convertToUtf8Encoding ? GetFileEncoding(source, fallbackEncoding) : null;
+                Decoder decoder = convertToUtf8Encoding ? fileEncoding.GetDecoder() : null;
+                bool atStart = true;
 
                 Int32 iCnt = 0;
 
@@ -117,11 +119,11 @@ namespace Nornenia.Archive
                         // the end of the stream.
                         iCnt = source.Read(abytData, 0, abytData.Length);
                         
-                        // size counts down the bytes still expected. The hash is compared only
-                        // when it reaches exactly zero.
+                        // size counts down the bytes still expected. The hash is compared at the
+                        // end of the stream, or as soon as more bytes arrive than expected.
                         size -= iCnt;
                         hashProvider.TransformBlock(abytData, 0, iCnt, abytData, 0);
-                        if (size == 0)
+                        if (iCnt == 0 || size < 0)
                         {
                             // A zero-length final transform completes the digest; Hash can only be
                             // read after this call.
@@ -130,9 +132,8 @@ namespace Nornenia.Archive
                             Md5Value testValue = (Md5Value)hashProvider.Hash;
 
                             // Earlier blocks have already been flushed to the client. Throwing
-                            // here withholds only the last block and sends control to the error
-                            // handler.
-                            if (testValue != md5Val)
+                            // here sends control to the error handler.
+                            if (size != 0 || testValue != md5Val)
                                 throw new NorneniaDataCorruptionException(null, md5Val.AsString, testValue.AsString);
                         }
                                                 
@@ -140,12 +141,17 @@ namespace Nornenia.Archive
                         {
                             if (convertToUtf8Encoding == true)
                             {
-                                // Each block is decoded separately, using the encoding found from
-                                // the byte order mark or the fallback.
-                                char[] characters = fileEncoding.GetChars(abytData, 0, iCnt);
+                                // One decoder, using the encoding found from the byte order mark or
+                                // the fallback, carries partial characters between blocks; a
+                                // leading byte order mark is dropped.
+                                char[] characters = new char[decoder.GetCharCount(abytData, 0, iCnt, size == 0)];
+                                int charCount = decoder.GetChars(abytData, 0, iCnt, characters, 0, size == 0);
+                                int charStart = (atStart && charCount > 0 && characters[0] == '\uFEFF') ? 1 : 0;
+                                if (charCount > 0)
+                                    atStart = false;
                                 var utf8 = new UTF8Encoding();
-                                var utf8Bytes = new byte[utf8.GetByteCount(characters)];
-                                utf8Bytes = utf8.GetBytes(characters);
+                                var utf8Bytes = new byte[utf8.GetByteCount(characters, charStart, charCount - charStart)];
+                                utf8Bytes = utf8.GetBytes(characters, charStart, charCount - charStart);
                                 string encodedString = utf8.GetString(utf8Bytes);
 
                                 // The content is HTML-encoded so that text in the file is shown as
@@ -190,7 +196,14 @@ namespace Nornenia.Archive
                 // Response.End aborts the request thread, so nothing after it runs. That abort
                 // propagates to the caller, because this handler is not covered by the
                 // ThreadAbortException catch.
-                response.StatusCode = 500;
+                try
+                {
+                    response.StatusCode = 500;
+                }
+                catch (HttpException)
+                {
+                    // Headers were already sent; the status can no longer change.
+                }
                 response.Write("<html><body><p>Error Transmitting stream!</p></body></html>");
                 response.End();
             }
