@@ -108,6 +108,8 @@ namespace Nornenia.Config
             }
             set
             {
+                if (BaseGet(idx) != null)
+                    BaseRemoveAt(idx);
                 BaseAdd(idx, value);
             }
         }
