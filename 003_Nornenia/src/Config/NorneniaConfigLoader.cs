@@ -329,7 +329,7 @@ namespace Nornenia.Config
                     if (!string.IsNullOrEmpty(section.ExternalFile))
                     {
                         string extenalFile = MakePathAbsolut(section.ExternalFile, configFile);
-                        return Load(extenalFile, addIfNotFound, true);
+                        return Load(extenalFile, addIfNotFound, flwatchConfigFile);
                     }
                 }
                 // From here filePath holds the file actually opened, which is what the watcher and
