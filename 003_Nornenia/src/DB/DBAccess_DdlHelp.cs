@@ -111,7 +111,7 @@ public partial class NorneniaDBConnection
 				{
 					// Only synonyms with a non-null TABLE_NAME count, and the owner is matched
 					// against TABLE_OWNER.
-					cmd.CommandText = string.Format("select case when exists (select 1 from ALL_SYNONYMS  where ALL_SYNONYMS.TABLE_NAME IS NOT NULL AND ALL_SYNONYMS.SYNONYM_NAME={0} AND ALL_SYNONYMS.TABLE_OWNER={1}) then 1 else 0 end", cmd.AddParameterInValue("syn_name", tableName), cmd.AddParameterInValue("owner", scheme.ToUpper()));
+					cmd.CommandText = string.Format("select case when exists (select 1 from ALL_SYNONYMS  where ALL_SYNONYMS.TABLE_NAME IS NOT NULL AND ALL_SYNONYMS.SYNONYM_NAME={0} AND ALL_SYNONYMS.TABLE_OWNER={1}) then 1 else 0 end from dual", cmd.AddParameterInValue("syn_name", tableName), cmd.AddParameterInValue("owner", scheme.ToUpper()));
 					cmd.CommandType = CommandType.Text;
 				}
 				object o2 = (cmd.ExecuteScalar());
@@ -238,7 +238,7 @@ public partial class NorneniaDBConnection
 				}
 				// The array is handed over once by the procedure call above; the returned text is
 				// a subquery that reads it back through TF_FIELD so it can follow an IN.
-				return "(Select column_value from table( SELECT " + scheme + ".TF_FIELD('FT', :" + td + ")));";
+				return "(Select column_value from table( SELECT " + scheme + ".TF_FIELD('FT', :" + td + ")))";
 			}
 		}
 
@@ -420,7 +420,7 @@ public partial class NorneniaDBConnection
 				if (IsMSSQL)
 				{
 					// Rows are ordered by COLUMN_ID so the list follows the table's column order.
-					comm = "SELECT c.name, t.name as typthe,P.max_length,P.precision,P.scale,P.is_nullable, object_definition(c.default_object_id)" +
+					comm = "SELECT c.name, t.name as typthe,c.max_length,c.precision,c.scale,c.is_nullable, object_definition(c.default_object_id)" +
 						" FROM SYS.COLUMNS as C inner join SYS.types  as t ON c.TYPE_ID=t.TYPE_ID AND c.OBJECT_ID = ";
 					if (string.IsNullOrEmpty(sn))
 					{
