@@ -150,9 +150,10 @@ namespace Nornenia.Utils
 
 			lock (lockObj)
 			{
-				if (delayedChangeHandler != null)
+				FileSystemEventHandler handler = delayedChangeHandler;
+				if (handler != null)
 				{
-					delayedChangeHandler(this, listOfChanges.ToArray());
+					handler(this, listOfChanges.ToArray());
 				}
 
 				// The flag is reset inside the same lock, so the next event starts a fresh timer.
