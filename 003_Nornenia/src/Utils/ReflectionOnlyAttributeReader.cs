@@ -283,6 +283,12 @@ namespace Nornenia.Utils
             private String basePath;
             private Assembly assembly;
 
+            public override object InitializeLifetimeService()
+            {
+                // The proxy stays valid for the lifetime of the child domain.
+                return null;
+            }
+
             public RemoteAttributeFinder()
             {
                 // Dependencies of reflection-only assemblies are not resolved automatically, so
@@ -424,6 +430,20 @@ namespace Nornenia.Utils
                 // Values that already have the declared type pass through unchanged. Enum
                 // arguments arrive as their underlying integer and are converted back here.
                 if (arg.Value == null || arg.Value.GetType() == arg.ArgumentType)
+                {
+                    val = arg.Value;
+                }
+                else if (arg.ArgumentType.IsArray)
+                {
+                    var items = (IList<CustomAttributeTypedArgument>)arg.Value;
+                    var arr = Array.CreateInstance(arg.ArgumentType.GetElementType(), items.Count);
+                    for (int i = 0; i < items.Count; i++)
+                    {
+                        arr.SetValue(ConvertTypedArgument(items[i]), i);
+                    }
+                    val = arr;
+                }
+                else if (arg.Value is Type || arg.ArgumentType == typeof(object))
                 {
                     val = arg.Value;
                 }
