@@ -25,9 +25,9 @@ namespace Nornenia.Utils
             using (var ms = new MemoryStream())
             {
                 serializer.WriteObject(ms, obj);
-                // Encoding.Default is also used by FromJSON. The two methods must stay paired, or
+                // Encoding.UTF8 is also used by FromJSON. The two methods must stay paired, or
                 // text will not round-trip.
-                return Encoding.Default.GetString(ms.ToArray());
+                return Encoding.UTF8.GetString(ms.ToArray());
             }
         }
 
@@ -43,7 +43,7 @@ namespace Nornenia.Utils
 
             var serializer = new DataContractJsonSerializer(typeof(T));
 
-            using (var ms = new MemoryStream(Encoding.Default.GetBytes(data)))
+            using (var ms = new MemoryStream(Encoding.UTF8.GetBytes(data)))
             {
                 return serializer.ReadObject(ms) as T;
             }
@@ -73,6 +73,22 @@ namespace Nornenia.Utils
             return types.ToArray();
         }
 
+        private static readonly Dictionary<Type, XmlSerializer> XmlSerializers = new Dictionary<Type, XmlSerializer>();
+
+        private static XmlSerializer GetXmlSerializer(Type type)
+        {
+            lock (XmlSerializers)
+            {
+                XmlSerializer serializer;
+                if (!XmlSerializers.TryGetValue(type, out serializer))
+                {
+                    serializer = new XmlSerializer(type, XmlSerializerExtraTypes());
+                    XmlSerializers[type] = serializer;
+                }
+                return serializer;
+            }
+        }
+
         public static T ReadXmlData<T>(byte[] data) where T : class
         {
             if (data == null || data.Length == 0)
@@ -80,7 +96,7 @@ namespace Nornenia.Utils
                 return default(T);
             }
 
-            var serializer = new XmlSerializer(typeof(T), XmlSerializerExtraTypes());
+            var serializer = GetXmlSerializer(typeof(T));
             using (var stream = new MemoryStream(data, false))
             {
                 return (T)serializer.Deserialize(stream);
@@ -94,7 +110,7 @@ namespace Nornenia.Utils
                 return null;
             }
 
-            var serializer = new XmlSerializer(typeof(T), XmlSerializerExtraTypes());
+            var serializer = GetXmlSerializer(typeof(T));
 
             using (var ms = new MemoryStream())
             {
@@ -152,13 +168,13 @@ namespace Nornenia.Utils
                 return null;
             }
 
-            var serializer = new XmlSerializer(typeof(T), XmlSerializerExtraTypes());
+            var serializer = GetXmlSerializer(typeof(T));
 
             using (var ms = new MemoryStream())
             {
                 serializer.Serialize(ms, data);
 
-                return Encoding.Default.GetString(ms.ToArray());
+                return Encoding.UTF8.GetString(ms.ToArray());
             }
         }
     }
