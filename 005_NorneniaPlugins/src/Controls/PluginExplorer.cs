@@ -310,6 +310,7 @@ namespace Nornenia.Plugins.Controls
 				// Tag is null for a row that was never saved.
 				Plugin plugin = (Plugin)e.Row.Tag;
 
+				if (plugin != null)
 				using (NorneniaDBConnection connection = RequestConnection())
 				{
 					try
