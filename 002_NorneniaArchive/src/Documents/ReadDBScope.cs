@@ -163,10 +163,10 @@ namespace Nornenia.Archive
                 return new FileOut(ret, Md5Value.CreateMD5(ret.ToArray()), ret.Length);
             }
 
-            /// <summary>Putting e-mail attachments back needs the e-mail code (.6), which is not in the build.</summary>
+            /// <summary>Putting e-mail attachments back needs the e-mail code (NorneniaArchiveAccessInt.Attachments.cs), which is not in the build.</summary>
             FileOut GetFileMerged(FileIdAttachments attachments) => throw new NotSupportedException("E-mail attachment merging is not available");
 
-            /// <summary>Server-side transforms of a file need the transform code (.8), which is not in the build.</summary>
+            /// <summary>Server-side transforms of a file need the transform code (NorneniaArchiveAccessInt.FileActions.cs), which is not in the build.</summary>
             void GetActionFile(RetrieveActionFile file, ref FileOut result) => throw new NotSupportedException("Retrieve action " + file.Action + " is not available");
 
             /// <summary>Deletes the document's current rows (Desc, Cont, Ext); the version rows follow in DocumentPurge.</summary>

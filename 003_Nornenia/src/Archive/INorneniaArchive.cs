@@ -23,7 +23,7 @@ namespace Nornenia.Archive
 
 		System.Collections.Generic.List<string> GetLoadedPlugInInfo();
 
-		#region documents (002 NorneniaArchiveAccessInt .9 .13 .14 .15 .16 .ArchiveConnection)
+		#region documents (002 NorneniaArchiveAccessInt .Files .ContentsUnshelve .RetrieveSearch .ChangeCheckOut .CheckOutTemplates .ArchiveConnection)
 
 		IDocument Retrieve(EID eid);
 		IDocument Retrieve(EID eid, int version);
