@@ -28,14 +28,14 @@ namespace Nornenia.Archive
             {
                 /// <summary>
                 /// Copies each entry into a Nornenia.Audit.AuditLogEntry and hands it to the shared
-                /// audit manager, in the order загадка yields them. Entries with a null or empty
+                /// audit manager, in the order entries yields them. Entries with a null or empty
                 /// Description get a default text first: the session text when нужна_авторизация is
                 /// true, the read-without-session text when false.
                 /// </summary>
-                public void UpdateAuditLogsStore(IEnumerable<AuditLogEntry> загадка, bool нужна_авторизация)
+                public void UpdateAuditLogsStore(IEnumerable<AuditLogEntry> entries, bool нужна_авторизация)
                 {
                     Nornenia.Audit.Rules.Manager auditManager = Nornenia.Audit.Rules.Manager.Instance;
-                    foreach (AuditLogEntry auditLogEntry in загадка)
+                    foreach (AuditLogEntry auditLogEntry in entries)
                     {
                         // The default is written back onto the caller's entry, so the passed-in
                         // entries change as well as the logged copies. A non-empty Description is
