@@ -26,9 +26,9 @@ namespace Nornenia.Archive
             /// Both arguments are exe paths for OpenExeConfiguration, which opens the path with
             /// .config appended.
             /// </summary>
-            internal static void FixUpConfigFile(string serverSettings, string clientConfigFile) {
-                System.Configuration.Configuration serverConfig = ConfigurationManager.OpenExeConfiguration(clientConfigFile);
-                System.Configuration.Configuration clientConfig = ConfigurationManager.OpenExeConfiguration(serverSettings);
+            internal static void FixUpConfigFile(string clientConfigFile, string serverSettings) {
+                System.Configuration.Configuration serverConfig = ConfigurationManager.OpenExeConfiguration(serverSettings);
+                System.Configuration.Configuration clientConfig = ConfigurationManager.OpenExeConfiguration(clientConfigFile);
                 NorneniaConfigSection serverSection = serverConfig.Sections.Get(NorneniaConfigSection.SectionName) as NorneniaConfigSection;
 
                 FixUpConfigFile(clientConfig, serverSection);
