@@ -180,7 +180,7 @@ namespace Nornenia.Archive
                 cmd.CommandText = checkOutSql.ToString();
                 // The row count is ignored; this path reports success whenever the command does
                 // not throw.
-                int result = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 return true;
             }
             #endregion

@@ -380,7 +380,7 @@ namespace Nornenia.Archive
                             new object[] { t.Desc, t.Ext, t.Cont, whereDocId });
                     }
 
-                    int i = c.ExecuteNonQuery();
+                    c.ExecuteNonQuery();
                 }
             }
 

@@ -319,8 +319,8 @@ namespace Nornenia.Archive
                             // error_code 0, so rows with any other code stay after a restore.
                             cmd.CommandText = string.Format("insert into {0}_recyclebin ( curr_cont_id, deleted_on, user_id, resource_name, error_code, text_eid, error_text, org_id ) values ( ({4}), {1}, {2}, {3}, 0, {5}, '', {6} )", archive.Tables.ExtSep, cmd.AddParameterIn("deleted_on", DbType.DateTime, DateTime.Now), cmd.AddParameterIn("user_id", DbType.Int32, UserId), cmd.AddParameterIn("user_name", DbType.String, _userName), cmd.AddParameterIn("doc_eid", DbType.String, eid.DocID), cmd.AddParameterIn("text_eid", DbType.AnsiString, eid.TextEid), cmd.AddParameterIn("org_id", DbType.Int32, TenantId));
 
-                            int ret = cmd2.ExecuteNonQuery();
-                            int ret2 = cmd.ExecuteNonQuery();
+                            cmd2.ExecuteNonQuery();
+                            cmd.ExecuteNonQuery();
                         }
                     }
 
@@ -374,8 +374,8 @@ namespace Nornenia.Archive
                                         // cleared to '' no longer match.
                                         cmd.CommandText = string.Format("delete from {0}_recyclebin where error_code = 0 and text_eid = {1}", archive.Tables.ExtSep, cmd.AddParameterIn("text_eid", DbType.AnsiString, eid.TextEid));
                                         
-                                        int ret = cmd2.ExecuteNonQuery();
-                                        int ret2 = cmd.ExecuteNonQuery();
+                                        cmd2.ExecuteNonQuery();
+                                        cmd.ExecuteNonQuery();
                                     }
                                 }
 
@@ -465,7 +465,7 @@ namespace Nornenia.Archive
                                 for (int i = 0; i < cmdStrArray.Length; i++)
                                 {
                                     cmd.CommandText = cmdStrArray[i];
-                                    int ret = cmd.ExecuteNonQuery();
+                                    cmd.ExecuteNonQuery();
                                 }                            
 
                                 StringBuilder sb = new StringBuilder();
@@ -486,7 +486,7 @@ namespace Nornenia.Archive
                                     sb.AppendLine(";end;");
                                 }
                                 cmd2.CommandText = sb.ToString();
-                                int ret4 = cmd2.ExecuteNonQuery();
+                                cmd2.ExecuteNonQuery();
 
                                 //if host, call this, remote service, including hostdms, will not execute these events because ret will always be true
                                 _aapi.CallInDelete(this, archive, eid);

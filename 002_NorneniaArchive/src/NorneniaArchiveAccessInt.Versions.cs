@@ -262,7 +262,7 @@ namespace Nornenia.Archive
                                                                                     cmd.SetParamValue("DOCID",      lastKeptDoc.DocID);
                                                                                     cmd.SetParamValue("CONVER",     veryLatestCon.Version);
                                                                                     cmd.SetParamValue("DOCVER",     lastKeptDoc.Version);
-                                                                                    int numRows = cmd.ExecuteNonQuery();
+                                                                                    cmd.ExecuteNonQuery();
                                                                                 }
                                                                             }
                                                                         }

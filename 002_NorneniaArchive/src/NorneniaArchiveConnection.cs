@@ -173,7 +173,7 @@ namespace Nornenia.Archive
                         if (!cont.Changed)
                             continue;
                         cmd.SetParamValue(0, cont.ConId);
-                        int num = cmd.ExecuteNonQuery();
+                        cmd.ExecuteNonQuery();
                     }
                 }
             }
@@ -245,13 +245,13 @@ namespace Nornenia.Archive
                             contcmd.SetParamValue(0, cont.ConId);
                             contcmd.SetParamValue(1, cont.ConId);
                             contcmd.SetParamValue(2, contVersion);
-                            var recordsDeleted = contcmd.ExecuteNonQuery();
+                            contcmd.ExecuteNonQuery();
                             foreach (IExtension ext in cont.Extensions)
                             {
                                 extcmd.SetParamValue(0, ext.ExtId);
                                 extcmd.SetParamValue(1, ext.ExtId);
                                 extcmd.SetParamValue(2, cont.Version);
-                                var recordsDeleted2 = extcmd.ExecuteNonQuery();
+                                extcmd.ExecuteNonQuery();
                             }
                             c5c8690082be1a7616736cbb34cfaa3c7.DocumentContentDeleted(this, arcon, doc, cont);
                         }
@@ -276,7 +276,7 @@ namespace Nornenia.Archive
                         cmd.SetParamValue(0, ext.ExtId);
                         cmd.SetParamValue(1, ext.ExtId);
                         cmd.SetParamValue(2, contVersion);
-                        var recordsDeleted = cmd.ExecuteNonQuery();
+                        cmd.ExecuteNonQuery();
                     }
                 }
             }

@@ -346,7 +346,7 @@ namespace Nornenia.Archive.Config
 
                         // The callback may rewrite the create statement and supply extra SQL; a
                         // false return aborts the step before any statement runs.
-                        if (createTableCallBack != null && !createTableCallBack.CreateTable((short)0, desc, RES.s_conf_AddCreateSql, ref sqlCreateStr, ref additionalCreateSql))
+                        if (createTableCallBack != null && !createTableCallBack.CreateTable(0, desc, RES.s_conf_AddCreateSql, ref sqlCreateStr, ref additionalCreateSql))
                             throw new System.ApplicationException(RES.s_err_CreateTabParamFailed);
 
                         if (loggerMode)
@@ -366,14 +366,14 @@ namespace Nornenia.Archive.Config
                             foreach (string xgrantSql in tableNamedGrantsSql)
                             {
                                 cmd.CommandText = xgrantSql;
-                                int y = cmd.ExecuteNonQuery();
+                                cmd.ExecuteNonQuery();
                             }
                         }
                         else
                         {
                             nulCmd.CommandTimeout = c_CommandTimeout;
                             nulCmd.CommandText = sqlCreateStr;
-                            int y = nulCmd.ExecuteNonQuery();
+                            nulCmd.ExecuteNonQuery();
 
                             if (!string.IsNullOrEmpty(additionalCreateSql))
                             {
@@ -457,7 +457,7 @@ namespace Nornenia.Archive.Config
                                 // Each statement goes through LogAddQueryOrgSQL before it runs, in
                                 // both modes.
                                 loggerCmd.CommandText = LogAddQueryOrgSQL(queryStr);
-                                int y = loggerCmd.ExecuteNonQuery();
+                                loggerCmd.ExecuteNonQuery();
                             }
                         }
                     }
@@ -468,7 +468,7 @@ namespace Nornenia.Archive.Config
                             foreach (string queryStr in autoCreateQueryList)
                             {
                                 command.CommandText = LogAddQueryOrgSQL(queryStr);
-                                int y = command.ExecuteNonQuery();
+                                command.ExecuteNonQuery();
                             }
                         }
                     }

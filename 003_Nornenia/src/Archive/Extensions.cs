@@ -150,8 +150,7 @@ namespace Nornenia.Archive
                                 if (charCount > 0)
                                     atStart = false;
                                 var utf8 = new UTF8Encoding();
-                                var utf8Bytes = new byte[utf8.GetByteCount(characters, charStart, charCount - charStart)];
-                                utf8Bytes = utf8.GetBytes(characters, charStart, charCount - charStart);
+                                var utf8Bytes = utf8.GetBytes(characters, charStart, charCount - charStart);
                                 string encodedString = utf8.GetString(utf8Bytes);
 
                                 // The content is HTML-encoded so that text in the file is shown as

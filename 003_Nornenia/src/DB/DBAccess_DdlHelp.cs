@@ -234,7 +234,7 @@ public partial class NorneniaDBConnection
 					cmd.CommandText = scheme + ".sp_NORNENIA_PARR_" + td; //typed definition limited to 30 characters
 					cmd.AddParameterArrayOra<T>("FT", typeName, dbType, data);
 					cmd.TurnOffLoggingCheck();
-					int r = cmd.ExecuteNonQuery();
+					cmd.ExecuteNonQuery();
 				}
 				// The array is handed over once by the procedure call above; the returned text is
 				// a subquery that reads it back through TF_FIELD so it can follow an IN.

@@ -150,7 +150,7 @@ namespace Nornenia.Utils
             {
                 if (!Directory.Exists(path))
                 {
-                    var info = Directory.CreateDirectory(path);
+                    Directory.CreateDirectory(path);
                 }
             }
 
