@@ -250,7 +250,14 @@ namespace Nornenia.Archive
             {
                 Trace.WriteLine(ex.ToString());
                 // Response.End aborts the request thread, so nothing after it runs.
-                response.StatusCode = 500;
+                try
+                {
+                    response.StatusCode = 500;
+                }
+                catch (HttpException)
+                {
+                    // Headers were already sent; the status can no longer change.
+                }
                 response.Write("<html><body><p>Error Transmitting stream!</p></body></html>");
                 response.End();
             }
@@ -330,7 +337,14 @@ namespace Nornenia.Archive
             catch (Exception ex)
             {
                 Trace.WriteLine(ex.ToString());
-                response.StatusCode = 500;
+                try
+                {
+                    response.StatusCode = 500;
+                }
+                catch (HttpException)
+                {
+                    // Headers were already sent; the status can no longer change.
+                }
                 // Response.End aborts the request thread, so nothing after it runs.
                 response.Write("<html><body><p>Error Transmitting stream!</p></body></html>");
                 response.End();
