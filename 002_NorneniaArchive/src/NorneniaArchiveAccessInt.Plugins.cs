@@ -260,7 +260,7 @@ namespace Nornenia.Archive
                      }
 
                      // The handlers are named crosswise on purpose: the plugins are stopped before
-                     // the Plugin stops, and their objects are recreated after it stops.
+                     // the Plugin stops, and their objects are recreated and started after it stops.
                      pi.Plugin.OnBeforeStop += Plugin_OnStop;
                      pi.Plugin.OnAfterStop += Plugin_OnStart;
                   }
@@ -375,7 +375,7 @@ namespace Nornenia.Archive
                   if (!_PlugInInfoDict.TryGetValue(plugin.ID, out PlugInInfo ctx)) return;
 
                   // The old instances are dropped and new objects are created from the reloaded
-                  // types. They are not started here.
+                  // types, then started as LoadPlugins starts them.
                   ctx.PlugInList = new List<IPlugIn>();
 
                   using (NorneniaDBConnection dbc = _Configuration.GetConfigurationKey().CreateDBConnection())
@@ -384,6 +384,13 @@ namespace Nornenia.Archive
                      {
                         ctx.PlugInList.Add(plugin.GetObject<IPlugIn>(ts));
                      }
+                  }
+                  foreach (IPlugIn pit in ctx.PlugInList)
+                  {
+                     if (pit is IPlugIn2 ipi)
+                        ipi.Start(NorneniaArchiveAccessInt.Single, ctx.ConfigFile, ctx.ConfigFileList);
+                     else
+                        pit.Start(NorneniaArchiveAccessInt.Single);
                   }
                }
             }

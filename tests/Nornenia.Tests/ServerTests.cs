@@ -215,6 +215,12 @@ namespace Nornenia.Tests
             Assert.StartsWith("Probe:", Assert.Single(info));
             Assert.Contains(typeof(ProbePlugIn).FullName, info[0]);
             Assert.Same(NorneniaArchiveAccessInt.Single, ProbePlugIn.StartedWith);
+
+            // a change in its folder restarts the plugin: its new object is started again
+            ProbePlugIn.StartedWith = null;
+            string folder = Path.Combine(Path.GetDirectoryName(typeof(NorneniaArchiveAccessInt).Assembly.Location), "Plugins", "Probe_" + info[0].Split(':', '=')[1]);
+            File.WriteAllText(Path.Combine(folder, "changed.txt"), "x");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => ProbePlugIn.StartedWith != null, 10000));
         }
 
         [Fact]
