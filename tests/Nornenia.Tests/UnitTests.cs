@@ -96,6 +96,11 @@ namespace Nornenia.Tests
 			unit.DelColumn(TableType.Description, "SUBJECT");
 			Assert.DoesNotContain("SUBJECT", Columns(desc));
 			Assert.DoesNotContain("SUBJECT", Columns(unit.GetTableName(TableType.Description, true)));
+
+			// a unit without its registry row lists the columns of the tables its name gives by default
+			IUnitConfig drafts = configurator.Create(0, "Drafts", new UnitCreationSettings(), null, null, null);
+			Scalar($"DELETE FROM ARCHIVE_UNITS_TYPES WHERE UNIT_ID = {drafts.ID}");
+			Assert.Contains(drafts.ListColumns(TableType.Description, true), c => c.colName == "DOCID");
 		}
 
 		[Fact]

@@ -14,9 +14,7 @@ namespace Nornenia.Archive.Config
         {
             public bool EnsureNorneniaArchiveColumns(DBContextLogger dbContextLogger)
             {
-                TableNames names =
-                    c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory.Units[
-                        (int)c6bf45a5da191a4393bc1490719e14aeb.id].TableNames;
+                TableNames names = GetTableNames();
                 DBAccessRegistry.DBAccessFactory c = c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory;
                 // This is the length passed for the added NORNENIA_TS columns. SQL Server gets its
                 // own value, and every other database type gets "8000".
@@ -52,9 +50,7 @@ namespace Nornenia.Archive.Config
             }
             public bool EnsurePrimaryKey(TableType tab, DBContextLogger dbContextLogger)
             {
-                TableNames names =
-                    c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory.Units[
-                        (int)c6bf45a5da191a4393bc1490719e14aeb.id].TableNames;
+                TableNames names = GetTableNames();
                 DBAccessRegistry.DBAccessFactory c = c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory;
                 string[] sqls = EnsurePrimaryKeySql( tab );
                 c456c4f2986e2f333f39a9d92f5dd750a.SqlExecuteNonQuery( sqls, dbContextLogger );
@@ -65,9 +61,7 @@ namespace Nornenia.Archive.Config
 
             public string[] EnsurePrimaryKeySql(TableType tab)
             {
-                TableNames names =
-                    c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory.Units[
-                        (int)c6bf45a5da191a4393bc1490719e14aeb.id].TableNames;
+                TableNames names = GetTableNames();
                 using (NorneniaDBConnection db = c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory.OpenNorneniaConnection())
                 {
 
@@ -127,7 +121,7 @@ namespace Nornenia.Archive.Config
               TableType tabType,
               Boolean includeSystem)
             {
-                TableNames names = c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory.Units[(int)c6bf45a5da191a4393bc1490719e14aeb.id].TableNames;
+                TableNames names = GetTableNames();
                 DBAccessRegistry.DBAccessFactory c = c456c4f2986e2f333f39a9d92f5dd750a.DBAccessFactory;
                 // Only Description and Content can be listed here. Any other table type lists the
                 // content table.
