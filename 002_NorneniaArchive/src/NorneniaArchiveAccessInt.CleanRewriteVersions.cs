@@ -323,6 +323,7 @@ namespace Nornenia.Archive
                                                                         string updatedExistingVersions = GetDocVersionsString(fetchInternalDocHelper2.Fetch(true));
                                                                         c97b7c7fd22f323b66c62cfa0180ce662.DebugFormat("Doc Versions after pruning:\r\n{0}", updatedExistingVersions);
                                                                     }
+                                                                    it.Success = true;
                                                                 }
                                                             }
                                                         }
