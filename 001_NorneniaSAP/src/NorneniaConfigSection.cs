@@ -31,6 +31,10 @@ namespace Nornenia.SAP
         [ConfigurationProperty("WfUser", DefaultValue = "")]
         public string WfUser { get { return (string)this["WfUser"]; } }
 
+        /// <summary>Folder that UpdateDocs saves changes into when it is given a file (relative to the service's folder).</summary>
+        [ConfigurationProperty("UpdatesFolder", DefaultValue = "App_Data")]
+        public string UpdatesFolder { get { return (string)this["UpdatesFolder"]; } }
+
         [ConfigurationProperty("Repositories")]
         public RepositoryCollection Repositories { get { return (RepositoryCollection)this["Repositories"]; } }
 

@@ -457,7 +457,7 @@ namespace Nornenia.SAP
             return new EID(paa.Location, rep.ArchId, rep.UnitId, docId);
         }
 
-        [WebMethod(Description = "Updates a list of documents with new property values. If a filepath is given the changes will be writen to a file, instead of the database.")]
+        [WebMethod(Description = "Updates a list of documents with new property values. If a filepath is given the changes will be writen to a file in the updates folder, instead of the database.")]
         [return: XmlElement(ElementName = "UpdateResultTab")]
         public List<UpdateResult> UpdateDocs(string repository, [XmlElement(ElementName = "UpdateDocTab")] List<UpdateDoc> sapdocs, String saveAsFile)
         {
@@ -476,12 +476,19 @@ namespace Nornenia.SAP
                     //	save changes
                     if (!String.IsNullOrEmpty(saveAsFile))
                     {
+                        // The file is kept inside the updates folder: a name or a path within it is taken there, any other is refused.
+                        string folder = System.IO.Path.GetFullPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, sapConfig.UpdatesFolder)).TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
+                        string file = System.IO.Path.GetFullPath(System.IO.Path.Combine(folder, saveAsFile));
+                        if (!file.StartsWith(folder, StringComparison.OrdinalIgnoreCase))
+                            throw new ArgumentException(string.Format("The file '{0}' is not inside the updates folder.", saveAsFile), "saveAsFile");
+                        System.IO.Directory.CreateDirectory(folder);
+
                         var save = new DocumentUpdates();
                         save.Repository = repository;
                         save.Change = sapdocs;
 
                         XmlSerializer ser = new XmlSerializer(typeof(DocumentUpdates));
-                        using (System.IO.FileStream fs = new System.IO.FileStream(saveAsFile, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite))
+                        using (System.IO.FileStream fs = new System.IO.FileStream(file, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite))
                         {
                             ser.Serialize(fs, save);
                         }

@@ -29,7 +29,7 @@ namespace Nornenia.Tests
         public readonly UnifyServer Unify = new UnifyServer(new[] { "WF_INVOICE", "WF_ORDER" });
         readonly ServiceHost unifyHost;
         readonly Process host, archiveServer;
-        readonly string folder;
+        internal readonly string folder;
         public readonly string Url, Schema = MariaDb.NewSchema(), ArchiveConfig;
         public readonly TableNames Tables;
         public readonly short UnitId;
@@ -268,6 +268,13 @@ namespace Nornenia.Tests
             Assert.Equal("4711", changed.UserProps["BELNR"].Value);
             Assert.Equal(4m, Convert.ToDecimal(changed.UserProps["SAP_P2E_STAT"].Value));
             Assert.Equal(24, ((InternalDoc)changed).ExplicitRetentionTimeMonths);
+
+            // with a file named, the changes are saved in the updates folder; a file elsewhere is refused
+            string elsewhere = Path.Combine(Path.GetTempPath(), "updates-" + Guid.NewGuid().ToString("N") + ".xml");
+            Assert.Contains(elsewhere, sap.Fault("UpdateDocs", SapService.E("repository", "Sap1"), SapService.E("UpdateDocTab", SapService.E("Sapdocid", "UPD-1")), SapService.E("saveAsFile", elsewhere)));
+            Assert.False(File.Exists(elsewhere));
+            sap.Call("UpdateDocs", SapService.E("repository", "Sap1"), SapService.E("UpdateDocTab", SapService.E("Sapdocid", "UPD-1")), SapService.E("saveAsFile", "updates.xml"));
+            Assert.Contains("UPD-1", File.ReadAllText(Path.Combine(sap.folder, "App_Data", "updates.xml")));
         }
 
         [Fact]
