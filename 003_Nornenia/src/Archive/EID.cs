@@ -17,7 +17,6 @@ namespace Nornenia.Archive
 	/// the doc id.
 	/// </summary>
 	[Serializable]
-	[DataContract]
 	[DebuggerStepThrough]
 	[TypeConverter(typeof(EIDConverter))]
 	public class EID : ISerializable, IComparable<EID>, IEquatable<EID>
