@@ -34,14 +34,14 @@ namespace Nornenia.Archive
 
                     using (ReadDBScope readDBScope = ReadDBScope.Create(archive_info, unit_info, this, RawMode))
                     {
-                        string dbExt_changes = "";
+                        string dbExt_changes = "1 = 0";
                         if (readDBScope.unit_info.DatabaseModified)
                         {
-                            dbExt_changes += "j.dbExt_changes <> 0";
+                            dbExt_changes += " OR j.dbExt_changes <> 0";
                         }
                         if (readDBScope.unit_info.HybridStoreEnabled)
                         {
-                            dbExt_changes += "j.blobId IS NOT NULL";
+                            dbExt_changes += " OR j.blobId IS NOT NULL";
                         }
                         using (NorneniaDBCommand delete = readDBScope.CreateDBCommand())
                         using (NorneniaDBCommand setModified = readDBScope.CreateDBCommand())
