@@ -53,6 +53,7 @@ namespace Nornenia.DB
 					}
 
 					// build field-value header
+					sbField.Append(")");
 					sbField.Append(sbValue.ToString());
 					sbField.Append(")");
 
