@@ -491,7 +491,7 @@ ALTER TABLE {0} DROP COLUMN {1};
                     colInfos.Add(new ColumnInfo("", DbType.Int32, "int", LenType.none, 0, 0, true));
                     colInfos.Add(new ColumnInfo("", DbType.Int64, "bigint", LenType.none, 0, 0, true));
                     colInfos.Add(new ColumnInfo("", DbType.Currency, "money", LenType.none, 0, 0, true));
-                    colInfos.Add(new ColumnInfo("", DbType.Single, "floar", LenType.none, 0, 0, true));
+                    colInfos.Add(new ColumnInfo("", DbType.Single, "real", LenType.none, 0, 0, true));
                     colInfos.Add(new ColumnInfo("", DbType.Double, "float", LenType.none, 0, 0, true));
                     colInfos.Add(new ColumnInfo("", DbType.AnsiString, "text", LenType.none, 0, 0, true));
                     colInfos.Add(new ColumnInfo("", DbType.String, "ntext", LenType.none, 0, 0, true));
