@@ -259,9 +259,9 @@ namespace Nornenia.Archive
 					{
 						// Create WHERE clause to select fields of one spec'd document
 						c450e901f6d2b22a2bd8338c7406ba7c6.CommandText = string.Format(
-							"SELECT [{0}], [{1}] "
-						  + "FROM [{2}] "
-						  + "WHERE [DocID] = {3} ",
+							"SELECT [{0}] "
+						  + "FROM [{1}] "
+						  + "WHERE [DocID] = {2} ",
 							c15f9fd737ae7f4ecffa4fcae968991e7.c782a0e8ac603fee8621d06c7793b0f73.cce57215b458a7745b949fcfdfdbab657,
 							c15f9fd737ae7f4ecffa4fcae968991e7.c782a0e8ac603fee8621d06c7793b0f73.c8f4fd063d7c3f01a41f764228b40ef48.Desc,
 							c450e901f6d2b22a2bd8338c7406ba7c6.AddParameterIn("DocID", DbType.AnsiString, c039ddcac266abfe4effa4a20cf09f3bc.DocID));
