@@ -36,6 +36,12 @@ namespace Nornenia.Tests
             Assert.True(eid.CompareTo(new EID(26, 43, 8, DocId)) < 0);
             Assert.True(new EID(26, 44, 0, DocId).CompareTo(eid) > 0);
             Assert.NotEqual(eid, new EID(26, 43, 7, DocId + "1"));
+
+            var contract = new System.Runtime.Serialization.DataContractSerializer(typeof(EID));
+            var stream = new MemoryStream();
+            contract.WriteObject(stream, eid);
+            stream.Position = 0;
+            Assert.Equal(eid, contract.ReadObject(stream));
         }
 
         [Fact]
